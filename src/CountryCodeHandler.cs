@@ -244,7 +244,7 @@ public class CountryCodeHandler {
         string ccode = string.Empty;
         if(ElrevanDefines.CountryCodeDefine.autoDetectType == ElrevanDefines.CountryCodeDefine.AutoDetectType.Unity_System_Language){
 	        ccode = AutoDetectCodeBySystemLanguage();
-        }else if(ElrevanDefines.CountryCodeDefine.autoDetectType == ElrevanDefines.CountryCodeDefine.AutoDetectType.Get_Country_Code_From_Device){
+        }else if(ElrevanDefines.CountryCodeDefine.autoDetectType == ElrevanDefines.CountryCodeDefine.AutoDetectType.Android_Device_Country_Code){
         	ccode = getCountryCodeFromAndroidDevice();
         }
         this.codeNowSetupByAutoDetect(ccode);  

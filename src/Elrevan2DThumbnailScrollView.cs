@@ -311,7 +311,7 @@ public class Elrevan2DThumbnailScrollView : MonoBehaviour, YoutubeSearchStatusLi
         if (broadcaster is ElrevanYoutubeSearch )
         {
 			switch(status){
-			case ElrevanYoutubeSearch.enumSearchStatus.SEARCH_IDLE:
+			case ElrevanYoutubeSearch.enumSearchStatus.IDLE:
                 WaitForUpdateYouTubeSearchFlag = false;
                 break;
             default:

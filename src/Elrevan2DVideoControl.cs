@@ -523,7 +523,7 @@ public class Elrevan2DVideoControl : MonoBehaviour, VideoPrepareProcessListener,
                 youTubeSearchStatus = YouTubeSearchStatus.START;
                 YoutubeSearchStatusHandler();
             }
-            else if (status == ElrevanYoutubeSearch.enumSearchStatus.Idle)
+            else if (status == ElrevanYoutubeSearch.enumSearchStatus.IDLE)
             {
                 if (youTubeSearchStatus ==  YouTubeSearchStatus.WIP || youTubeSearchStatus == YouTubeSearchStatus.START)
                 {

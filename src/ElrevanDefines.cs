@@ -28,6 +28,13 @@ public class ElrevanDefines : MonoBehaviour {
         return Application.platform == RuntimePlatform.Android;
     }
 
+    // A setting that an environment variable can point elsewhere; read on every use, so it may change after start-up.
+    public static string getSetting(string environmentVariable, string defaultValue)
+    {
+        string value = System.Environment.GetEnvironmentVariable(environmentVariable);
+        return string.IsNullOrEmpty(value) ? defaultValue : value;
+    }
+
     public class CountryCodeDefine
     {
         public enum AutoDetectType
@@ -94,6 +101,7 @@ public class ElrevanDefines : MonoBehaviour {
         public static readonly float wholeProcessCheckPeriod = 0.5f;
         public static readonly float pingTestCheckPeriod = 0.1f;
         public static readonly int pingSuccessCritiria = 1;
+        public static string PingAddress { get { return getSetting("ELREVAN_PING_ADDRESS", "8.8.8.8"); } }
 
     }
 
@@ -103,6 +111,7 @@ public class ElrevanDefines : MonoBehaviour {
         public static bool MultiSearchCategory = false;
         public static readonly float searchLimitTime = 30.0f + (ElrevanDefines.NetworkTestControl.wholeProcessLimitTime);
         public static readonly float searchCheckPeriod = 1.0f;
+        public static string ApiUrl { get { return getSetting("ELREVAN_YOUTUBE_API_URL", "https://www.googleapis.com/youtube/v3/"); } }
     }
 
     public class PlayDimensionController

@@ -38,7 +38,7 @@ public class ElrevanNetworkTestControl : MonoBehaviour, NetworkTestBroadcaster
 		while (!this.isPingTestSuccessCountEnough())
 		{
 			float pingStartTime = Time.realtimeSinceStartup;
-			this.testPing = new Ping("8.8.8.8");
+			this.testPing = new Ping(ElrevanDefines.NetworkTestControl.PingAddress);
 			while (!this.testPing.isDone)
 			{
 				yield return new WaitForSeconds((float)ElrevanDefines.NetworkTestControl.pingTestCheckPeriod);

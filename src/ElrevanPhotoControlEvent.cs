@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public class ElrevanPhotoControlEvent : MonoBehaviour {
 	private static bool DebugEnable = false;

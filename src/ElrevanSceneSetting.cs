@@ -1603,7 +1603,7 @@ public class ElrevanSceneSetting : MonoBehaviour {
         canvasForWakeandBack.SetActive(true);
     }
 
-    public void ChangeSceneMode(SceneMode mode, bool fadeOutEnable, bool fadeInEnable)
+    public void ChangeSceneMode(SceneMode mode, bool fadeOutEnable = true, bool fadeInEnable = true)
     {
         StartCoroutine(fadeCtrlToSceneMode(mode, fadeOutEnable, fadeInEnable));
 

@@ -594,7 +594,7 @@ public class ElrevanShowGazePointControl : MonoBehaviour
         {
             switch(currentSourceType)
             {
-                case SourceList.SourceType.LOCALVIDEO:
+                case SourceList.SourceType.LOCAL_VIDEO:
                 default:
                     elrevanVideoButton = gbCanvasSourceSelect.transform.FindChild("Panel").FindChild("SourceLocalVideo").GetComponent<ElrevanVideoButton>();
                     elrevanVideoButton.ClickSourceSelect(1);
@@ -603,7 +603,7 @@ public class ElrevanShowGazePointControl : MonoBehaviour
                     elrevanVideoButton = gbCanvasSourceSelect.transform.FindChild("Panel").FindChild("SourceYouTube").GetComponent<ElrevanVideoButton>();
                     elrevanVideoButton.ClickSourceSelect(3);
                     break;
-                case SourceList.SourceType.LOCALPHOTO:
+                case SourceList.SourceType.LOCAL_PHOTO:
                     elrevanVideoButton = gbCanvasSourceSelect.transform.FindChild("Panel").FindChild("SourceLocalPhoto").GetComponent<ElrevanVideoButton>();
                     elrevanVideoButton.ClickSourceSelect(0);
                     break;

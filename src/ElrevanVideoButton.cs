@@ -144,7 +144,7 @@ public class ElrevanVideoButton : MonoBehaviour
 
 	public void CountryCodePageMove(int page)
 	{
-        PageDirection direction = (page == 0 ? PageDirection.NEXT : PageDirection.PREVIO);
+        PageDirection direction = (page == 0 ? PageDirection.NEXT : PageDirection.PREV);
         iCountryCodeControl.PageMove(direction);
 	}
 

@@ -1160,7 +1160,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
         PrintElrevanDebugTrace("mode:"+mode2D3D);
         Mode2D3D = (Elrevan2D3DCoontrol.MODE3D)mode2D3D;
 
-        if (Mode2D3D >= Elrevan2D3DCoontrol.MODE3D.MODE_MAX)
+        if (Mode2D3D >= Elrevan2D3DCoontrol.MODE3D.MAX)
         {
             Mode2D3D = Elrevan2D3DCoontrol.MODE3D.NONE;
         }
@@ -1170,7 +1170,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
     public void Change2D3DandPause(int mode2D3D){
         PrintElrevanDebugTrace("mode:"+mode2D3D);
         Mode2D3D = (Elrevan2D3DCoontrol.MODE3D)(((int)Mode2D3D) + 1);
-        if (Mode2D3D >= Elrevan2D3DCoontrol.MODE3D.MODE_MAX)
+        if (Mode2D3D >= Elrevan2D3DCoontrol.MODE3D.MAX)
         {
             Mode2D3D = Elrevan2D3DCoontrol.MODE3D.NONE;
         }
@@ -1182,7 +1182,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
     public void Change2D3D()
     {
         Mode2D3D = (Elrevan2D3DCoontrol.MODE3D)(((int)Mode2D3D) + 1);
-        if (Mode2D3D >= Elrevan2D3DCoontrol.MODE3D.MODE_MAX)
+        if (Mode2D3D >= Elrevan2D3DCoontrol.MODE3D.MAX)
         {
             Mode2D3D = Elrevan2D3DCoontrol.MODE3D.NONE;
         }

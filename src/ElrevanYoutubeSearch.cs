@@ -78,7 +78,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
         private static readonly string YourAPIKeyVu360 = "YOUR_SECONDARY_API_KEY";
         private static readonly string YourAPIKey = "YOUR_API_KEY";
 
-        private static readonly string SearchUrlBase = "https://www.googleapis.com/youtube/v3/";
+        private static string SearchUrlBase { get { return ElrevanDefines.YouTubeSearch.ApiUrl; } }
         private static readonly string KeyAuthkey = "key=";
 
 
@@ -322,12 +322,12 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     /// </summary>
     private bool lockTotalResult = false;
     /// <summary>
-    /// When a page returns no items, the number of videos already in the list is taken as the real
+    /// When a next page returns no items, the number of videos already in the list is taken as the real
     /// total. For example, with 96 listed and an empty third page, totalResult becomes 96 and later
     /// totalResults values are ignored.
     /// </summary>
     private void solutionTotalResult() {
-        if (vInfos.Count == 0) {
+        if (vInfos.Count == 0 && mSearchPageInfo.page == SearchPageType.NEXT) {
             totalResult = VideoList.videoList.Count;
             lockTotalResult = true;
         }
@@ -550,6 +550,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     {
         try
         {
+            if (s.IndexOf(startPattern) < 0) return string.Empty;
             int startIndex = s.IndexOf(startPattern) + startPattern.Length;
             string c = s.Substring(startIndex);
             // If endPattern does not follow, IndexOf gives -1, the length becomes negative,

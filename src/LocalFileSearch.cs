@@ -8,6 +8,7 @@
 using UnityEngine;
 using System;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System.IO.Compression;
 
 

@@ -6,6 +6,7 @@
  */
 using UnityEngine;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public partial class LocalFileSearch
 {

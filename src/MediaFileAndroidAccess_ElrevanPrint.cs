@@ -4,6 +4,7 @@
  * runtime type name with the caller's method and line, taken from frame 2 of a new stack trace.
  */
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 using UnityEngine;
 

@@ -5,6 +5,7 @@
  */
 using UnityEngine;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public partial class MediaPlayerSelect
 {

@@ -319,7 +319,7 @@ public class SpeechToTextHandler : MonoBehaviour
         // The mode comes from ElrevanDefines. RECORDING animates Indicator's color and remembers
         // the color of the first child Image of RecordingIndicator; any other mode animates
         // sprites loaded from Resources.
-        if (ElrevanDefines.SpeechToText.mUpdateUItype == ElrevanDefines.SpeechToText.UpdateUItype.RECORDING)
+        if (ElrevanDefines.SpeechToText.mUpdateUItype == ElrevanDefines.SpeechToText.UpdateUItype.RD)
         {
             OrgIndicatorColor = RecordingIndicator.transform.GetChild(0).GetComponent<Image>().color;
         }
@@ -338,14 +338,14 @@ public class SpeechToTextHandler : MonoBehaviour
     }
     private void IndicatorUpdate()
     {
-        if (ElrevanDefines.SpeechToText.mUpdateUItype == ElrevanDefines.SpeechToText.UpdateUItype.RECORDING)
+        if (ElrevanDefines.SpeechToText.mUpdateUItype == ElrevanDefines.SpeechToText.UpdateUItype.RD)
             IndicatorUpdateRD();
         else
             IndicatorUpdateID();
     }
     private void IndicatorRecover()
     {
-        if (ElrevanDefines.SpeechToText.mUpdateUItype == ElrevanDefines.SpeechToText.UpdateUItype.RECORDING)
+        if (ElrevanDefines.SpeechToText.mUpdateUItype == ElrevanDefines.SpeechToText.UpdateUItype.RD)
         {
             Indicator.color = OrgIndicatorColor;
         }

@@ -748,7 +748,7 @@ public class YouTubeStreamInfo : IVideoInfo, IYouTubeInfo, YouTubeInfoUpdateBroa
 	private List<VideoAudioDetailKey> createKeys(StreamResolutionType resolution){                        
     
         VideoAudioDetailKey[] video360 = {VideoAudioDetailKey.VIDEO_360};
-        VideoAudioDetailKey[] video480 = {VideoAudioDetailKey.VIDEO_480};
+        VideoAudioDetailKey[] video480 = {VideoAudioDetailKey.VIDEO_480, VideoAudioDetailKey.AUDIO_128_BITS};
         VideoAudioDetailKey[] video720 = {VideoAudioDetailKey.VIDEO_720};
         VideoAudioDetailKey[] video1080 = {VideoAudioDetailKey.VIDEO_1080, VideoAudioDetailKey.AUDIO_128_BITS};
         VideoAudioDetailKey[] video1440 = {VideoAudioDetailKey.VIDEO_1440, VideoAudioDetailKey.AUDIO_128_BITS};

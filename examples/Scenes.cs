@@ -1,0 +1,90 @@
+// The scenes of the program, built in code as Unity would load them from the scene files: the
+// GameObjects, children and components that the scripts look up or bind, with their inspector values
+// and the buttons wired to the handlers the scene calls. Tests reuse them.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        public const string Start = "Start";
+        public const string Splash = "Splash";
+        public const string Cinema = "cinema_imax_with3dvideo_big";
+        public const string VideoSelect = "VideoSelect";
+        public const string Rating = "Rating";
+
+        public static void Register()
+        {
+            Engine.RegisterScene(Start, BuildStart);
+            Engine.RegisterScene(Splash, BuildSplash);
+            Engine.RegisterScene(Cinema, BuildCinema);
+            Engine.RegisterScene(VideoSelect, BuildCinema);
+            Engine.RegisterScene(Rating, BuildRating);
+        }
+
+        // A GameObject under a parent, with components.
+        public static GameObject Make(string name, Transform parent = null, params Type[] components)
+        {
+            var go = new GameObject(name, components);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+        public static GameObject Make(string name, GameObject parent, params Type[] components)
+        {
+            return Make(name, parent == null ? null : parent.transform, components);
+        }
+        public static GameObject Inactive(GameObject go) { go.SetActive(false); return go; }
+
+        // The start scene: logo, version, note page, the store icons; the cinema scene loads behind it.
+        static void BuildStart()
+        {
+            var startImage = Inactive(Make("startImage", (Transform)null, typeof(Image)));
+            Make("Version", startImage, typeof(Text));
+            var iconImage = Inactive(Make("iconImage", (Transform)null, typeof(Image)));
+            var iconImageForHead = Inactive(Make("iconImageForHead", (Transform)null, typeof(Image)));
+            var notePage = Inactive(Make("notePage", (Transform)null, typeof(Image)));
+            var control = new GameObject("StartControl");
+            var start = control.AddComponent<ElrevanStartControl>();
+            control.AddComponent<ElrevanDontDestroy>();
+            start.startImage = startImage;
+            start.iconImage = iconImage;
+            start.iconImageForHead = iconImageForHead;
+            start.notePage = notePage;
+            var skip = Make("Skip", notePage, typeof(Button)).GetComponent<Button>();
+            skip.onClick.AddPersistentListener(start, "ClickNotePageSkip");
+            var skipStart = Make("Skip", startImage, typeof(Button)).GetComponent<Button>();
+            skipStart.onClick.AddPersistentListener(start, "ClickSkip");
+            for (int i = 1; i <= 4; i++)
+                Make("AppIcon" + i, notePage, typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(start, "ClickAppIcon", i);
+        }
+
+        // The splash scene: a button whose first child's Text shows the loading progress.
+        static void BuildSplash()
+        {
+            var button = Make("Button", (Transform)null, typeof(Button));
+            Make("Text", button, typeof(Text));
+            var splash = new GameObject("SplashSceneControl").AddComponent<ElrevanSplashSceneControl>();
+            splash.button = button;
+            button.GetComponent<Button>().onClick.AddPersistentListener(splash, "ClickButton");
+        }
+
+        // The cinema scene: each part of it is built in its own file.
+        static void BuildCinema()
+        {
+            BuildEventHandler();
+            BuildVideoSelect();
+            BuildControlBar();
+            BuildSettings();
+        }
+        static partial void BuildEventHandler();
+        static partial void BuildVideoSelect();
+        static partial void BuildControlBar();
+        static partial void BuildSettings();
+
+        static void BuildRating()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+/*
+ * The player side (ElrevanVideoControlBar) that the resolution menus (PlayResolutionController,
+ * PlayResolutionController2D) tell when the user picks another resolution.
+ */
+public interface IVideoPlayController
+{
+    void onResolutionChange(StreamResolutionType resolution);
+}

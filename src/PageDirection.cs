@@ -1,0 +1,8 @@
+/*
+ * Which way the country code page (CountryCodeCanvas.PageMove) turns.
+ */
+public enum PageDirection
+{
+    NEXT,
+    PREV
+}

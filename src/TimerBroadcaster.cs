@@ -1,0 +1,7 @@
+/*
+ * The sender of TimerListener calls (Timer). Listeners compare it with their Timer or cast it
+ * back; nothing is called through this type.
+ */
+public interface TimerBroadcaster
+{
+}

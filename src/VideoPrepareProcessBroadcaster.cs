@@ -1,0 +1,7 @@
+/*
+ * The sender of VideoPrepareProcessListener calls (ElrevanVideoControl). Nothing is called through
+ * this type.
+ */
+public interface VideoPrepareProcessBroadcaster
+{
+}

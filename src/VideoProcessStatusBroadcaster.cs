@@ -1,0 +1,7 @@
+/*
+ * The sender of VideoProcessStatusListener calls (VideoProcessStatusHandler). Nothing is called
+ * through this type.
+ */
+public interface VideoProcessStatusBroadcaster
+{
+}

@@ -1,0 +1,40 @@
+// Each test is a fresh run of the program: a new engine state, a temporary PlayerPrefs file and
+// phone storage folder, the host's scenes registered. Tests run one at a time.
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly string Dir = Path.Combine(Path.GetTempPath(), "vrcinema-test-" + Guid.NewGuid().ToString("N"));
+        protected string Storage { get { return Path.Combine(Dir, "storage"); } }
+
+        protected EngineTest()
+        {
+            Directory.CreateDirectory(Storage);
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Dir, "prefs.txt"));
+            Environment.SetEnvironmentVariable("PHONE_STORAGE", Storage);
+            Engine.Reset();
+            Application.OpenedURLs.Clear();
+            SystemInfo.supportsGyroscope = true;
+            ElrevanStartControl.VRMode = true;
+            ElrevanStartControl.GyroDetect = true;
+            Scenes.Register();
+        }
+
+        protected static GameObject Find(string path) { return GameObject.Find(path); }
+        protected static bool RunUntil(Func<bool> until, float seconds = 10f) { return Engine.RunUntil(until, seconds); }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+    }
+}
