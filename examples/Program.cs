@@ -9,6 +9,11 @@ namespace Host
     {
         public static int Main(string[] args)
         {
+            // The video service stand-in on this machine, unless the settings already name a service.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ELREVAN_YOUTUBE_API_URL")))
+                Environment.SetEnvironmentVariable("ELREVAN_YOUTUBE_API_URL", VideoService.Start());
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ELREVAN_PING_ADDRESS")))
+                Environment.SetEnvironmentVariable("ELREVAN_PING_ADDRESS", "127.0.0.1");
             Scenes.Register();
             Engine.LoadScene(args.Length > 0 ? args[0] : Scenes.Start);
             Engine.Run();

@@ -70,18 +70,29 @@ namespace Host
             button.GetComponent<Button>().onClick.AddPersistentListener(splash, "ClickButton");
         }
 
-        // The cinema scene: each part of it is built in its own file.
+        // The cinema scene: each part of it is built in its own file (Cinema*.cs). A part that needs
+        // another part's object finds it by name (GameObject.Find / Transform.Find), as the scripts do.
         static void BuildCinema()
         {
             BuildEventHandler();
+            BuildSettings();
             BuildVideoSelect();
             BuildControlBar();
-            BuildSettings();
+            BuildInput();
         }
+        // "EventHandler" (search, network test, timers, YoutubeVideo): CinemaEventHandler.cs
         static partial void BuildEventHandler();
-        static partial void BuildVideoSelect();
-        static partial void BuildControlBar();
+        // "ElrevanSettings", the theatres, seats, screens, head and the VR helpers: CinemaSettings.cs
         static partial void BuildSettings();
+        // "VideoSelectControlSystem": the VR menu (CinemaVideoSelect.cs), whose builder calls
+        // Build2DScreen (Cinema2DScreen.cs) and BuildPhoto (CinemaPhoto.cs) for its children.
+        static partial void BuildVideoSelect();
+        static partial void Build2DScreen(GameObject videoSelectControlSystem);
+        static partial void BuildPhoto(GameObject videoSelectControlSystem);
+        // "VideoControlBarSystem": the control bar and the player: CinemaControlBar.cs
+        static partial void BuildControlBar();
+        // The EventSystem, the input manager and the gamepad set-up page: CinemaInput.cs
+        static partial void BuildInput();
 
         static void BuildRating()
         {

@@ -20,6 +20,9 @@ namespace Tests
             Directory.CreateDirectory(Storage);
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Dir, "prefs.txt"));
             Environment.SetEnvironmentVariable("PHONE_STORAGE", Storage);
+            // The video service stand-in, once per test run, on a free 127.0.0.1 port; the ping goes to this machine.
+            Environment.SetEnvironmentVariable("ELREVAN_YOUTUBE_API_URL", VideoService.Start());
+            Environment.SetEnvironmentVariable("ELREVAN_PING_ADDRESS", "127.0.0.1");
             Engine.Reset();
             Application.OpenedURLs.Clear();
             SystemInfo.supportsGyroscope = true;
