@@ -2,6 +2,7 @@
 // GameObjects, children and components that the scripts look up or bind, with their inspector values
 // and the buttons wired to the handlers the scene calls. Tests reuse them.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -70,15 +71,19 @@ namespace Host
             button.GetComponent<Button>().onClick.AddPersistentListener(splash, "ClickButton");
         }
 
-        // The cinema scene: each part of it is built in its own file (Cinema*.cs). A part that needs
-        // another part's object finds it by name (GameObject.Find / Transform.Find), as the scripts do.
+        // The cinema scene: each part of it is built in its own file (Cinema*.cs). A part that sets a
+        // field to another part's object does it in Later(...), which runs once every part is built.
+        static readonly List<Action> wiring = new List<Action>();
+        public static void Later(Action wire) { wiring.Add(wire); }
         static void BuildCinema()
         {
+            wiring.Clear();
             BuildEventHandler();
             BuildSettings();
             BuildVideoSelect();
             BuildControlBar();
             BuildInput();
+            foreach (var wire in wiring) wire();
         }
         // "EventHandler" (search, network test, timers, YoutubeVideo): CinemaEventHandler.cs
         static partial void BuildEventHandler();
@@ -94,8 +99,7 @@ namespace Host
         // The EventSystem, the input manager and the gamepad set-up page: CinemaInput.cs
         static partial void BuildInput();
 
-        static void BuildRating()
-        {
-        }
+        // "Rating": the rate-us dialog: RatingScene.cs
+        static partial void BuildRating();
     }
 }
