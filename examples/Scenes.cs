@@ -22,7 +22,7 @@ namespace Host
             Engine.RegisterScene(Splash, BuildSplash);
             Engine.RegisterScene(Cinema, BuildCinema);
             Engine.RegisterScene(VideoSelect, BuildCinema);
-            Engine.RegisterScene(Rating, BuildRating);
+            Engine.RegisterScene(Rating, () => BuildRating());
         }
 
         // A GameObject under a parent, with components.
