@@ -1,5 +1,6 @@
 // Stand-in for Google VR's GvrHead (turns its object with the head pose), as the project's copy has it:
-// with the player whose state the screen-lock code reads (videoStates), which the scene sets.
+// with the player whose state the screen-lock code reads (videoStates), which the scene sets. A phone's
+// pose has no position, so trackPosition is only held.
 using UnityEngine;
 
 public class GvrHead : MonoBehaviour

@@ -39,9 +39,8 @@ public class GvrViewer : MonoBehaviour
     public void Recenter() { recenter = Quaternion.Euler(0f, -Input.gyro.attitude.eulerAngles.y, 0f); UpdateState(); }
 }
 
-// Stand-in for Google VR's Pose3D: a rotation and a position (the phone's pose has no position).
+// Stand-in for Google VR's Pose3D: the head's rotation (a phone's pose has no position).
 public class Pose3D
 {
     public Quaternion Orientation { get; internal set; } = Quaternion.identity;
-    public Vector3 Position { get; internal set; }
 }
