@@ -348,7 +348,7 @@ namespace UnityEngine
                 foreach (var f in tt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.DeclaringType.Assembly != typeof(Engine).Assembly && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsNotSerialized) continue;
+                    if (f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), dst, map));
                 }
         }
