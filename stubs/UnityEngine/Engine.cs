@@ -138,6 +138,7 @@ namespace UnityEngine
             RunInvokes();
             StepCoroutines(false);
             foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
+            GUI.BeginPass();
             foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI");
             StepCoroutines(true);
             Action a;

@@ -301,11 +301,15 @@ namespace UnityEngine
         public GUIStyleState normal { get; set; } = new GUIStyleState();
     }
 
-    // Immediate-mode GUI calls draw nothing.
+    // Immediate-mode GUI calls draw nothing; the texts of the labels of the frame's OnGUI pass are kept
+    // (Labels) for a test to read.
     public static class GUI
     {
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        static readonly List<string> labels = new List<string>();
+        public static IReadOnlyList<string> Labels { get { return labels.ToArray(); } }
+        internal static void BeginPass() { labels.Clear(); }
+        public static void Label(Rect position, string text) { labels.Add(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
     }
 
     public enum EventType { KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8, Used = 12 }

@@ -1,5 +1,6 @@
-// Stand-in for Unity's WWW (a download over HttpClient, or a file:// read) and Ping (done only once
-// the address has answered: an address that does not answer, or a name that does not resolve, never is).
+// Stand-in for Unity's WWW (a download over HttpClient, or a file:// read, /sdcard being the phone's
+// storage) and Ping (done only once the address has answered: an address that does not answer, or a name
+// that does not resolve, never is).
 using System;
 using System.IO;
 using System.Linq;
@@ -25,7 +26,7 @@ namespace UnityEngine
                 try
                 {
                     var uri = new Uri(url);
-                    if (uri.IsFile) { data = File.ReadAllBytes(uri.LocalPath); return; }
+                    if (uri.IsFile) { data = File.ReadAllBytes(PhonePath(uri.LocalPath)); return; }
                     using (var response = await client.GetAsync(uri))
                     {
                         data = await response.Content.ReadAsByteArrayAsync();
@@ -34,6 +35,11 @@ namespace UnityEngine
                 }
                 catch (Exception e) { err = e is HttpRequestException h && h.InnerException != null ? h.InnerException.Message : e.Message; }
             });
+        }
+        // The phone's /sdcard is the storage folder that the PHONE_STORAGE setting names.
+        static string PhonePath(string path)
+        {
+            return path.StartsWith("/sdcard/") ? Path.Combine(android.os.Storage.Root, path.Substring(8)) : path;
         }
         public bool isDone { get { return task.IsCompleted; } }
         public float progress { get { return isDone ? 1f : 0f; } }
