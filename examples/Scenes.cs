@@ -15,6 +15,7 @@ namespace Host
         public const string Cinema = "cinema_imax_with3dvideo_big";
         public const string VideoSelect = "VideoSelect";
         public const string Rating = "Rating";
+        public const string DebugOverlays = "DebugOverlays";
 
         public static void Register()
         {
@@ -23,6 +24,7 @@ namespace Host
             Engine.RegisterScene(Cinema, BuildCinema);
             Engine.RegisterScene(VideoSelect, BuildCinema);
             Engine.RegisterScene(Rating, () => BuildRating());
+            Engine.RegisterScene(DebugOverlays, BuildDebugOverlays);
         }
 
         // A GameObject under a parent, with components.
