@@ -25,7 +25,7 @@ namespace UnityEngine
         static int nextId = 1;
         readonly int id = System.Threading.Interlocked.Increment(ref nextId);
         internal bool destroyed;
-        public string name { get; set; }
+        public virtual string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return id; }
@@ -222,6 +222,8 @@ namespace UnityEngine
         GameObject owner;
         public Component() { owner = Engine.ConstructingFor; }
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
+        // As in Unity, a component's name is its GameObject's name.
+        public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
         public Transform transform { get { return owner.transform; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public bool CompareTag(string t) { return owner.tag == t; }
