@@ -147,8 +147,9 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
-            var list = new List<Component>();
-            Collect(transform, type, includeInactive, list);
+            // The object itself, active or not; below it, inactive children are skipped.
+            var list = new List<Component>(GetComponents(type));
+            foreach (var child in transform.children.ToArray()) Collect(child, type, includeInactive, list);
             return list.ToArray();
         }
         static void Collect(Transform t, Type type, bool includeInactive, List<Component> list)
