@@ -25,13 +25,6 @@ namespace Host
             else b.onClick.AddPersistentListener(target, method);
             return b;
         }
-        // A button that shows (or hides) an object.
-        static Button ShowButton(string name, GameObject parent, GameObject shown, bool show = true)
-        {
-            var b = UiButton(name, parent);
-            b.onClick.AddPersistentListener(shown, "SetActive", show);
-            return b;
-        }
         static Slider UiSlider(string name, GameObject parent)
         {
             return UiObject(name, parent, typeof(Slider)).GetComponent<Slider>();

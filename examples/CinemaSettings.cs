@@ -13,7 +13,7 @@ namespace Host
         // The objects of this part that the control bar and input parts bind (set anew at each load).
         static class SettingsPart
         {
-            public static GameObject sceneSettings, elrevanSettings, head, sphereScene, fakeScreen, cardboard3D;
+            public static GameObject elrevanSettings, head, sphereScene, fakeScreen;
             public static Text subtitle;
         }
 
@@ -213,12 +213,10 @@ namespace Host
             Inactive(UiText("GamePadHint", controlPanel, "Press OK on the gamepad to close").gameObject);
             UiText("Title", canvasUserGuide, "User Guide");
 
-            SettingsPart.sceneSettings = sceneSettings;
             SettingsPart.elrevanSettings = elrevanSettings;
             SettingsPart.head = head;
             SettingsPart.sphereScene = sphereScene;
             SettingsPart.fakeScreen = fakeScreen;
-            SettingsPart.cardboard3D = cardboard3D;
             SettingsPart.subtitle = subtitleText;
 
             Later(() =>
@@ -245,8 +243,9 @@ namespace Host
             });
         }
 
-        // The seat buttons: focus shows the seat on the map; a click takes the seat; the arrows move a seat
-        // to the front (-1) or to the rear (+1).
+        // The seat buttons: a click takes the seat; the arrows move it to the front (-1) or to the rear (+1).
+        // The seat map follows GetFocus/LostFocus, which the seat buttons' pointer events call in the scene
+        // (the engine stand-in raises no pointer events: a test calls them).
         static void WireSeatSelect(GameObject seatSelect, ElrevanSceneSetting sceneSetting)
         {
             var seatEvent = seatSelect.GetComponent<ElrevanSeatSettingEvent>();
