@@ -2,7 +2,7 @@
 // first one ("Start", or the one named on the command line) and runs the stand-in player loop.
 // HOST_INPUT, when set, is what the phone's user does once the scene has started: steps split by ';',
 // one a frame, each a key pressed for a frame (a KeyCode name, e.g. "Escape") or "click:" and the path of
-// a Button's GameObject, clicked once it is found active.
+// a Button's GameObject, clicked once it has shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,6 +23,7 @@ namespace Host
             Engine.LoadScene(args.Length > 0 ? args[0] : Scenes.Start);
             var steps = new Queue<string>((Environment.GetEnvironmentVariable("HOST_INPUT") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries));
             KeyCode? held = null;
+            bool shown = false;
             Engine.RunUntil(() =>
             {
                 if (held != null) { Input.ReleaseKey(held.Value); held = null; }
@@ -30,8 +31,10 @@ namespace Host
                 var step = steps.Peek();
                 if (step.StartsWith("click:"))
                 {
+                    // A button is clicked in the frame after it shows, as a user sees it first.
                     var target = GameObject.Find(step.Substring(6));
-                    if (target == null) return false;
+                    if (target == null || !shown) { shown = target != null; return false; }
+                    shown = false;
                     target.GetComponent<Button>().onClick.Invoke();
                 }
                 else { held = (KeyCode)Enum.Parse(typeof(KeyCode), step); Input.PressKey(held.Value); }

@@ -28,6 +28,34 @@ namespace Tests
             Assert.Equal(2, PlayerPrefs.GetInt("MediaSource"));
         }
 
+        [Fact]
+        public void ExitFromTheCinemaBeforeTenPlaysQuitsWithTheFlagsReset()
+        {
+            PlayerPrefs.SetInt("PlayCounts", 9);
+            PlayerPrefs.SetInt("ShowRating", 0);
+            PlayerPrefs.SetInt("2d3dToggleSetting", 1);
+            // Past the note page, the first recenter and the user guide, into the regular theatre's menu.
+            var output = HostProcess.Run(Scenes.Start, "click:notePage/Skip;click:SceneSettings/ComponentForScene/PanelRecenter/BtReCenter;"
+                + "click:VideoSelectControlSystem/CanvasUserGuide/ControlPanel/ReturnButton;"
+                + "click:VideoSelectControlSystem/CanvasTheaterSelect/Panel/BtTheaterREGULAR;click:VideoSelectControlSystem/CanvasSourceSelect/Panel/Exit");
+            Assert.Contains("AppEXIT!!", output);
+            Assert.Contains("Reset flag", output);
+            Assert.Equal(0, PlayerPrefs.GetInt("2d3dToggleSetting"));
+        }
+
+        [Fact]
+        public void BackInTheCinemaAfterTenPlaysOpensTheRatingScene()
+        {
+            PlayerPrefs.SetInt("PlayCounts", 10);
+            PlayerPrefs.SetInt("ShowRating", 0);
+            Engine.LoadScene(Scenes.Cinema);
+            Engine.RunFrames(3);
+            Input.PressKey(KeyCode.Escape);
+            Assert.True(RunUntil(() => Engine.ActiveScene == Scenes.Rating, 5));
+            Assert.False(Engine.Quitting);
+            Assert.NotNull(Object.FindObjectOfType<ElrevanRatingControl>());
+        }
+
         [Theory]
         [InlineData("Sure", 0, 1, true)]
         [InlineData("RemindLater", 1, 0, false)]
