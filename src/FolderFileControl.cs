@@ -123,10 +123,10 @@ public class FolderFileControl{
 	}
 	public string GetFolderTitle(string Key){
 		// Trace for "/sdcard/Movies/" holding three files: Index = 14 - 1 = 13, folderpath =
-		// "/sdcard/Movi" and Index2 = 7. Substring(8, 6) then gives "Movies", and the title is
+		// "/sdcard/Movie" and Index2 = 7. Substring(8, 6) then gives "Movies", and the title is
 		// "Movies(3)".
 		int Index = Key.LastIndexOf ("/")-1;
-		string folderpath = Key.Substring (0, Index-1);
+		string folderpath = Key.Substring (0, Index);
 		int Index2 = folderpath.LastIndexOf("/");
 		string title = Key.Substring ( Index2+1,Index-Index2 ) + "(" +AllIndexList [Key].Count.ToString() +")";
 		return title;

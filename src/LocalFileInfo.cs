@@ -31,7 +31,7 @@ public class LocalFileInfo : IVideoInfo {
             this.FilePath = s;
 
             int k =s.LastIndexOf("/")-1;
-            string cutpath = s.Substring(0,k-1);
+            string cutpath = s.Substring(0,k);
             int j =cutpath.LastIndexOf("/");
 
             this.Title = s.Substring(j+1,k-j)+"("+FolderFileControl.AllIndexList[s].Count.ToString()+")";
@@ -51,7 +51,7 @@ public class LocalFileInfo : IVideoInfo {
         }
     }
     public Texture2D GetThumbnail(){
-        if (FolderFileControl.Instance.FolderMode && (SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.LOCAL_ALL || SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.LOCAL_PHOTO))
+        if (FolderFileControl.Instance.FolderMode && (SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.LOCAL_ALL || SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.LOCAL_VIDEO || SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.LOCAL_PHOTO))
         {
             redirectTo1stFileThumbnail();
             if (this.thumbnail == null && !this.isThumbnailSearching)
