@@ -609,7 +609,7 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
 			PrintElrevanDebugTrace("StartPhoto : photoIdx = " + photoIdx);
             if (!ElrevanVrSdkCall.Instance.VREnable)
             {
-				if (!ElrevanShowGazePointControl.GyroSupport() && ElrevanStartControl.VRMode)
+				if (!ElrevanShowGazePointControl.GyroSupport() || !ElrevanStartControl.VRMode)
                 {
                     ElrevanVrSdkCall.Instance.VREnable = true;
                     photoThumbnail.SetActive(false);
@@ -903,7 +903,7 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
             GetJavaObject().Call("clearTexture", preTextureID);
             preTextureID = -1;
 
-            if (!ElrevanShowGazePointControl.GyroSupport() && ElrevanStartControl.VRMode)
+            if (!ElrevanShowGazePointControl.GyroSupport() || !ElrevanStartControl.VRMode)
             {
                 ElrevanVrSdkCall.Instance.VREnable = false;
                 canvasPhoto.SetActive(false);
@@ -932,7 +932,7 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
             bSlideShowRunning = false;
             CancelInvoke("doSlideShow");
 
-            if (!ElrevanShowGazePointControl.GyroSupport() && ElrevanStartControl.VRMode)
+            if (!ElrevanShowGazePointControl.GyroSupport() || !ElrevanStartControl.VRMode)
             {
                 photoSlideShowImage.SetActive(false);
                 photoControl2D.SetActive(false);
@@ -955,7 +955,7 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
             photoThumbnail.SetActive(false);
 
 
-            if (!ElrevanShowGazePointControl.GyroSupport() && ElrevanStartControl.VRMode)
+            if (!ElrevanShowGazePointControl.GyroSupport() || !ElrevanStartControl.VRMode)
             {
                 PrintElrevanDebugTrace("SlideShow start GyroSupport false, disable ori photoControl, enable photoControl2D");
                 photoSlideShow.transform.FindChild("PhotoControl").gameObject.SetActive(false);
@@ -1041,7 +1041,7 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
 
     private void checkMenuTrigger()
     {
-        if (canvasPhoto.activeInHierarchy && !ElrevanShowGazePointControl.GyroSupport() && ElrevanStartControl.VRMode)
+        if (canvasPhoto.activeInHierarchy && (!ElrevanShowGazePointControl.GyroSupport() || !ElrevanStartControl.VRMode))
         {
             if (InputManager.GetMouseButtonDown(0))
             {

@@ -50,7 +50,9 @@ namespace Tests
             Engine.RunFrames(2);
             if (ElrevanStartControl.VRMode)
                 Find("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter").GetComponent<Button>().onClick.Invoke();
-            Assert.True(RunUntil(() => Menu.transform.Find("CanvasSourceSelect").gameObject.activeInHierarchy && (Titles().Length > 0 || !listed), 5));
+            var menu = Menu.transform.Find(ElrevanStartControl.VRMode ? "CanvasSourceSelect" : "CanvasFor2DScreen").gameObject;
+            Assert.True(RunUntil(() => menu.activeInHierarchy && (Titles().Length > 0 || !listed), 5));
+            Engine.RunFrames(2);
         }
         protected void Click(string path) { Menu.transform.Find(path).GetComponent<Button>().onClick.Invoke(); }
         protected void ClickItem(int i) { Click("CanvasForVideoPath/Panel/VideoList/V" + i + "/PlayButton"); }
