@@ -967,8 +967,8 @@ public class ElrevanVideoControl : MonoBehaviour , VideoPrepareProcessBroadcaste
             PrintElrevanDebugTrace();
             stopVideoProcessTimeOutMonitor();
             stopLoadingAnimation();
-            StartVideoCanvasChange();
             notifyListenerVideoPrepareStatus();
+            StartVideoCanvasChange();
         }
     }
 
@@ -2352,8 +2352,8 @@ public class ElrevanVideoControl : MonoBehaviour , VideoPrepareProcessBroadcaste
             ElrevanNetworkTestControl.NetworkStatus errorCode = NetworkTestControl.mNetworkStatus;
             if (errorCode == ElrevanNetworkTestControl.NetworkStatus.PING_SUCCESS)
             {
-                Loom.StartSingleThread(YoutubePreparePlayUriThread);
                 mStartVideoStatus.moveToNextState(StartVideoPreprocess.YOUTUBE_PREPARE_PLAY_URI);
+                Loom.StartSingleThread(YoutubePreparePlayUriThread);
             }
             else if (errorCode == ElrevanNetworkTestControl.NetworkStatus.PING_FAIL)
             {
