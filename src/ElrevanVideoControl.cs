@@ -1651,7 +1651,8 @@ public class ElrevanVideoControl : MonoBehaviour , VideoPrepareProcessBroadcaste
 
     private void YouTubeSearchDone(bool isReset)
     {
-        if (SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.YOUTUBE)
+        if (SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.YOUTUBE
+            || SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.YOUTUBE360)
         {
             VideoList = YouTubeStreamInfoList.Instance;
             PrintElrevanDebugTrace("VideoList.getCount():" + VideoList.getCount());
