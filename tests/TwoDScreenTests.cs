@@ -1,0 +1,140 @@
+// The 2D screen (no gyro): the 2D paths of J5-J9 (local folders, an online category and its list, a keyword, a country) and J10 voice search.
+using System;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class TwoDScreenTests : CinemaTest
+    {
+        Transform Screen2D { get { return Menu.transform.Find("CanvasFor2DScreen"); } }
+        void Tap(string path) { Screen2D.Find(path).GetComponent<Button>().onClick.Invoke(); }
+        // The grid's entries (after the two templates): their titles.
+        string[] Items()
+        {
+            var content = Screen2D.Find("VideoListScrollView/Viewport/Content");
+            return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i)).Where(c => c.gameObject.activeSelf && !c.name.StartsWith("Dummy"))
+                .Select(c => c.Find("Button/Text").GetComponent<Text>().text).ToArray();
+        }
+
+        string Title { get { return Screen2D.Find("ToolPanel/FunctionButton/TitleText").GetComponent<Text>().text; } }
+        readonly int before = VideoService.Requests.Length;
+        string LastRequest { get { return VideoService.Requests.Skip(before).Last(r => r.StartsWith("/youtube/v3/")); } }
+        void TapItem(string title)
+        {
+            var content = Screen2D.Find("VideoListScrollView/Viewport/Content");
+            content.GetComponentsInChildren<Button>().First(b => b.transform.Find("Text").GetComponent<Text>().text == title).onClick.Invoke();
+        }
+        // A phone without a gyro: the cinema opens on the 2D screen.
+        void Open2D(string countryCode = "US")
+        {
+            SystemInfo.supportsGyroscope = false;
+            LoadCinema(countryCode);
+            Assert.True(RunUntil(() => Screen2D.gameObject.activeInHierarchy, 5));
+            Engine.RunFrames(2);
+        }
+        void OpenOnline()
+        {
+            Open2D();
+            Tap("SourcePanel/YouTubeButton");
+            Assert.True(RunUntil(() => Items().Length == 12, 10));
+            Assert.True(Screen2D.Find("ProOnlyPanel").gameObject.activeSelf);
+            Tap("ProOnlyPanel/CloseButton");
+        }
+        // A list's entry, once the opened list has filled in.
+        Toggle Entry(string list, string label)
+        {
+            Func<Toggle> find = () => Screen2D.Find(list).GetComponentsInChildren<Toggle>(true).FirstOrDefault(t => t.gameObject.activeSelf && t.transform.Find("Label").GetComponent<Text>().text == label);
+            Assert.True(RunUntil(() => find() != null, 2));
+            return find();
+        }
+
+        [Fact]
+        public void LocalVideoFoldersOpenAndLeave()
+        {
+            var dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Storage, "Movies")).FullName;
+            for (int i = 0; i < 3; i++) System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, "clip" + i + ".mp4"), new byte[16]);
+            Open2D();
+            Tap("SourcePanel/LocalPhotoButton");
+            Tap("SourcePanel/LocalVideoButton");
+            Assert.True(RunUntil(() => Items().Contains("Movies(3)"), 10));
+            Assert.Equal("Directories", Title);
+            TapItem("Movies(3)");
+            Assert.True(RunUntil(() => Items().SequenceEqual(new[] { "clip0.mp4", "clip1.mp4", "clip2.mp4" }), 5));
+            Tap("ToolPanel/FunctionButton");
+            Assert.True(RunUntil(() => Items().SequenceEqual(new[] { "Movies(3)" }), 5));
+            Assert.Equal("Directories", Title);
+        }
+
+        [Fact]
+        public void OnlineCategoryShowsItsThumbnailsAndAnotherCategoryIsChosen()
+        {
+            OpenOnline();
+            Assert.Equal("Most Popular", Title);
+            Assert.Equal(1, PlayerPrefs.GetInt("MediaSource"));
+            var first = Screen2D.Find("VideoListScrollView/Viewport/Content/0/Button/RawImage").GetComponent<RawImage>();
+            Assert.True(RunUntil(() => first.texture is Texture2D t && t.width == 320, 5));   // no gyro: the medium thumbnail
+            Assert.Contains("/vi/v36Coa00027/mqdefault.png", VideoService.Requests);
+
+            Tap("ToolPanel/FunctionButton");
+            Assert.True(Screen2D.Find("ToolPanel/CategoryListScrollView").gameObject.activeSelf);
+            var music = Entry("ToolPanel/CategoryListScrollView", "Music");
+            Assert.Equal(10, Screen2D.Find("ToolPanel/CategoryListScrollView").GetComponentsInChildren<Toggle>().Length);
+            music.isOn = true;
+            Assert.False(Screen2D.Find("ToolPanel/CategoryListScrollView").gameObject.activeSelf);
+            Assert.True(RunUntil(() => LastRequest.Contains("&videoCategoryId=10&") && Items().Length == 6, 10));
+            Assert.Equal("Music", Title);
+            Assert.Equal("Acoustic Guitar Session Live at the Harbour", Items()[0]);
+        }
+
+        [Fact]
+        public void KeywordTypedIsSearchedAndJoinsTheCategoryList()
+        {
+            OpenOnline();
+            Tap("ToolPanel/SearchButton");
+            var input = Screen2D.Find("SearchPanel/InputField").GetComponent<InputField>();
+            input.text = "robot";
+            input.onEndEdit.Invoke(input.text);
+            Assert.True(RunUntil(() => Items().Length == 2, 10));
+            Assert.EndsWith("&q=robot&type=video", LastRequest);
+            Assert.Equal(new[] { "Cat Meets Robot Vacuum", "Building a Tiny Robot at Home" }, Items());
+            Assert.Equal("robot", Entry("ToolPanel/CategoryListScrollView", "robot").transform.Find("Label").GetComponent<Text>().text);
+            Assert.True(Entry("ToolPanel/CategoryListScrollView", "robot").isOn);
+        }
+
+        [Fact]
+        public void CountryChosenFromTheListIsSearchedAndSaved()
+        {
+            OpenOnline();
+            Tap("ToolPanel/CountryCodeButton");
+            var search = Screen2D.Find("CountryCodePanel/CountryCodeListScrollView/SearchButton");
+            Assert.Equal("Cancel", search.Find("Text").GetComponent<Text>().text);
+            Entry("CountryCodePanel/CountryCodeListScrollView", "Taiwan").isOn = true;
+            Assert.Equal("Search", search.Find("Text").GetComponent<Text>().text);
+            search.GetComponent<Button>().onClick.Invoke();
+            Assert.False(Screen2D.Find("CountryCodePanel").gameObject.activeSelf);
+            Assert.True(RunUntil(() => LastRequest.EndsWith("&regionCode=TW") && Items().Contains("Piano Cover of Rainy Day Songs"), 10));
+            Assert.Equal("TW", PlayerPrefs.GetString("CountryCode"));
+        }
+
+        [Fact]
+        public void SpokenKeywordIsSearchedAndSilenceGivesNoMatch()
+        {
+            OpenOnline();
+            Tap("ToolPanel/SearchButton");
+            var input = Screen2D.Find("SearchPanel/InputField").GetComponent<InputField>();
+            com.mirera.androidplugin.SpeechToText.QueueSpeech("robot");
+            Tap("SearchPanel/VoiceButton");
+            Assert.True(RunUntil(() => Items().Length == 2 && LastRequest.EndsWith("&q=robot&type=video"), 10));
+            Assert.Equal("robot", input.text);
+
+            Tap("SearchPanel/VoiceButton");
+            Assert.True(RunUntil(() => input.text == "No match", 10));
+            Engine.RunFrames(40);
+            Assert.EndsWith("&q=robot&type=video", LastRequest);
+        }
+    }
+}
