@@ -34,6 +34,13 @@ namespace Tests
             var t = root == null ? null : root.transform.Find(path.Substring(slash + 1));
             return t == null ? null : t.gameObject;
         }
+        // The next run of the app: a new engine, the same PlayerPrefs file.
+        static void Restart()
+        {
+            Engine.Reset();
+            Scenes.Register();
+            LoadCinema();
+        }
         protected static void Click(string path) { Obj(path).GetComponent<Button>().onClick.Invoke(); }
         // Runs until the fade out and in of a theatre change is over.
         protected static void Settle()
@@ -162,6 +169,208 @@ namespace Tests
                 seats.LostFocus();
                 Assert.Equal(names[0], map.texture.name);
             }
+        }
+
+        // The phone's gyro as a function of the frame's time, set before the scripts read it (a sensor).
+        class Gyro : MonoBehaviour
+        {
+            public System.Func<float, Quaternion> attitude;
+            void Update() { Input.gyro.attitude = attitude(Time.time); }
+        }
+        static Gyro Sensor(System.Func<float, Quaternion> attitude)
+        {
+            var gyro = new GameObject("TestGyro").AddComponent<Gyro>();
+            gyro.attitude = attitude;
+            return gyro;
+        }
+        // VR past the first recenter, the guide not shown.
+        static ElrevanSceneSetting RecenteredVr()
+        {
+            PlayerPrefs.SetInt("toggleNoShowAgain", 1);
+            var setting = LoadCinema();
+            Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
+            Settle();
+            return setting;
+        }
+
+        [Fact]
+        public void RollingThePhoneCountsDownToLockedAndBackToUnlocked()
+        {
+            RecenteredVr();
+            var bar = Obj("SceneSettings/CanvasForMessage/MessageScreenLock").GetComponent<Text>();
+            var seen = new System.Collections.Generic.List<string>();
+            System.Func<ElrevanScreenLock.ScreenLockStatus, bool> until = status =>
+            {
+                if (bar.gameObject.activeInHierarchy && (seen.Count == 0 || seen[seen.Count - 1] != bar.text)) seen.Add(bar.text);
+                return ElrevanScreenLock.GetLockStatus() == status;
+            };
+            // Level: nothing happens.
+            Engine.RunFor(0.3f);
+            Assert.Empty(seen);
+            Input.gyro.attitude = Quaternion.Euler(0f, 0f, 45f);
+            Assert.True(RunUntil(() => until(ElrevanScreenLock.ScreenLockStatus.LOCK), 8));
+            Assert.False(ElrevanVrSdkCall.Instance.Head.trackRotation);
+            Assert.True(RunUntil(() => until(ElrevanScreenLock.ScreenLockStatus.UNLOCK), 12));
+            Assert.True(ElrevanVrSdkCall.Instance.Head.trackRotation);
+            Assert.Equal(new[] { "Screen Lock in 3 seconds", "Screen Lock in 2 seconds", "Screen Lock in 1 seconds", "Locked",
+                "Screen Unlock in 3 seconds", "Screen Unlock in 2 seconds", "Screen Unlock in 1 seconds", "Unlocked" }, seen);
+            // Back to level before the count ends: the count starts again and the bar goes.
+            Input.gyro.attitude = Quaternion.identity;
+            Assert.True(RunUntil(() => !bar.gameObject.activeInHierarchy, 4));
+            Assert.Equal(ElrevanScreenLock.ScreenLockStatus.UNLOCK, ElrevanScreenLock.GetLockStatus());
+        }
+
+        [Fact]
+        public void TheVideoLockHoldsTheHeadUntilItIsShaken()
+        {
+            var setting = RecenteredVr();
+            // The bar as a playing video has it; its lock button.
+            setting.videoCtrlBarSys.SetActive(true);
+            Obj("VideoControlBarSystem/CanvasForVideoControlBar").SetActive(true);
+            Engine.RunFrames(2);
+            var head = ElrevanVrSdkCall.Instance.Head;
+            Input.gyro.attitude = Quaternion.Euler(10f, 30f, 0f);
+            Engine.RunFrames(2);
+            Click("VideoControlBarSystem/CanvasForVideoControlBar/PlayPanel/Lock");
+            Assert.False(head.trackRotation);
+            Assert.False(Obj("SceneSettings/SphereScene").activeSelf);
+            Assert.True(Obj("VideoControlBarSystem/CanvasUnlockMessage").activeSelf);
+            // A steady head, or a small turn, keeps the lock; the head stays put.
+            Engine.RunFor(0.5f);
+            Input.gyro.attitude = Quaternion.Euler(10f, 40f, 0f);
+            Engine.RunFor(0.8f);
+            Assert.False(head.trackRotation);
+            Assert.Equal(Vector3.zero, head.transform.localEulerAngles);
+            // A shake (a fast turn) unlocks it.
+            Sensor(t => Quaternion.Euler(10f, 40f + 400f * (t % 0.6f), 0f));
+            Assert.True(RunUntil(() => head.trackRotation, 5));
+            Assert.True(Obj("SceneSettings/SphereScene").activeSelf);
+            Assert.False(Obj("VideoControlBarSystem/CanvasUnlockMessage").activeSelf);
+        }
+
+        [Fact]
+        public void MessageBarsHideAfterTheirTimeAndTheLockBarHasPriority()
+        {
+            RecenteredVr();
+            var messages = Find("ElrevanSettings").GetComponent<ElrevanMessageControl>();
+            var bars = Obj("SceneSettings/CanvasForMessage").transform;
+            var controlBar = bars.GetChild(0).GetComponent<Text>();
+            messages.SetConfig(true, 0.3f);
+            messages.ShowMessageBar(true);
+            Assert.False(controlBar.gameObject.activeSelf);
+            messages.SetMessage("Look Down to Wake Up ControlBar");
+            messages.ShowMessageBar(true);
+            Assert.True(controlBar.gameObject.activeSelf);
+            Assert.True(RunUntil(() => !controlBar.gameObject.activeSelf, 2));
+            Assert.Equal("", controlBar.text);
+
+            // A bar without auto-hide stays; the gaze/gamepad bar stays hidden behind it when it is the lock bar.
+            messages.SetConfig(false, 0.1f, ElrevanMessageControl.MsgType.MSG_SCREEN_LOCK);
+            messages.SetMessage("Screen Lock in 3 seconds", ElrevanMessageControl.MsgType.MSG_SCREEN_LOCK);
+            messages.ShowMessageBar(true, ElrevanMessageControl.MsgType.MSG_SCREEN_LOCK);
+            messages.SetMessage("GamePad Mode", ElrevanMessageControl.MsgType.MSG_GAZE_GAMEPAD);
+            messages.ShowMessageBar(true, ElrevanMessageControl.MsgType.MSG_GAZE_GAMEPAD);
+            Engine.RunFor(0.3f);
+            Assert.True(bars.GetChild(2).gameObject.activeSelf);
+            Assert.False(bars.GetChild(1).gameObject.activeSelf);
+            messages.ShowMessageBar(false, ElrevanMessageControl.MsgType.MSG_SCREEN_LOCK);
+            messages.ShowMessageBar(true, ElrevanMessageControl.MsgType.MSG_GAZE_GAMEPAD);
+            Assert.True(bars.GetChild(1).gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ATheatreChangeFadesOutAndInWithGazeClicksOff()
+        {
+            var setting = RecenteredVr();
+            var fadeImage = Obj("SceneSettings/FadeControl/FadeImage").GetComponent<Image>();
+            float darkest = 0f;
+            bool clickableBeforeTheChange = false;
+            setting.SetCinemaScene((int)ElrevanSceneSetting.CinemaScene.HOME);
+            Assert.False(GazeInputModule.clickable);
+            Assert.True(RunUntil(() =>
+            {
+                darkest = System.Math.Max(darkest, fadeImage.color.a);
+                if (SphereTexture() != "home" && GazeInputModule.clickable) clickableBeforeTheChange = true;
+                return darkest >= 1f && fadeImage.color.a <= 0f;
+            }, 5));
+            Assert.False(clickableBeforeTheChange);
+            Assert.True(GazeInputModule.clickable);
+            Assert.Equal("home", SphereTexture());
+        }
+
+        [Fact]
+        public void TheUserGuideShowsOnceAndNoShowAgainSkipsIt()
+        {
+            LoadCinema();
+            Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
+            Settle();
+            var guide = Obj("VideoSelectControlSystem/CanvasUserGuide");
+            Assert.True(guide.activeSelf);
+            Assert.True(guide.transform.Find("ControlPanel/GamePadHint").gameObject.activeSelf);
+            // The list waits for the guide.
+            Assert.False(Obj("VideoSelectControlSystem/CanvasSourceSelect").activeSelf);
+            guide.transform.Find("LockUnlockPanel/Toggle").GetComponent<Toggle>().isOn = true;
+            Assert.Equal(1, PlayerPrefs.GetInt("toggleNoShowAgain"));
+            guide.transform.Find("LockUnlockPanel/Toggle").GetComponent<Toggle>().isOn = false;
+            Assert.Equal(0, PlayerPrefs.GetInt("toggleNoShowAgain"));
+            Click("VideoSelectControlSystem/CanvasUserGuide/ControlPanel/ReturnButton");
+            Assert.True(Obj("VideoSelectControlSystem/CanvasSourceSelect").activeSelf);
+            Engine.RunFrames(1);
+            Assert.Null(Obj("VideoSelectControlSystem/CanvasUserGuide"));
+
+            // Next run: shown again (no "no show again"); ticked, the run after skips it.
+            Restart();
+            Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
+            Settle();
+            guide = Obj("VideoSelectControlSystem/CanvasUserGuide");
+            Assert.True(guide.activeSelf);
+            guide.transform.Find("LockUnlockPanel/Toggle").GetComponent<Toggle>().isOn = true;
+            Click("VideoSelectControlSystem/CanvasUserGuide/ControlPanel/ReturnButton");
+            Restart();
+            Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
+            Settle();
+            Assert.Null(Obj("VideoSelectControlSystem/CanvasUserGuide"));
+            Assert.True(Obj("VideoSelectControlSystem/CanvasSourceSelect").activeSelf);
+        }
+
+        [Fact]
+        public void ASteadyDriftIsEstimatedSavedAndTakenOffTheHeadPose()
+        {
+            PlayerPrefs.SetFloat("DriftSpeed", 1.5f);
+            ElrevanGyroCalibration.DriftSpeed = 0f;
+            LoadCinema();
+            Assert.Equal(1.5f, ElrevanGyroCalibration.DriftSpeed);
+            // A moving head is no drift: the estimate stays.
+            var sensor = Sensor(t => Quaternion.Euler(0f, 20f * Mathf.Sin(t * 6f), 0f));
+            Engine.RunFor(1.5f);
+            Assert.Equal(1.5f, ElrevanGyroCalibration.DriftSpeed);
+            Assert.True(ElrevanGyroCalibration.HalfWidth > 3f);
+            // A head held still while the yaw creeps at 4 degrees a second.
+            sensor.attitude = t => Quaternion.Euler(0f, 4f * t, 0f);
+            Assert.True(RunUntil(() => Mathf.Abs(ElrevanGyroCalibration.DriftSpeed - 4f) < 0.3f, 10));
+            Assert.Equal(ElrevanGyroCalibration.DriftSpeed, PlayerPrefs.GetFloat("DriftSpeed"));
+            float before = ElrevanVrSdkCall.Instance.HeadPosQrientation.eulerAngles.y;
+            Engine.RunFor(1f);
+            float after = ElrevanVrSdkCall.Instance.HeadPosQrientation.eulerAngles.y;
+            Assert.True(System.Math.Abs((after - before + 540f) % 360f - 180f) < 0.5f, before + " -> " + after);
+            // Recenter starts the correction again from the current heading.
+            ElrevanVrSdkCall.Instance.Recenter();
+            Assert.Equal(0f, ElrevanGyroCalibration.DriftAngle);
+            Object.Destroy(sensor.gameObject);
+        }
+
+        [Fact]
+        public void TheGazeRingFillsWithTheDwellAndTheFlashFixSetsTheRenderingOnce()
+        {
+            RecenteredVr();
+            var ring = Obj("SceneSettings/Cardboard3D/Head/CardboardReticle/CanvasReticle/GazeCircle").GetComponent<Image>();
+            GazeInputModule.gazeFraction = 0.4f;
+            Engine.RunFrames(1);
+            Assert.Equal(0.4f, ring.fillAmount);
+            Assert.Equal(new Vector3(0f, 0f, 10f), ring.transform.localPosition);
+            Assert.Equal(GvrViewer.DistortionCorrectionMethod.Unity, ElrevanVrSdkCall.Instance.DistortionCorrection);
+            Assert.Equal(0.8f, ElrevanVrSdkCall.Instance.StereoScreenScale, 3);
+            Assert.Null(Find("FlashScreenFix"));
         }
     }
 }
