@@ -8,7 +8,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class CinemaTests : EngineTest
+    // The cinema scene's loading and helpers, shared with the gamepad tests.
+    public abstract class CinemaTest : EngineTest
     {
         // The cinema scene in VR or in 2D, with short fades (the fade's inspector values); the app's static
         // theatre and seat start as a fresh run has them.
@@ -35,7 +36,7 @@ namespace Tests
             return t == null ? null : t.gameObject;
         }
         // The next run of the app: a new engine, the same PlayerPrefs file.
-        static void Restart()
+        protected static void Restart()
         {
             Engine.Reset();
             Scenes.Register();
@@ -48,14 +49,17 @@ namespace Tests
             var fade = Object.FindObjectOfType<ElrevanFadeControl>();
             Assert.True(RunUntil(() => fade.GetFadeEndFlag() && fade.fadeImage.GetComponent<Image>().color.a <= 0f, 5));
         }
-        static string SphereTexture()
+        protected static string SphereTexture()
         {
             var tex = Obj("SceneSettings/SphereScene/SphereLeft").GetComponent<MeshRenderer>().material.mainTexture;
             return tex == null ? null : tex.name;
         }
-        const string Theatres = "VideoSelectControlSystem/CanvasTheaterSelect/Panel/";
-        const string Seats = Theatres + "SeatSelect/";
+        protected const string Theatres = "VideoSelectControlSystem/CanvasTheaterSelect/Panel/";
+        protected const string Seats = Theatres + "SeatSelect/";
+    }
 
+    public class CinemaTests : CinemaTest
+    {
         [Fact]
         public void VrStartWaitsForTheFirstRecenterThenSwitchesTheatreAndSeat()
         {
