@@ -111,5 +111,36 @@ namespace Tests
             Engine.RunFrames(1);
             Assert.True(Obj("SceneSettings/Cardboard3D/Head/CardboardReticle").GetComponent<MeshRenderer>().enabled);
         }
+
+        [Fact]
+        public void WithoutGyroThePageShowsThePlaybackLayoutAndOneKeyIsRemapped()
+        {
+            SystemInfo.supportsGyroscope = false;
+            ElrevanGampadSetting.isWizardOn = false;
+            var setting = LoadCinema(vr: false);
+            Settle();
+            // The gamepad page of the in-video settings, opened outside the wizard.
+            setting.videoCtrlBarSys.SetActive(true);
+            Obj("VideoControlBarSystem/CanvasForVideoControlBar").SetActive(true);
+            Obj("VideoControlBarSystem/CanvasForVideoControlBar/SETTING").SetActive(true);
+            const string page = "VideoControlBarSystem/CanvasForVideoControlBar/SETTING/GamePadSettingPanel";
+            Obj(page).SetActive(true);
+            Engine.RunFrames(2);
+            Assert.Equal("Backward", Obj(page + "/Col1/Row0/HorizontalAxis0/HAxis0Text").GetComponent<Text>().text);
+            Assert.Equal("Vol Up", Obj(page + "/Col1/Row0/VerticalAxis0/VAxis0Text").GetComponent<Text>().text);
+            Assert.Equal("Play/Pause", Obj(page + "/Col1/Row1/Submit/SubmitText").GetComponent<Text>().text);
+            Assert.Equal("Stop", Obj(page + "/Col1/Row1/Cancel/CancelText").GetComponent<Text>().text);
+            Assert.False(Obj(page + "/Col1/Row1/ReCenter").activeSelf);
+            Assert.False(Obj(page + "/Col1/Row1/SourceSelect").activeSelf);
+
+            // Stop: its cell scans the next button, which becomes the mapping once saved.
+            Click(page + "/Col1/Row1/Cancel/SelectPanel/s0");
+            Tap(KeyCode.Joystick1Button6);
+            Engine.RunFrames(2);
+            Obj(page).GetComponent<ElrevanGampadSetting>().saveInputConfiguration();
+            Assert.Equal(KeyCode.JoystickButton6, InputManager.GetAxisConfiguration(PlayerID.One, "Stop").positive);
+            Assert.Equal(KeyCode.JoystickButton0, InputManager.GetAxisConfiguration(PlayerID.One, "PlayPause").positive);
+            Assert.Contains("CustomizationNoGyro", PlayerPrefs.GetString(InputKey));
+        }
     }
 }
