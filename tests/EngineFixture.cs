@@ -1,7 +1,9 @@
-// Each test is a fresh run of the program: a new engine state, a temporary PlayerPrefs file and
+// Each test is a fresh run of the program: a new engine state and app singletons, a temporary PlayerPrefs file and
 // phone storage folder, the host's scenes registered. Tests run one at a time.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -24,6 +26,11 @@ namespace Tests
             Environment.SetEnvironmentVariable("ELREVAN_YOUTUBE_API_URL", VideoService.Start());
             Environment.SetEnvironmentVariable("ELREVAN_PING_ADDRESS", "127.0.0.1");
             Engine.Reset();
+            // The app's plain singletons live as long as the process: a new run of the app starts them afresh.
+            foreach (var type in new[] { typeof(SourceList), typeof(YouTubeStreamInfoList), typeof(YouTubeCateInfoList), typeof(CountryCodeHandler),
+                typeof(VideoProcessStatusHandler), typeof(YouTubeStreamInfoHandler), typeof(LocalFileInfoList), typeof(FolderFileControl), typeof(LocalFileSearch),
+                typeof(ElrevanVideoControl).GetNestedType("CountryCodeInitStateKeeper", BindingFlags.NonPublic) })
+                type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).First(f => f.FieldType == type).SetValue(null, null);
             Application.OpenedURLs.Clear();
             SystemInfo.supportsGyroscope = true;
             ElrevanStartControl.VRMode = true;

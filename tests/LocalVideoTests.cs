@@ -10,16 +10,9 @@ using Xunit;
 
 namespace Tests
 {
-    // The cinema scene over a storage folder; the app's media lists are plain singletons that live as
-    // long as the process, so each test starts them afresh as a new run of the app would.
-    public abstract class LocalMediaTest : EngineTest
+    // The cinema scene over a storage folder.
+    public abstract class LocalMediaTest : MenuTest
     {
-        protected LocalMediaTest()
-        {
-            foreach (var type in new[] { typeof(SourceList), typeof(LocalFileInfoList), typeof(FolderFileControl), typeof(LocalFileSearch) })
-                type.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        }
-
         protected string Files(string folder, string extension, int count, string prefix = "f")
         {
             var dir = Directory.CreateDirectory(Path.Combine(Storage, folder)).FullName;
@@ -36,40 +29,18 @@ namespace Tests
             File.WriteAllBytes(path, b);
             return path;
         }
-
-        protected GameObject Menu { get { return Find(Scenes.VideoSelectControlSystemName); } }
-        protected ElrevanVideoControl Control { get { return Menu.GetComponent<ElrevanVideoControl>(); } }
-        protected Transform Grid { get { return Menu.transform.Find("CanvasForVideoPath/Panel"); } }
-
-        // The user guide was closed for good on an earlier run; after ReCenter the menu lists the saved source.
+        // After ReCenter the menu lists the saved source.
         protected void LoadCinema(bool listed = true)
         {
-            PlayerPrefs.SetInt("toggleNoShowAgain", 1);
-            ElrevanSceneSetting.Scene = ElrevanSceneSetting.CinemaScene.REGULAR;
-            Engine.LoadScene(Scenes.Cinema);
-            Engine.RunFrames(2);
-            if (ElrevanStartControl.VRMode)
-                Find("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter").GetComponent<Button>().onClick.Invoke();
+            base.LoadCinema();
             var menu = Menu.transform.Find(ElrevanStartControl.VRMode ? "CanvasSourceSelect" : "CanvasFor2DScreen").gameObject;
             Assert.True(RunUntil(() => menu.activeInHierarchy && (Titles().Length > 0 || !listed), 5));
             Engine.RunFrames(2);
         }
-        protected void Click(string path) { Menu.transform.Find(path).GetComponent<Button>().onClick.Invoke(); }
         protected void ClickItem(int i) { Click("CanvasForVideoPath/Panel/VideoList/V" + i + "/PlayButton"); }
         protected void ClickSource(string name) { Click("CanvasSourceSelect/Panel/" + name); }
 
-        // The titles of the grid's shown items.
-        protected string[] Titles()
-        {
-            return Control.videoSelects.Where(v => v.activeSelf)
-                .Select(v => v.transform.Find("Description/Image/Text").GetComponent<Text>().text).ToArray();
-        }
         protected Texture Thumbnail(int i) { return Control.videoSelects[i].transform.Find("RawImage").GetComponent<RawImage>().texture; }
-        protected string Page()
-        {
-            var total = Grid.Find("PageGroup/TotalPage");
-            return total.Find("CurrentPage").GetComponent<Text>().text + "/" + total.Find("TotalPages").GetComponent<Text>().text;
-        }
     }
 
     public class LocalVideoTests : LocalMediaTest

@@ -10,17 +10,9 @@ using Xunit;
 
 namespace Tests
 {
-    // The cinema scene with the app's list singletons started afresh, as a new run of the app would.
-    public abstract class CinemaTest : EngineTest
+    // The cinema scene's menu: the VR list, the 2D screen.
+    public abstract class MenuTest : EngineTest
     {
-        protected CinemaTest()
-        {
-            foreach (var type in new[] { typeof(SourceList), typeof(YouTubeStreamInfoList), typeof(YouTubeCateInfoList), typeof(CountryCodeHandler),
-                typeof(VideoProcessStatusHandler), typeof(YouTubeStreamInfoHandler), typeof(LocalFileInfoList), typeof(FolderFileControl), typeof(LocalFileSearch),
-                typeof(ElrevanVideoControl).GetNestedType("CountryCodeInitStateKeeper", BindingFlags.NonPublic) })
-                type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).First(f => f.FieldType == type).SetValue(null, null);
-        }
-
         protected GameObject Menu { get { return Find(Scenes.VideoSelectControlSystemName); } }
         protected ElrevanVideoControl Control { get { return Menu.GetComponent<ElrevanVideoControl>(); } }
 
@@ -36,21 +28,23 @@ namespace Tests
                 Find("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter").GetComponent<Button>().onClick.Invoke();
         }
         protected void Click(string path) { Menu.transform.Find(path).GetComponent<Button>().onClick.Invoke(); }
-    }
 
-    public class OnlineListTests : CinemaTest
-    {
-        Transform Grid { get { return Menu.transform.Find("CanvasForVideoPath/Panel"); } }
-        string[] Titles()
+        // The VR grid: its shown items' titles, its page.
+        protected Transform Grid { get { return Menu.transform.Find("CanvasForVideoPath/Panel"); } }
+        protected string[] Titles()
         {
             return Control.videoSelects.Where(v => v.activeSelf)
                 .Select(v => v.transform.Find("Description/Image/Text").GetComponent<Text>().text).ToArray();
         }
-        string Page()
+        protected string Page()
         {
             var total = Grid.Find("PageGroup/TotalPage");
             return total.Find("CurrentPage").GetComponent<Text>().text + "/" + total.Find("TotalPages").GetComponent<Text>().text;
         }
+    }
+
+    public class OnlineListTests : MenuTest
+    {
         string Category { get { return Grid.Find("Category/Title").GetComponent<Text>().text; } }
         // The list requests of this test (the service runs for the whole test run).
         readonly int before = VideoService.Requests.Length;

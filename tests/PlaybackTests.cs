@@ -18,14 +18,10 @@ namespace Tests
 
         // The VR list of a storage folder with one video: the user recenters, takes the regular theatre
         // (the FREE panel of the IMAX start) and opens the folder; returns the file's path.
-        // The app's lists outlive a test (static singletons, as in one run of the program), so these tests keep
-        // their videos in one storage folder of their own, and pick their folder by its title.
         public string OpenVrFolder(string file = "clip.mp4")
         {
             PlayerPrefs.SetInt("toggleNoShowAgain", 1);
-            var storage = Path.Combine(Path.GetTempPath(), "vrcinema-playback-storage");
-            Environment("PHONE_STORAGE", storage);
-            var path = Path.Combine(storage, "PlaybackMovies", file);
+            var path = Path.Combine(Storage, "PlaybackMovies", file);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, new byte[16]);
             Engine.LoadScene(Scenes.Cinema);

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class TwoDScreenTests : CinemaTest
+    public class TwoDScreenTests : MenuTest
     {
         Transform Screen2D { get { return Menu.transform.Find("CanvasFor2DScreen"); } }
         void Tap(string path) { Screen2D.Find(path).GetComponent<Button>().onClick.Invoke(); }
