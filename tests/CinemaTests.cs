@@ -376,5 +376,33 @@ namespace Tests
             Assert.Equal(0.8f, ElrevanVrSdkCall.Instance.StereoScreenScale, 3);
             Assert.Null(Find("FlashScreenFix"));
         }
+
+        [Fact]
+        public void TheGyroLogRecordsTheHeadPoseOfEachFrameUntilQuit()
+        {
+            // The recorder writes to the phone's /sdcard; here it is made for the test when the machine has none.
+            const string log = "/sdcard/GyroDataRecord.txt";
+            bool made = !Directory.Exists("/sdcard");
+            Directory.CreateDirectory("/sdcard");
+            File.Delete(log);
+            try
+            {
+                LoadCinema();
+                Input.gyro.attitude = Quaternion.Euler(0f, 30f, 0f);
+                var recorder = Find("GyroDataRecorder").GetComponent<ElrevanDataRecorder>();
+                recorder.enabled = true;
+                Engine.RunFrames(5);
+                recorder.SendMessage("OnApplicationQuit");
+                var lines = File.ReadAllLines(log);
+                Assert.StartsWith("=====Start Recording", lines[0]);
+                Assert.True(lines.Length >= 4, string.Join("\n", lines));
+                Assert.Contains("(00.000000, 30.000000, 00.000000)", lines[lines.Length - 1]);
+            }
+            finally
+            {
+                File.Delete(log);
+                if (made) Directory.Delete("/sdcard");
+            }
+        }
     }
 }
