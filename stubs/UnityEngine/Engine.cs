@@ -462,12 +462,7 @@ namespace UnityEngine
         internal static void BeginFrame(float now) { lastFrameTime = frameTime; frameTime = now; frames++; }
         public static float time { get { return frameTime; } }
         public static float unscaledTime { get { return frameTime; } }
-        public static float timeSinceLevelLoad { get { return frameTime; } }
         public static float deltaTime { get { return frames <= 1 ? 0.02f : frameTime - lastFrameTime; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return frames; } }
         public static float realtimeSinceStartup { get { return (float)Engine.Now; } }
     }

@@ -72,12 +72,9 @@ namespace UnityEngine.Events
         }
 
         public int GetPersistentEventCount() { return persistent.Count; }
-        public Object GetPersistentTarget(int index) { return persistent[index].target; }
-        public string GetPersistentMethodName(int index) { return persistent[index].methodName; }
 
         protected void AddRuntime(Delegate listener) { runtime.Add(listener); }
         protected void RemoveRuntime(Delegate listener) { runtime.Remove(listener); }
-        public void RemoveAllListeners() { runtime.Clear(); }
 
         internal static bool AllowInvoke(object target) { return !(target is Object o) || o; }
 

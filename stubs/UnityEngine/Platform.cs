@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor { get; set; }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android; } }
         public static string version { get; set; } = "1.0";
         public static string companyName { get; set; } = "company";
         public static string productName { get; set; } = "product";
@@ -34,13 +33,7 @@ namespace UnityEngine
         public static string identifier { get { return bundleIdentifier; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string persistentDataPath { get; set; } = Path.GetTempPath();
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static bool isPlaying { get { return true; } }
-        public static string loadedLevelName { get { return Engine.ActiveScene; } }
 
         // Every address opened, in order (the phone would hand it to the browser or the store).
         public static readonly List<string> OpenedURLs = new List<string>();
@@ -53,19 +46,9 @@ namespace UnityEngine
 
     namespace SceneManagement
     {
-        public enum LoadSceneMode { Single, Additive }
-        public struct Scene
-        {
-            public string name { get; internal set; }
-            public bool isLoaded { get { return name != null; } }
-        }
         public static class SceneManager
         {
             public static void LoadScene(string name) { Engine.QueueScene(name); }
-            public static void LoadScene(string name, LoadSceneMode mode) { Engine.QueueScene(name); }
-            public static AsyncOperation LoadSceneAsync(string name) { return Engine.QueueSceneAsync(name); }
-            public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) { return Engine.QueueSceneAsync(name); }
-            public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
         }
     }
 
@@ -120,7 +103,6 @@ namespace UnityEngine
         }
         public static bool HasKey(string key) { return Get(key) != null; }
         public static void DeleteKey(string key) { lock (values) { if (Values.Remove(key)) Write(); } }
-        public static void DeleteAll() { lock (values) { Values.Clear(); Write(); } }
         public static void Save() { lock (values) { Values.GetHashCode(); Write(); } }
     }
 
@@ -174,17 +156,13 @@ namespace UnityEngine
         static void Write(string kind, object message) { Console.WriteLine(kind + (message == null ? "Null" : message.ToString())); }
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogError(object message, Object context) { Write("Error: ", message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
         public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
         public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
-        public static bool isDebugBuild { get { return true; } }
     }
 
     namespace Assertions
@@ -192,8 +170,6 @@ namespace UnityEngine
         public static class Assert
         {
             public static void IsTrue(bool condition, string message = null) { if (!condition) Debug.LogError("Assertion failed. " + message); }
-            public static void IsFalse(bool condition, string message = null) { IsTrue(!condition, message); }
-            public static void IsNotNull(object value, string message = null) { IsTrue(value != null, message); }
             public static void IsNull(object value, string message = null) { IsTrue(value == null, message); }
             public static void AreEqual<T>(T expected, T actual, string message = null) { IsTrue(Equals(expected, actual), message); }
         }
@@ -203,48 +179,25 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get; set; } = 440;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
         public static bool fullScreen { get; set; } = true;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class SystemInfo
     {
         public static bool supportsGyroscope { get; set; } = true;
-        public static bool supportsAccelerometer { get; set; } = true;
-        public static string deviceModel { get; set; } = "stand-in phone";
-        public static string deviceName { get; set; } = "phone";
-        public static string deviceUniqueIdentifier { get; set; } = "0000";
-        public static string operatingSystem { get; set; } = "Android OS 7.0";
-        public static int systemMemorySize { get; set; } = 4096;
-        public static int processorCount { get { return Environment.ProcessorCount; } }
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; } = true;
         public Quaternion attitude { get; set; } = Quaternion.identity;
-        public Vector3 rotationRate { get; set; }
-        public Vector3 rotationRateUnbiased { get; set; }
-        public Vector3 gravity { get; set; } = new Vector3(0, -1, 0);
-        public Vector3 userAcceleration { get; set; }
-        public float updateInterval { get; set; } = 0.02f;
     }
 
     public static class Input
@@ -265,8 +218,6 @@ namespace UnityEngine
         // The host's or a test's hands: a press is "down" for the next frame and held until released.
         public static void PressKey(KeyCode key) { lock (gate) if (held.Add(key)) down.Add(key); }
         public static void ReleaseKey(KeyCode key) { lock (gate) if (held.Remove(key)) up.Add(key); }
-        public static void PressButton(string name) { lock (gate) if (heldButtons.Add(name)) downButtons.Add(name); }
-        public static void ReleaseButton(string name) { lock (gate) if (heldButtons.Remove(name)) upButtons.Add(name); }
         public static void SetAxis(string name, float value) { lock (gate) axes[name] = value; }
         public static void PressMouse(int button) { lock (gate) if (mouseHeld.Add(button)) mouseDown.Add(button); }
         public static void ReleaseMouse(int button) { lock (gate) if (mouseHeld.Remove(button)) mouseUp.Add(button); }
@@ -285,20 +236,13 @@ namespace UnityEngine
         public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
         public static bool GetButton(string name) { lock (gate) return heldButtons.Contains(name); }
         public static bool GetButtonDown(string name) { lock (gate) return downButtons.Contains(name); }
-        public static bool GetButtonUp(string name) { lock (gate) return upButtons.Contains(name); }
         public static float GetAxis(string name) { lock (gate) { float v; return axes.TryGetValue(name, out v) ? v : 0f; } }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
-        public static bool GetMouseButton(int button) { lock (gate) return mouseHeld.Contains(button); }
         public static bool GetMouseButtonDown(int button) { lock (gate) return mouseDown.Contains(button); }
-        public static bool GetMouseButtonUp(int button) { lock (gate) return mouseUp.Contains(button); }
-        public static bool anyKey { get { lock (gate) return held.Count > 0 || heldButtons.Count > 0 || mouseHeld.Count > 0; } }
         public static bool anyKeyDown { get { lock (gate) return down.Count > 0 || downButtons.Count > 0 || mouseDown.Count > 0; } }
-        public static string[] GetJoystickNames() { return new string[0]; }
 
-        public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static Gyroscope gyro { get; set; } = new Gyroscope();
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
         public static Vector3 acceleration { get; set; } = new Vector3(0, -1, 0);

@@ -21,8 +21,6 @@ namespace UnityEngine
         internal IntPtr nativePtr;
         public int width { get; internal set; }
         public int height { get; internal set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public IntPtr GetNativeTexturePtr() { return nativePtr; }
     }
 
@@ -42,7 +40,6 @@ namespace UnityEngine
         {
             return new Texture2D(width, height, format, mipmap) { nativePtr = nativeTex };
         }
-        public void UpdateExternalTexture(IntPtr nativeTex) { nativePtr = nativeTex; }
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
@@ -177,7 +174,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f); }
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 
     // material / materials give this renderer its own copies of the shared materials on first use, as Unity.
@@ -271,15 +267,8 @@ namespace UnityEngine
     {
         // The first enabled camera, on an active object, tagged MainCamera.
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(49f / 255f, 77f / 255f, 121f / 255f, 5f / 255f);
         public float depth { get; set; }
-        public int targetDisplay { get; set; }
     }
 
     public sealed class Font : Object

@@ -78,6 +78,5 @@ namespace UnityEngine
                 catch (Exception) { }
             });
         }
-        public void DestroyPing() { }
     }
 }
