@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 
 #pragma warning disable CS8981 // the Java class name is lower case
 namespace com.example.test_bitmap
@@ -115,38 +114,7 @@ namespace com.example.test_bitmap
             return null;
         }
 
-        // A plain grey RGB PNG of the given size.
-        static byte[] Png(int width, int height)
-        {
-            var raw = new byte[height * (1 + width * 3)];
-            for (int y = 0; y < height; y++) for (int x = 0; x < width * 3; x++) raw[y * (1 + width * 3) + 1 + x] = 0x60;
-            var pixels = new MemoryStream();
-            using (var z = new ZLibStream(pixels, CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-            var header = new byte[13];
-            BigEndian(header, 0, width); BigEndian(header, 4, height);
-            header[8] = 8; header[9] = 2;
-            Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", pixels.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-        static void BigEndian(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
-        static void Chunk(Stream s, string type, byte[] data)
-        {
-            var b = new byte[12 + data.Length];
-            BigEndian(b, 0, data.Length);
-            for (int k = 0; k < 4; k++) b[4 + k] = (byte)type[k];
-            Array.Copy(data, 0, b, 8, data.Length);
-            uint crc = 0xFFFFFFFF;
-            for (int i = 4; i < 8 + data.Length; i++)
-            {
-                crc ^= b[i];
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ crc >> 1 : crc >> 1;
-            }
-            BigEndian(b, 8 + data.Length, (int)~crc);
-            s.Write(b, 0, b.Length);
-        }
+        // A plain grey picture of the given size.
+        static byte[] Png(int width, int height) { return global::Png.Make(width, height, new byte[] { 0x60, 0x60, 0x60 }); }
     }
 }

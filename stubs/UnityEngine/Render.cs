@@ -4,8 +4,6 @@
 // height from the PNG or JPEG header; no pixels are decoded.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 
 namespace UnityEngine
@@ -85,43 +83,6 @@ namespace UnityEngine
                 i += 2 + Be16(d, i + 2);
             }
             return false;
-        }
-
-        // The PNG bytes it loaded; otherwise a blank PNG of its size.
-        public byte[] EncodeToPNG()
-        {
-            int w, h;
-            if (ReadPngSize(data, out w, out h)) return (byte[])data.Clone();
-            var png = new MemoryStream();
-            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-            var ihdr = new byte[13];
-            Put32(ihdr, 0, width); Put32(ihdr, 4, height); ihdr[8] = 8; ihdr[9] = 6;
-            Chunk(png, "IHDR", ihdr);
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
-            {
-                var row = new byte[1 + width * 4];
-                for (int y = 0; y < height; y++) z.Write(row, 0, row.Length);
-            }
-            Chunk(png, "IDAT", raw.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-        static void Put32(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
-        static void Chunk(Stream s, string type, byte[] body)
-        {
-            var b = new byte[12 + body.Length];
-            Put32(b, 0, body.Length);
-            for (int i = 0; i < 4; i++) b[4 + i] = (byte)type[i];
-            Array.Copy(body, 0, b, 8, body.Length);
-            uint crc = 0xFFFFFFFF;
-            for (int i = 4; i < 8 + body.Length; i++)
-            {
-                crc ^= b[i];
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            Put32(b, 8 + body.Length, (int)~crc);
-            s.Write(b, 0, b.Length);
         }
     }
 
