@@ -78,6 +78,8 @@ namespace Host
             var backFolder = VideoSelectUi.VideoButton("BackFolder", panel, "ClickBackToFolder").gameObject;
             var folderTitle = VideoSelectUi.Label("FolderTitle", panel);
             VideoSelectUi.Inactive(VideoSelectUi.Node("ProOnlyImage", panel, typeof(Image)));
+            // The grid's buttons move by the explicit links that the scripts set (navigation mode Explicit).
+            foreach (var b in panel.GetComponentsInChildren<Button>(true)) { var n = b.navigation; n.mode = Navigation.Mode.Explicit; b.navigation = n; }
 
             // Loading and error messages: child 1 is the content that the FREE panel replaces in IMAX/HOME.
             var loading = VideoSelectUi.Inactive(VideoSelectUi.Node("CanvasLoading", system, typeof(Canvas), typeof(AnimationLoadingErrorMessage)));

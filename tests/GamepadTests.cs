@@ -1,5 +1,7 @@
 // J18, J19: the gamepad set-up (first-run question, wizard, XML in PlayerPrefs) and the switch between
 // gaze and gamepad input in the cinema scene.
+using System.IO;
+using System.Linq;
 using TeamUtility.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -32,6 +34,26 @@ namespace Tests
             Input.SetAxis("joystick 1 axis " + axis, 0f);
         }
         static Text Cell(string row, string cell) { return Obj("VideoControlBarSystem/CanvasForVideoControlBar/SETTING/GamePadSettingPanel/Col1/" + row + "/" + cell + "/SelectPanel/s0/Text").GetComponent<Text>(); }
+        // VR with the first-start question answered "No" (the default layout saved), the saved source listed.
+        static void Declined()
+        {
+            PlayerPrefs.SetString("CountryCode", "US");
+            ReadyVr();
+            Tap(KeyCode.Joystick1Button5);
+            Click("VideoSelectControlSystem/CanvasGamePadConfirm/Panel/Option/No");
+        }
+        const string Grid = "VideoSelectControlSystem/CanvasForVideoPath/Panel/";
+        static Button B(string path) { return Obj(Grid + path).GetComponent<Button>(); }
+        static GameObject Selected { get { return EventSystem.current.currentSelectedGameObject; } }
+        static ElrevanVideoControl Menu { get { return Obj("VideoSelectControlSystem").GetComponent<ElrevanVideoControl>(); } }
+        static bool Shown(int items) { return !Obj("VideoSelectControlSystem/CanvasLoading").activeSelf && Menu.videoSelects.Count(v => v.activeSelf) == items; }
+        // A stick move of the gamepad (Vertical is axis 1 inverted, Horizontal axis 0), then the stick back.
+        static void Move(int axis, float value, string to)
+        {
+            Tilt(axis, value);
+            Engine.RunFrames(1);
+            Assert.Same(Obj(Grid + to), Selected);
+        }
 
         [Fact]
         public void FirstGamepadPressAsksThenTheWizardMapsSavesAndTheNextStartLoads()
@@ -141,6 +163,62 @@ namespace Tests
             Assert.Equal(KeyCode.JoystickButton6, InputManager.GetAxisConfiguration(PlayerID.One, "Stop").positive);
             Assert.Equal(KeyCode.JoystickButton0, InputManager.GetAxisConfiguration(PlayerID.One, "PlayPause").positive);
             Assert.Contains("CustomizationNoGyro", PlayerPrefs.GetString(InputKey));
+        }
+
+        [Fact]
+        public void SourceSelectHotKeyStepsLocalVideoOnlinePhotoAndBackAndTheListRelinks()
+        {
+            Declined();
+            var sources = Obj("VideoSelectControlSystem/CanvasSourceSelect");
+            foreach (var step in new[] { SourceList.SourceType.YOUTUBE, SourceList.SourceType.LOCAL_PHOTO, SourceList.SourceType.LOCAL_VIDEO })
+            {
+                // A press steps once; the next is taken 0.7 s later, once the source buttons are back.
+                Assert.True(RunUntil(() => { if (sources.activeSelf) Tap(KeyCode.Joystick1Button3); return SourceList.Instance.CurrentData.sourceType == step; }, 10));
+                Assert.Equal((int)step, PlayerPrefs.GetInt("MediaSource"));
+                if (step != SourceList.SourceType.YOUTUBE) continue;
+                // The online list (play buttons hidden in FREE): category, tools and paging linked to each other.
+                Assert.True(RunUntil(() => Shown(6) && Obj(Grid + "Tool").activeSelf, 10));
+                Button country = B("Tool/CountryCode"), keyboard = B("Tool/Keyboard"), next = B("PageGroup/RIGHT");
+                Assert.False(Obj(Grid + "PageGroup/LEFT").activeSelf);
+                Assert.Same(B("Category/Previous"), country.navigation.selectOnUp);
+                Assert.Same(next, country.navigation.selectOnRight);
+                Assert.Same(country, B("Category/Previous").navigation.selectOnDown);
+                Assert.Same(keyboard, B("Category/Next").navigation.selectOnDown);
+                Assert.Same(country, next.navigation.selectOnLeft);
+                Assert.Same(keyboard, next.navigation.selectOnRight);
+                Assert.Same(next, keyboard.navigation.selectOnLeft);
+            }
+            Assert.Equal("button_my_video_2", Obj("VideoSelectControlSystem/CanvasSourceSelect/Panel/SourceLocalVideo").GetComponent<Image>().sprite.name);
+        }
+
+        [Fact]
+        public void GamepadMovesFollowTheLinksBetweenTheVisibleListButtonsAcrossAPageChange()
+        {
+            var movies = Directory.CreateDirectory(Path.Combine(Storage, "Movies")).FullName;
+            for (int i = 0; i < 8; i++) File.WriteAllBytes(Path.Combine(movies, "m" + i + ".mp4"), new byte[16]);
+            Declined();
+            Assert.True(RunUntil(() => Shown(1), 5));
+            Click(Grid + "VideoList/V0/PlayButton");
+            Assert.True(RunUntil(() => Shown(6), 5));
+            // The first press loads the saved layout, the next selects the first item.
+            Tap(KeyCode.Joystick1Button5);
+            Tap(KeyCode.Joystick1Button5);
+            Assert.Same(Obj(Grid + "VideoList/V0/PlayButton"), Selected);
+            Move(1, 1f, "VideoList/V3/PlayButton");
+            Move(1, 1f, "PageGroup/RIGHT");
+            Move(0, 1f, "BackFolder");
+            Move(0, -1f, "PageGroup/RIGHT");
+            Move(1, -1f, "VideoList/V4/PlayButton");
+            Move(1, 1f, "PageGroup/RIGHT");
+            // OK on the next page: two items, the previous page's arrow; the links are set again.
+            Tap(KeyCode.Joystick1Button0);
+            Assert.True(RunUntil(() => Shown(2), 5));
+            Assert.False(Obj(Grid + "PageGroup/RIGHT").activeSelf);
+            Tap(KeyCode.Joystick1Button5);
+            Assert.Same(Obj(Grid + "VideoList/V0/PlayButton"), Selected);
+            Move(1, 1f, "PageGroup/LEFT");
+            Move(0, 1f, "BackFolder");
+            Move(1, -1f, "VideoList/V1/PlayButton");
         }
     }
 }
