@@ -104,6 +104,7 @@ namespace Host
             foreach (var b in new[] { yes, no })
             {
                 b.gameObject.AddComponent<Outline>().enabled = false;
+                b.transform.localPosition = new Vector3(b == yes ? -100f : 100f, 0f, 0f);   // side by side: the stick moves between them
                 UiText("Text", b.gameObject, b.name);
             }
             yes.onClick.AddPersistentListener(gaze, "startInputConfigWizard");

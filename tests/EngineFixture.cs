@@ -31,6 +31,9 @@ namespace Tests
                 typeof(VideoProcessStatusHandler), typeof(YouTubeStreamInfoHandler), typeof(LocalFileInfoList), typeof(FolderFileControl), typeof(LocalFileSearch),
                 typeof(ElrevanVideoControl).GetNestedType("CountryCodeInitStateKeeper", BindingFlags.NonPublic) })
                 type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).First(f => f.FieldType == type).SetValue(null, null);
+            // So are the gyro drift estimate's head samples (a still head in the last test is no drift of this run).
+            foreach (var f in typeof(ElrevanGyroCalibration).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.FieldType == typeof(System.Collections.Queue)))
+                ((System.Collections.Queue)f.GetValue(null)).Clear();
             Application.OpenedURLs.Clear();
             SystemInfo.supportsGyroscope = true;
             ElrevanStartControl.VRMode = true;

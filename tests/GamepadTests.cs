@@ -40,7 +40,15 @@ namespace Tests
             PlayerPrefs.SetString("CountryCode", "US");
             ReadyVr();
             Tap(KeyCode.Joystick1Button5);
-            Click("VideoSelectControlSystem/CanvasGamePadConfirm/Panel/Option/No");
+            // The stick moves the choice (and its outline) to No; OK answers.
+            var option = Obj("VideoSelectControlSystem/CanvasGamePadConfirm/Panel/Option").transform;
+            Tilt(0, 1f);
+            Engine.RunFrames(1);
+            Assert.Same(option.Find("No").gameObject, Selected);
+            Assert.True(option.Find("No").GetComponent<Outline>().enabled);
+            Assert.False(option.Find("Yes").GetComponent<Outline>().enabled);
+            Tap(KeyCode.Joystick1Button0);
+            Assert.False(option.gameObject.activeInHierarchy);
         }
         const string Grid = "VideoSelectControlSystem/CanvasForVideoPath/Panel/";
         static Button B(string path) { return Obj(Grid + path).GetComponent<Button>(); }
@@ -219,6 +227,48 @@ namespace Tests
             Move(1, 1f, "PageGroup/LEFT");
             Move(0, 1f, "BackFolder");
             Move(1, -1f, "VideoList/V1/PlayButton");
+        }
+
+        [Fact]
+        public void WithTheKeyboardOpenAPressSelectsSearchEveryKeyLeadsUpToItAndOkSearches()
+        {
+            Declined();
+            Click("VideoSelectControlSystem/CanvasSourceSelect/Panel/SourceYouTube");
+            Assert.True(RunUntil(() => Shown(6) && Obj(Grid + "Tool").activeSelf, 10));
+            Click(Grid + "Tool/Keyboard");
+            var panel = Obj("VideoSelectControlSystem/Canvas Keyboard/KeyBoardPanel").transform;
+            var keys = panel.Find("Keyboard/CanvasKeyboard(Clone)").GetComponentsInChildren<Button>();
+            Assert.Equal(38, keys.Length);
+            Assert.All(keys, k => Assert.Same(panel.Find("Search").GetComponent<Button>(), k.navigation.selectOnUp));
+            panel.Find("Keyboard/CanvasKeyboard(Clone)").GetComponent<TalesFromTheRift.CanvasKeyboard>().Type("vacuum");
+            Tap(KeyCode.Joystick1Button5);
+            Assert.Same(panel.Find("Search").gameObject, Selected);
+            Tap(KeyCode.Joystick1Button0);
+            Assert.True(RunUntil(() => Shown(1), 10));
+            Assert.False(panel.gameObject.activeInHierarchy);
+            Assert.Equal("Cat Meets Robot Vacuum", Menu.videoSelects[0].transform.Find("Description/Image/Text").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void HotKeysDoNothingOnTheGamepadPageAndFromOnline360SourceSelectGoesOnline()
+        {
+            Declined();
+            var bar = Object.FindObjectOfType<ElrevanSceneSetting>().videoCtrlBarSys;
+            const string page = "VideoControlBarSystem/CanvasForVideoControlBar/SETTING/GamePadSettingPanel";
+            bar.SetActive(true);
+            foreach (var path in new[] { "VideoControlBarSystem/CanvasForVideoControlBar", "VideoControlBarSystem/CanvasForVideoControlBar/SETTING", page }) Obj(path).SetActive(true);
+            Input.gyro.attitude = Quaternion.Euler(0f, 50f, 0f);
+            Tap(KeyCode.Joystick1Button3);
+            Tap(KeyCode.Joystick1Button2);
+            Assert.Equal(SourceList.SourceType.LOCAL_VIDEO, SourceList.Instance.CurrentData.sourceType);
+            Assert.Equal(50f, ElrevanVrSdkCall.Instance.HeadPosQrientation.eulerAngles.y, 1);
+
+            Obj(page).SetActive(false);
+            bar.SetActive(false);
+            Click("VideoSelectControlSystem/CanvasSourceSelect/Panel/SourceYouTube360");
+            var sources = Obj("VideoSelectControlSystem/CanvasSourceSelect");
+            Assert.True(RunUntil(() => { if (sources.activeSelf) Tap(KeyCode.Joystick1Button3); return SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.YOUTUBE; }, 10));
+            Assert.Equal(1, PlayerPrefs.GetInt("MediaSource"));
         }
     }
 }
