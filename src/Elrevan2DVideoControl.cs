@@ -421,6 +421,7 @@ public class Elrevan2DVideoControl : MonoBehaviour, VideoPrepareProcessListener,
         PrintElrevanDebugTrace("register youtube search status listener " + GetHashCode());
         mElrevanYoutubeSearch.RegisterListener(this);
         StopCoroutine("crYouTubeSearchMonitor");
+        resetYouTubeSearchVariable();
         PrintElrevanDebugTrace("start coroutine crYouTubeSearchMonitor");
         StartCoroutine("crYouTubeSearchMonitor");
     }

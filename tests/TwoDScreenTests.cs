@@ -136,5 +136,25 @@ namespace Tests
             Engine.RunFrames(40);
             Assert.EndsWith("&q=robot&type=video", LastRequest);
         }
+
+        [Fact]
+        public void PromptShowsTheSearchsNetworkErrorAndHidesAfterItsTime()
+        {
+            OpenOnline();
+            Tap("ToolPanel/FunctionButton");
+            var music = Entry("ToolPanel/CategoryListScrollView", "Music");
+            var prompt = Screen2D.Find("PromptMessage");
+            Application.internetReachability = NetworkReachability.NotReachable;
+            try
+            {
+                music.isOn = true;
+                Assert.True(RunUntil(() => prompt.gameObject.activeSelf, 5));
+            }
+            finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+            float shown = Time.realtimeSinceStartup;
+            Assert.Equal("Network Error", prompt.Find("Text").GetComponent<Text>().text);
+            Assert.True(RunUntil(() => !prompt.gameObject.activeSelf, 5));
+            Assert.True(Time.realtimeSinceStartup - shown >= 1.4f);   // its 1.5 s
+        }
     }
 }
