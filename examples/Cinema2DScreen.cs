@@ -76,7 +76,8 @@ namespace Host
         {
             var view = VideoSelectUi.Node("VideoListScrollView", canvas, typeof(Image), typeof(ScrollRect), typeof(Elrevan2DThumbnailScrollView));
             var viewport = VideoSelectUi.Node("Viewport", view, typeof(Image));
-            var content = VideoSelectUi.Node("Content", viewport, typeof(GridLayoutGroup));
+            var content = VideoSelectUi.Node("Content", viewport, typeof(GridLayoutGroup), typeof(ContentSizeFitter));
+            content.GetComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
             var grid = content.GetComponent<GridLayoutGroup>();
             grid.cellSize = new Vector2(520, 450);
             grid.spacing = new Vector2(20, 20);
@@ -96,6 +97,9 @@ namespace Host
             ((RectTransform)view.transform).sizeDelta = new Vector2(1080, 1700);
             ((RectTransform)viewport.transform).sizeDelta = new Vector2(1080, 1700);
             ((RectTransform)content.transform).sizeDelta = new Vector2(1080, 1700);
+            // The content hangs from the viewport's top; its fitter grows it down with the grid's rows.
+            ((RectTransform)content.transform).pivot = new Vector2(0.5f, 1f);
+            content.transform.localPosition = new Vector3(0, 850, 0);
         }
         static void ThumbnailButton(string name, GameObject item)
         {

@@ -156,5 +156,29 @@ namespace Tests
             Assert.True(RunUntil(() => !prompt.gameObject.activeSelf, 5));
             Assert.True(Time.realtimeSinceStartup - shown >= 1.4f);   // its 1.5 s
         }
+
+        [Fact]
+        public void ListPulledPastItsBottomFetchesTheNextPageAndShowsIt()
+        {
+            OpenOnline();
+            var content = (RectTransform)Screen2D.Find("VideoListScrollView/Viewport/Content");
+            var bar = Screen2D.Find("VideoListScrollView/Scrollbar Vertical").GetComponent<Scrollbar>();
+            Assert.True(RunUntil(() => content.sizeDelta.y == 6 * 470 - 20 && bar.value == 1, 2));   // 12 items, 2 a row
+            // The user drags the list halfway, then past its bottom.
+            Action pull = () =>
+            {
+                content.localPosition = new Vector3(0, 850 + (content.sizeDelta.y - 1700) / 2, 0);
+                Assert.True(RunUntil(() => bar.value > 0 && bar.value < 1, 2));
+                content.localPosition = new Vector3(0, 850 + content.sizeDelta.y - 1700 + 300, 0);
+                Assert.True(RunUntil(() => bar.value == 0, 2));
+            };
+            pull();
+            Assert.True(RunUntil(() => LastRequest.Contains("&pageToken=") && YouTubeStreamInfoList.Instance.videoList.Count == 24, 10));
+            Assert.Equal(12, Items().Length);
+            // The next pull shows the page that came.
+            pull();
+            Assert.True(RunUntil(() => Items().Length == 24, 2));
+            Assert.Equal(YouTubeStreamInfoList.Instance.videoList.Skip(12).Select(v => v.GetTitle()), Items().Skip(12));
+        }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Graphic, Text, Image, RawImage, Selectable, Button, Toggle,
-// ToggleGroup, Slider, Scrollbar, ScrollRect, InputField, Shadow/Outline, CanvasScaler, GridLayoutGroup;
-// UnityEngine: Canvas): the components keep their values and fire their events with Unity's rules; nothing
-// is drawn or laid out. Selection goes through EventSystem.current; a click is onClick.Invoke() or a
+// ToggleGroup, Slider, Scrollbar, ScrollRect, InputField, Shadow/Outline, CanvasScaler, GridLayoutGroup,
+// ContentSizeFitter; UnityEngine: Canvas): the components keep their values and fire their events with Unity's
+// rules; nothing is drawn, and the only layout is a ContentSizeFitter's height from a GridLayoutGroup. Selection goes through EventSystem.current; a click is onClick.Invoke() or a
 // pointer-click event sent through ExecuteEvents.
 using System;
 using System.Collections.Generic;
@@ -545,5 +545,30 @@ namespace UnityEngine.UI
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }
+        // The flexible constraint: as many columns as the width holds, the rows the active children fill.
+        public float preferredHeight
+        {
+            get
+            {
+                int children = 0;
+                foreach (Transform child in transform) if (child.gameObject.activeInHierarchy) children++;
+                int columns = Math.Max(1, (int)Math.Floor((((RectTransform)transform).rect.width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
+                return Math.Max(0f, (cellSize.y + spacing.y) * ((children + columns - 1) / columns) - spacing.y);
+            }
+        }
+    }
+
+    // Sets its height to its grid's preferred height when verticalFit is PreferredSize, each LateUpdate (in
+    // place of Unity's layout pass).
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public FitMode verticalFit { get; set; }
+        protected virtual void LateUpdate()
+        {
+            var grid = GetComponent<GridLayoutGroup>();
+            if (verticalFit != FitMode.PreferredSize || grid == null) return;
+            ((RectTransform)transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, grid.preferredHeight);
+        }
     }
 }
