@@ -140,6 +140,9 @@ namespace Host
             var voice = VideoSelectUi.MakeButton("VoiceButton", searchPanel, typeof(SpeechToTextTrigger));
             voice.onClick.AddPersistentListener(voice.GetComponent<SpeechToTextTrigger>(), "startListen");
             voice.onClick.AddPersistentListener(control, "crVoiceResult");
+            // Voice input through the system dialog: the trigger's other call (SpeechToTextAndroidUIHandler).
+            var dialogVoice = VideoSelectUi.MakeButton("VoiceDialogButton", searchPanel, typeof(SpeechToTextTrigger));
+            dialogVoice.onClick.AddPersistentListener(dialogVoice.GetComponent<SpeechToTextTrigger>(), "startListenWithAndroidDialog");
             var search = VideoSelectUi.MakeButton("SearchButton", searchPanel);
             search.onClick.AddPersistentListener(control, "OnEndEditInputField");
             search.onClick.AddPersistentListener(searchPanel, "SetActive", false);

@@ -180,5 +180,23 @@ namespace Tests
             Assert.True(RunUntil(() => Items().Length == 24, 2));
             Assert.Equal(YouTubeStreamInfoList.Instance.videoList.Skip(12).Select(v => v.GetTitle()), Items().Skip(12));
         }
+
+        [Fact]
+        public void SpokenKeywordThroughTheSystemDialogIsItsResultAndSilenceLeavesNone()
+        {
+            OpenOnline();
+            Tap("ToolPanel/SearchButton");
+            var dialog = Screen2D.Find("SearchPanel").GetComponent<SpeechToTextAndroidUIHandler>();
+            com.mirera.androidplugin.SpeechToText.QueueSpeech("robot");
+            Tap("SearchPanel/VoiceDialogButton");
+            Assert.True(RunUntil(() => dialog.getRecognizedResult() != null, 5));
+            Assert.Equal(new[] { "robot" }, dialog.getRecognizedResult());
+
+            Tap("SearchPanel/VoiceDialogButton");
+            Assert.Null(dialog.getRecognizedResult());
+            Assert.True(RunUntil(() => SpeechToText.Instance.getSpeechRecognitionStatus() == SpeechToText.SpeechRecognitionStatus.IDLE, 5));
+            Engine.RunFrames(2);
+            Assert.Null(dialog.getRecognizedResult());
+        }
     }
 }
