@@ -3,7 +3,7 @@
 // (VideoListScrollView, Elrevan2DThumbnailScrollView, its two item templates), the tool panel with the
 // category list (Elrevan2DCategoryScrollView), the country list (Elrevan2DCountryCodeScrollView), the
 // keyword search panel with voice input (SpeechToTextHandler, SpeechToTextAndroidUIHandler and the
-// SpeechToTextTrigger on its voice button, their timers and recording indicator), the source buttons,
+// SpeechToTextTriggers on its two voice buttons, their timers and recording indicator), the source buttons,
 // the pro-only panel, the input blocker with its loading animation (AnimationLoading2D) and the prompt
 // (PromptMessage). The canvas starts inactive: ElrevanSceneSetting shows it in 2D.
 using System;

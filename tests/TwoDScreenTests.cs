@@ -1,4 +1,5 @@
-// The 2D screen (no gyro): the 2D paths of J5-J9 (local folders, an online category and its list, a keyword, a country) and J10 voice search.
+// The 2D screen (no gyro): the 2D paths of J5-J9 (local folders, an online category and its list, a keyword, a country) and J10 voice search;
+// the prompt message and the online list's next page.
 using System;
 using System.Linq;
 using Host;
@@ -151,10 +152,10 @@ namespace Tests
                 Assert.True(RunUntil(() => prompt.gameObject.activeSelf, 5));
             }
             finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
-            float shown = Time.realtimeSinceStartup;
+            float shown = Time.time;
             Assert.Equal("Network Error", prompt.Find("Text").GetComponent<Text>().text);
             Assert.True(RunUntil(() => !prompt.gameObject.activeSelf, 5));
-            Assert.True(Time.realtimeSinceStartup - shown >= 1.4f);   // its 1.5 s
+            Assert.True(Time.time - shown >= 1.49f);   // its 1.5 s
         }
 
         [Fact]
