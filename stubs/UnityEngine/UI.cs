@@ -1,7 +1,8 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Graphic, Text, Image, RawImage, Selectable, Button, Toggle,
 // ToggleGroup, Slider, Scrollbar, ScrollRect, InputField, Shadow/Outline, CanvasScaler, GridLayoutGroup,
-// ContentSizeFitter; UnityEngine: Canvas): the components keep their values and fire their events with Unity's
-// rules; nothing is drawn, and the only layout is a ContentSizeFitter's height from a GridLayoutGroup. Selection goes through EventSystem.current; a click is onClick.Invoke() or a
+// ContentSizeFitter; UnityEngine: Canvas): the components keep their values and fire their events with
+// Unity's rules; nothing is drawn, and the only layout is a ContentSizeFitter fitting a grid's height.
+// Selection goes through EventSystem.current; a click is onClick.Invoke() or a
 // pointer-click event sent through ExecuteEvents.
 using System;
 using System.Collections.Generic;
