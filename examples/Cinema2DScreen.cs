@@ -3,7 +3,7 @@
 // (VideoListScrollView, Elrevan2DThumbnailScrollView, its two item templates), the tool panel with the
 // category list (Elrevan2DCategoryScrollView), the country list (Elrevan2DCountryCodeScrollView), the
 // keyword search panel with voice input (SpeechToTextHandler, SpeechToTextAndroidUIHandler and the
-// SpeechToTextTrigger on its voice button, their timers and recording indicator), the source buttons,
+// SpeechToTextTriggers on its two voice buttons, their timers and recording indicator), the source buttons,
 // the pro-only panel, the input blocker with its loading animation (AnimationLoading2D) and the prompt
 // (PromptMessage). The canvas starts inactive: ElrevanSceneSetting shows it in 2D.
 using System;
@@ -76,7 +76,8 @@ namespace Host
         {
             var view = VideoSelectUi.Node("VideoListScrollView", canvas, typeof(Image), typeof(ScrollRect), typeof(Elrevan2DThumbnailScrollView));
             var viewport = VideoSelectUi.Node("Viewport", view, typeof(Image));
-            var content = VideoSelectUi.Node("Content", viewport, typeof(GridLayoutGroup));
+            var content = VideoSelectUi.Node("Content", viewport, typeof(GridLayoutGroup), typeof(ContentSizeFitter));
+            content.GetComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
             var grid = content.GetComponent<GridLayoutGroup>();
             grid.cellSize = new Vector2(520, 450);
             grid.spacing = new Vector2(20, 20);
@@ -96,6 +97,9 @@ namespace Host
             ((RectTransform)view.transform).sizeDelta = new Vector2(1080, 1700);
             ((RectTransform)viewport.transform).sizeDelta = new Vector2(1080, 1700);
             ((RectTransform)content.transform).sizeDelta = new Vector2(1080, 1700);
+            // The content hangs from the viewport's top; its fitter grows it down with the grid's rows.
+            ((RectTransform)content.transform).pivot = new Vector2(0.5f, 1f);
+            content.transform.localPosition = new Vector3(0, 850, 0);
         }
         static void ThumbnailButton(string name, GameObject item)
         {
@@ -136,6 +140,9 @@ namespace Host
             var voice = VideoSelectUi.MakeButton("VoiceButton", searchPanel, typeof(SpeechToTextTrigger));
             voice.onClick.AddPersistentListener(voice.GetComponent<SpeechToTextTrigger>(), "startListen");
             voice.onClick.AddPersistentListener(control, "crVoiceResult");
+            // Voice input through the system dialog: the trigger's other call (SpeechToTextAndroidUIHandler).
+            var dialogVoice = VideoSelectUi.MakeButton("VoiceDialogButton", searchPanel, typeof(SpeechToTextTrigger));
+            dialogVoice.onClick.AddPersistentListener(dialogVoice.GetComponent<SpeechToTextTrigger>(), "startListenWithAndroidDialog");
             var search = VideoSelectUi.MakeButton("SearchButton", searchPanel);
             search.onClick.AddPersistentListener(control, "OnEndEditInputField");
             search.onClick.AddPersistentListener(searchPanel, "SetActive", false);

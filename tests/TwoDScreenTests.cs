@@ -1,4 +1,5 @@
-// The 2D screen (no gyro): the 2D paths of J5-J9 (local folders, an online category and its list, a keyword, a country) and J10 voice search.
+// The 2D screen (no gyro): the 2D paths of J5-J9 (local folders, an online category and its list, a keyword, a country) and J10 voice search;
+// the prompt message and the online list's next page.
 using System;
 using System.Linq;
 using Host;
@@ -135,6 +136,68 @@ namespace Tests
             Assert.True(RunUntil(() => input.text == "No match", 10));
             Engine.RunFrames(40);
             Assert.EndsWith("&q=robot&type=video", LastRequest);
+        }
+
+        [Fact]
+        public void PromptShowsTheSearchsNetworkErrorAndHidesAfterItsTime()
+        {
+            OpenOnline();
+            Tap("ToolPanel/FunctionButton");
+            var music = Entry("ToolPanel/CategoryListScrollView", "Music");
+            var prompt = Screen2D.Find("PromptMessage");
+            Application.internetReachability = NetworkReachability.NotReachable;
+            try
+            {
+                music.isOn = true;
+                Assert.True(RunUntil(() => prompt.gameObject.activeSelf, 5));
+            }
+            finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+            float shown = Time.time;
+            Assert.Equal("Network Error", prompt.Find("Text").GetComponent<Text>().text);
+            Assert.True(RunUntil(() => !prompt.gameObject.activeSelf, 5));
+            Assert.True(Time.time - shown >= 1.49f);   // its 1.5 s
+        }
+
+        [Fact]
+        public void ListPulledPastItsBottomFetchesTheNextPageAndShowsIt()
+        {
+            OpenOnline();
+            var content = (RectTransform)Screen2D.Find("VideoListScrollView/Viewport/Content");
+            var bar = Screen2D.Find("VideoListScrollView/Scrollbar Vertical").GetComponent<Scrollbar>();
+            Assert.True(RunUntil(() => content.sizeDelta.y == 6 * 470 - 20 && bar.value == 1, 2));   // 12 items, 2 a row
+            // The user drags the list halfway, then past its bottom.
+            Action pull = () =>
+            {
+                content.localPosition = new Vector3(0, 850 + (content.sizeDelta.y - 1700) / 2, 0);
+                Assert.True(RunUntil(() => bar.value > 0 && bar.value < 1, 2));
+                content.localPosition = new Vector3(0, 850 + content.sizeDelta.y - 1700 + 300, 0);
+                Assert.True(RunUntil(() => bar.value == 0, 2));
+            };
+            pull();
+            Assert.True(RunUntil(() => LastRequest.Contains("&pageToken=") && YouTubeStreamInfoList.Instance.videoList.Count == 24, 10));
+            Assert.Equal(12, Items().Length);
+            // The next pull shows the page that came.
+            pull();
+            Assert.True(RunUntil(() => Items().Length == 24, 2));
+            Assert.Equal(YouTubeStreamInfoList.Instance.videoList.Skip(12).Select(v => v.GetTitle()), Items().Skip(12));
+        }
+
+        [Fact]
+        public void SpokenKeywordThroughTheSystemDialogIsItsResultAndSilenceLeavesNone()
+        {
+            OpenOnline();
+            Tap("ToolPanel/SearchButton");
+            var dialog = Screen2D.Find("SearchPanel").GetComponent<SpeechToTextAndroidUIHandler>();
+            com.mirera.androidplugin.SpeechToText.QueueSpeech("robot");
+            Tap("SearchPanel/VoiceDialogButton");
+            Assert.True(RunUntil(() => dialog.getRecognizedResult() != null, 5));
+            Assert.Equal(new[] { "robot" }, dialog.getRecognizedResult());
+
+            Tap("SearchPanel/VoiceDialogButton");
+            Assert.Null(dialog.getRecognizedResult());
+            Assert.True(RunUntil(() => SpeechToText.Instance.getSpeechRecognitionStatus() == SpeechToText.SpeechRecognitionStatus.IDLE, 5));
+            Engine.RunFrames(2);
+            Assert.Null(dialog.getRecognizedResult());
         }
     }
 }
