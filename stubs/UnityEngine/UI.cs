@@ -555,7 +555,8 @@ namespace UnityEngine.UI
         {
             var grid = GetComponent<GridLayoutGroup>();
             if (verticalFit != FitMode.PreferredSize || grid == null) return;
-            ((RectTransform)transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, grid.preferredHeight);
+            var rect = (RectTransform)transform;
+            rect.sizeDelta = new Vector2(rect.sizeDelta.x, grid.preferredHeight);
         }
     }
 }
