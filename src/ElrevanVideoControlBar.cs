@@ -225,7 +225,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
 		try {
 			int name_index = videoPath.LastIndexOf('/') + 1;
     		string base_path = videoPath.Substring(0, name_index);
-			string video_name = videoPath.Substring(name_index,videoPath.IndexOf('.') - name_index);
+			string video_name = videoPath.Substring(name_index,videoPath.LastIndexOf('.') - name_index);
 			
 			DirectoryInfo di = new DirectoryInfo(base_path);
 			FileInfo[] Video_files = di.GetFiles(video_name + ".*");
