@@ -73,6 +73,20 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt("CC_DisplayType"));
         }
 
+        [Fact]
+        public void SubtitleIsTheOneNamedAfterTheWholeVideoNameWithALanguagePartAllowed()
+        {
+            // "talk.srt" belongs to another video "talk.mp4"; this video's own is "talk.part2.en.srt".
+            var path = fixture.OpenVrFolder("talk.part2.mp4");
+            var folder = Path.GetDirectoryName(path);
+            File.WriteAllText(Path.Combine(folder, "talk.srt"), "1\n00:00:00,000 --> 00:00:30,000\nPart one\n");
+            File.WriteAllText(Path.Combine(folder, "talk.part2.en.srt"), "1\n00:00:00,000 --> 00:00:30,000\nPart two\n");
+            Click(V0);
+            Assert.True(PlaybackTests.WaitPlaying());
+            Assert.True(RunUntil(() => ControlBar().CCSubtitle.text != "", 3));
+            Assert.Equal("Part two", ControlBar().CCSubtitle.text);
+        }
+
         // ---- J15: the 2D/3D menu after the start
         [Fact]
         public void DimensionMenuAfterTheStartAppliesAndSavesTheChoiceAndTimesOutLeavingIt()
@@ -201,6 +215,18 @@ namespace Tests
             Assert.Equal(Color.white, Label("QualityPanel/SelectPanel/HQ"));
             Assert.Equal(Color.white, Label("CCPanel/SelectPanel/Large"));
             Assert.Equal(Color.white, Label("LightPanel/SelectPanel/Off"));
+
+            // Next turns to the gamepad page (with Save), Prev back to the settings (without it).
+            const string page = Bar + "SETTING/PageControlPanel/";
+            Assert.Null(Find(page + "SaveButton"));
+            Click(page + "NextButton");
+            Assert.NotNull(Find(Bar + "SETTING/GamePadSettingPanel"));
+            Assert.Null(Find(Bar + "SETTING/SettingGroupPanel"));
+            Assert.NotNull(Find(page + "SaveButton"));
+            Assert.Null(Find(page + "NextButton"));
+            Click(page + "PrevButton");
+            Assert.NotNull(Find(Bar + "SETTING/SettingGroupPanel"));
+            Assert.Null(Find(page + "SaveButton"));
         }
 
         [Fact]
