@@ -110,7 +110,15 @@ namespace Tests
             Assert.Equal("icon_2D2", Sprite(menu.transform.Find("OptionList/2D").gameObject));
             Assert.Equal("icon_SBS", Sprite(bar.button2D3D));
 
-            Assert.True(RunUntil(() => !menu.activeSelf, 7));
+            // A gamepad key in the last second restarts the countdown at 3 s.
+            Assert.True(RunUntil(() => countdown.text == "1", 6));
+            Input.PressKey(KeyCode.Joystick1Button5);
+            Engine.RunFrames(1);
+            Input.ReleaseKey(KeyCode.Joystick1Button5);
+            float pressed = Time.time;
+            Assert.True(RunUntil(() => countdown.text == "3", 1));
+            Assert.True(RunUntil(() => !menu.activeSelf, 5));
+            Assert.True(Time.time - pressed > 2.5f);
             Assert.Equal("", countdown.text);
             Assert.True(Screens().screen3DLR.activeSelf);
             Assert.True(Player().IsPlaying());
