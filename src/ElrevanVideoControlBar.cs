@@ -359,7 +359,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
 		fviewchange = false;
 		mute = false;
 		waitCtrlBarExit = false;
-		CCSubtitle.text = string.Empty;
+		CCSubtitle.text = g_subtitle = string.Empty;
 		
         VideoManager.videoPath = videoPlayPath;
         VideoManager.Load();
@@ -1274,7 +1274,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
 			break;
 		case 1:
 			CC_DisplayType = SUBTITLE_DISPLAY_TYPE.SUBTITLE_DISPLAY_OFF;
-			CCSubtitle.text = string.Empty;
+			CCSubtitle.text = g_subtitle = string.Empty;
 			break;
 		case 2:
 			CC_DisplayType = SUBTITLE_DISPLAY_TYPE.SUBTITLE_DISPLAY_SMALL;
