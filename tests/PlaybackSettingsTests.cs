@@ -27,7 +27,11 @@ namespace Tests
         static float Scale() { return ElrevanVrSdkCall.Instance.StereoScreenScale; }
         static string Sprite(GameObject o) { var s = o.GetComponent<Image>().sprite; return s == null ? null : s.name; }
 
-        public PlaybackSettingsTests() { Environment.SetEnvironmentVariable("MPMP_DURATION_SECONDS", "100"); }
+        public PlaybackSettingsTests()
+        {
+            Environment.SetEnvironmentVariable("MPMP_DURATION_SECONDS", "100");
+            ElrevanVideoControlBar.sceneMode = ElrevanSceneSetting.SceneMode.CINEMA;   // the app's start value (a static of the bar)
+        }
         public void Dispose() { Environment.SetEnvironmentVariable("MPMP_DURATION_SECONDS", null); fixture.Dispose(); }
 
         // The local video from the VR list, with a subtitle file beside it when given; returns the bar.
@@ -71,6 +75,9 @@ namespace Tests
             Engine.RunFrames(20);
             Assert.Equal("", text.text);                          // the line is still on, but off shows nothing
             Assert.Equal(1, PlayerPrefs.GetInt("CC_DisplayType"));
+            Click(Setting + "CCPanel/SelectPanel/Large");            // on again: the line on screen comes back
+            Assert.True(RunUntil(() => text.text == "םלוע םולש", 1));
+            Assert.Equal(32, text.fontSize);
         }
 
         [Fact]
@@ -85,6 +92,16 @@ namespace Tests
             Assert.True(PlaybackTests.WaitPlaying());
             Assert.True(RunUntil(() => ControlBar().CCSubtitle.text != "", 3));
             Assert.Equal("Part two", ControlBar().CCSubtitle.text);
+        }
+
+        [Fact]
+        public void SubtitleLineOnScreenAtTheExitShowsAgainOnTheNextPlay()
+        {
+            var bar = PlayLocal("1\n00:00:00,000 --> 00:00:30,000\nOne long line\n");
+            Assert.True(RunUntil(() => bar.CCSubtitle.text == "One long line", 3));
+            Click("VideoControlBarSystem/CanvasForWakeandBack/WakeandBack");
+            Replay();
+            Assert.True(RunUntil(() => bar.CCSubtitle.text == "One long line", 3));
         }
 
         // ---- J15: the 2D/3D menu after the start
