@@ -34,6 +34,11 @@ namespace Tests
             // So are the gyro drift estimate's head samples (a still head in the last test is no drift of this run).
             foreach (var f in typeof(ElrevanGyroCalibration).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.FieldType == typeof(System.Collections.Queue)))
                 ((System.Collections.Queue)f.GetValue(null)).Clear();
+            // And the scripts' static flags and modes, at their start values.
+            ElrevanVideoControlBar.sceneMode = ElrevanSceneSetting.SceneMode.CINEMA;
+            ElrevanGampadSetting.isWizardOn = false;
+            ElrevanShowGazePointControl.isInputConfigLoad = false;
+            ElrevanShowGazePointControl.isVideoCtrlBarExecuted = false;
             Application.OpenedURLs.Clear();
             SystemInfo.supportsGyroscope = true;
             ElrevanStartControl.VRMode = true;

@@ -14,12 +14,9 @@ namespace Tests
     {
         const string InputKey = "VUCinema.InputConfig";
 
-        // VR past the first recenter and the guide, the app's gamepad flags as a fresh run has them.
+        // VR past the first recenter and the guide.
         static void ReadyVr()
         {
-            ElrevanShowGazePointControl.isInputConfigLoad = false;
-            ElrevanShowGazePointControl.isVideoCtrlBarExecuted = false;
-            ElrevanGampadSetting.isWizardOn = false;
             PlayerPrefs.SetInt("toggleNoShowAgain", 1);
             LoadCinema();
             Find("ElrevanSettings/Timer/GazeInput").GetComponent<Timer>().Duration = 0.5f;
@@ -103,6 +100,8 @@ namespace Tests
 
             // Next start: no question; the saved layout is loaded at the first press.
             Engine.Reset();
+            ElrevanShowGazePointControl.isInputConfigLoad = false;
+            ElrevanShowGazePointControl.isVideoCtrlBarExecuted = false;
             Host.Scenes.Register();
             ReadyVr();
             Assert.Equal(0, InputManager.GetAxisConfiguration(PlayerID.One, "Horizontal").axis);
@@ -146,7 +145,6 @@ namespace Tests
         public void WithoutGyroThePageShowsThePlaybackLayoutAndOneKeyIsRemapped()
         {
             SystemInfo.supportsGyroscope = false;
-            ElrevanGampadSetting.isWizardOn = false;
             var setting = LoadCinema(vr: false);
             Settle();
             // The gamepad page of the in-video settings, opened outside the wizard.

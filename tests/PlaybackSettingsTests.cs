@@ -30,8 +30,6 @@ namespace Tests
         public PlaybackSettingsTests()
         {
             Environment.SetEnvironmentVariable("MPMP_DURATION_SECONDS", "100");
-            ElrevanVideoControlBar.sceneMode = ElrevanSceneSetting.SceneMode.CINEMA;   // the app's start values (statics)
-            ElrevanGampadSetting.isWizardOn = false;
         }
         public void Dispose() { Environment.SetEnvironmentVariable("MPMP_DURATION_SECONDS", null); fixture.Dispose(); }
 
