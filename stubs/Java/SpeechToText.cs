@@ -34,7 +34,6 @@ namespace com.mirera.androidplugin
         {
             lock (gate) { heard.Enqueue(string.Join(" ", words)); Monitor.PulseAll(gate); }
         }
-        public static void ClearSpeech() { lock (gate) heard.Clear(); }
 
         public void setUnityParameter(string objectName, string methodName, int completeSilenceLength)
         {

@@ -72,7 +72,6 @@ namespace com.example.test_bitmap
 
         // The image file behind a texture id that getTextureAll gave and clearTexture has not freed (or null).
         public static string TextureFile(int id) { lock (textures) return textures.TryGetValue(id, out var path) ? path : null; }
-        public static int TextureCount { get { lock (textures) return textures.Count; } }
 
         static bool IsPng(byte[] b) { return b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G'; }
         static bool IsJpeg(byte[] b) { return b.Length >= 4 && b[0] == 0xFF && b[1] == 0xD8; }

@@ -33,7 +33,6 @@ namespace TeamUtility.IO
         public AxisConfiguration() : this("New Axis") { }
         public AxisConfiguration(string name) { this.name = name; }
         public static AxisConfiguration Button(string name, KeyCode positive, KeyCode altPositive = KeyCode.None) { return new AxisConfiguration(name) { type = InputType.Button, positive = positive, altPositive = altPositive }; }
-        public static AxisConfiguration Digital(string name, KeyCode positive, KeyCode negative) { return new AxisConfiguration(name) { type = InputType.DigitalAxis, positive = positive, negative = negative }; }
         public static AxisConfiguration Analog(string name, int joystick, int axis, bool invert = false, float deadZone = 0.1f) { return new AxisConfiguration(name) { type = InputType.AnalogAxis, joystick = joystick, axis = axis, invert = invert, deadZone = deadZone }; }
 
         // Only an analog axis takes a joystick axis.

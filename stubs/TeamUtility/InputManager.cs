@@ -122,7 +122,6 @@ namespace TeamUtility.IO
             return axis;
         }
 
-        public static bool IsScanning { get { return Instance != null && (instance.keyHandler != null || instance.axisHandler != null); } }
         public static bool anyKeyDown { get { return Input.anyKeyDown; } }
         public static bool GetMouseButtonDown(int index) { return Input.GetMouseButtonDown(index); }
         public static float GetAxis(string name, PlayerID playerID = PlayerID.One) { var a = AxisOrReport(name, playerID); return a == null ? 0f : a.GetAxis(); }

@@ -104,7 +104,6 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName) { return Wrap<T>(GetMember(true, fieldName)); }
         public void Set<T>(string fieldName, T value) { SetMember(false, fieldName, value); }
         public void SetStatic<T>(string fieldName, T value) { SetMember(true, fieldName, value); }
-        public IntPtr GetRawObject() { return new IntPtr(Target == null ? 0 : Target.GetHashCode()); }
         public IntPtr GetRawClass() { return new IntPtr(type.GetHashCode()); }
         public void Dispose() { }
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -75,7 +74,6 @@ namespace UnityEngine
 
         // The host registers each scene the code loads, by name, with the code that builds its objects.
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-        public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
         // Clears all objects and state: a new run of the program (tests call it before each test).
         public static void Reset()
