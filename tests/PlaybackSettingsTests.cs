@@ -1,5 +1,5 @@
 // J13 (the rest), J14, J15, J16, J17: during playback the bar's hiding, 2D/SBS/TAB, lock and gamepad keys;
-// subtitles; the 2D/3D menu; the resolution of an online video; the in-video settings page.
+// subtitles; the 2D/3D menu and question; the resolution of an online video; the in-video settings page.
 // The videos are opened through PlaybackTests' helpers (the local one from the VR list, the online one from
 // the 2D screen) on a PlaybackTests fixture: a fresh engine, app, PlayerPrefs and phone storage per test.
 using System;
@@ -138,6 +138,26 @@ namespace Tests
             Assert.Equal("", countdown.text);
             Assert.True(Screens().screen3DLR.activeSelf);
             Assert.True(Player().IsPlaying());
+        }
+
+        [Fact]
+        public void QuestionWhenThePictureCannotBeReadAppliesAndSavesTheChoiceAndItsRemembering()
+        {
+            // The file is away while the picture is read (the detection fails), back when the choice is made.
+            var path = fixture.OpenVrFolder();
+            File.Move(path, path + ".away");
+            Click(V0);
+            const string question = "VideoSelectControlSystem/Message2D3D/Panel/";
+            Assert.True(RunUntil(() => Find(question + "SBS") != null, 10));
+            Assert.False(Find("VideoSelectControlSystem/CanvasForVideoPath/Panel"));
+            File.Move(path + ".away", path);
+            Find(question + "Toggle").GetComponent<Toggle>().isOn = true;
+            Assert.Equal(1, PlayerPrefs.GetInt("2d3dToggleSetting"));
+            Click(question + "SBS");
+            Assert.Equal(1, PlayerPrefs.GetInt(ElrevanDefines.PrefabVideoPlayDimensionMode));
+            Assert.True(PlaybackTests.WaitPlaying());
+            Assert.True(RunUntil(() => Screens().screen3DLR.activeSelf, 3));
+            Assert.False(Find("VideoSelectControlSystem"));
         }
 
         // ---- J16: the resolution of an online video (2D screen)

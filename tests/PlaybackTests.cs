@@ -17,7 +17,7 @@ namespace Tests
         public static bool WaitPlaying() { return RunUntil(() => Player() != null && Player().IsPlaying(), 10); }
 
         // The VR list of a storage folder with one video: the user recenters, takes the regular theatre
-        // (the FREE panel of the IMAX start) and opens the folder; returns the file's path.
+        // (the FREE panel of the IMAX start) and opens the folder, whose thumbnail shows; returns the file's path.
         public string OpenVrFolder(string file = "clip.mp4")
         {
             PlayerPrefs.SetInt("toggleNoShowAgain", 1);
@@ -35,6 +35,7 @@ namespace Tests
             Assert.True(RunUntil(() => (folder = System.Array.FindIndex(items, v => v.activeInHierarchy && v.transform.Find("Description/Image/Text").GetComponent<Text>().text == "PlaybackMovies(1)")) >= 0, 10));
             items[folder].transform.Find("PlayButton").GetComponent<Button>().onClick.Invoke();
             Assert.Equal(file, title(0).text);
+            Assert.True(RunUntil(() => ElrevanVideoControl.VideoList.getThumbnail(0) != null, 5));
             return path;
         }
 
@@ -116,6 +117,9 @@ namespace Tests
             var path = OpenVrFolder();
             File.Delete(path);
             Click("VideoSelectControlSystem/CanvasForVideoPath/Panel/VideoList/V0/PlayButton");
+            // Its picture cannot be read either: the 2D/3D question asks, and 2D is taken.
+            Assert.True(RunUntil(() => Find("VideoSelectControlSystem/Message2D3D") != null, 10));
+            Click("VideoSelectControlSystem/Message2D3D/Panel/2D");
             Assert.True(RunUntil(() => Player() != null && Player().loadError != null, 10));
             Assert.Contains("no such file", Player().loadError);
             Engine.RunFrames(10);

@@ -1,7 +1,7 @@
 // Stand-in for the bitmap helper Java plug-in (com.example.test_bitmap.texture; the same class ships as
 // com.torvitor.test_bitmap.texture): the phone storage's video and image paths (android.os.Storage),
-// thumbnail bytes for Texture2D.LoadImage, the 2D/3D picture detection (a plain stand-in answering 2D)
-// and the photo decode: setTextureImg reads the image's size from its header and getTextureAll hands out
+// thumbnail bytes for Texture2D.LoadImage, the 2D/3D picture detection (a plain stand-in answering 2D
+// for a picture it can read) and the photo decode: setTextureImg reads the image's size from its header and getTextureAll hands out
 // a texture id (as the GL texture the plug-in uploads), kept until clearTexture.
 using System;
 using System.Collections.Generic;
@@ -44,7 +44,12 @@ namespace com.example.test_bitmap
             return Png(Math.Max(1, (int)(size[0] * scale)), Math.Max(1, (int)(size[1] * scale)));
         }
 
-        public int PicDetect2D3D(string path, bool isYouTube) { return 0; }
+        // A local video that is not there cannot be read: the detection fails as the decode does.
+        public int PicDetect2D3D(string path, bool isYouTube)
+        {
+            if (!isYouTube && !File.Exists(path)) throw new FileNotFoundException("Unable to read a frame: " + path + " (No such file or directory)");
+            return 0;
+        }
 
         // Decodes the photo (on the caller's worker thread): its width and height.
         public int[] setTextureImg(string path, int mode)
