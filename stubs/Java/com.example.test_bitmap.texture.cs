@@ -1,8 +1,8 @@
 // Stand-in for the bitmap helper Java plug-in (com.example.test_bitmap.texture; the same class ships as
 // com.torvitor.test_bitmap.texture): the phone storage's video and image paths (android.os.Storage),
 // thumbnail bytes for Texture2D.LoadImage, the 2D/3D picture detection (a plain stand-in answering 2D
-// for a picture it can read) and the photo decode: setTextureImg reads the image's size from its header and getTextureAll hands out
-// a texture id (as the GL texture the plug-in uploads), kept until clearTexture.
+// for a picture it can read) and the photo decode: setTextureImg reads the image's size from its header
+// and getTextureAll hands out a texture id (as the GL texture the plug-in uploads), kept until clearTexture.
 using System;
 using System.Collections.Generic;
 using System.IO;
