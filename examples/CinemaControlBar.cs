@@ -5,6 +5,7 @@
 // plays (the bar's OnEnable needs the VR head ready).
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -69,7 +70,11 @@ namespace Host
             BarButton("Lock", playPanel, playEvent, "ClickLock");
             var view2D3D = BarButton("View2D3D", playPanel, playEvent, "view2d3d");
             var sceneView = BarButton("SceneView", playPanel, playEvent, "changeView");
+            // The seek slider: the gaze on it previews the time at the gazed point, a click seeks there.
             var slider = UiSlider("SliderBar", playPanel);
+            OnPointer(slider.gameObject, EventTriggerType.PointerEnter).AddPersistentListener(playEvent, "GazeSliderBar", true);
+            OnPointer(slider.gameObject, EventTriggerType.PointerExit).AddPersistentListener(playEvent, "GazeSliderBar", false);
+            OnPointer(slider.gameObject, EventTriggerType.PointerClick).AddPersistentListener(playEvent, "SliderBarSeek");
             var videoName = UiText("VideoName", playPanel, "");
             var videoDuration = UiText("VideoDuration", playPanel, "00:00");
             var videoTimer = UiText("Videotimer", playPanel, "00:00");
@@ -123,7 +128,9 @@ namespace Host
             var videoNameNoGyro = UiText("VideoName", noGyroPanel, "");
             var videoDurationNoGyro = UiText("VideoDuration", noGyroPanel, "00:00");
             var videoTimerNoGyro = UiText("Videotimer", noGyroPanel, "00:00");
+            // The 2D seek slider seeks to its value when the finger lets go of it.
             var sliderNoGyro = UiSlider("SliderBar", noGyroPanel);
+            OnPointer(sliderNoGyro.gameObject, EventTriggerType.PointerUp).AddPersistentListener(noGyroEvent, "SliderBarSeek");
             var volSlider = UiSlider("VolSlider", noGyroPanel);
             volSlider.onValueChanged.AddPersistentListener(noGyroEvent, "SliderBarVolAdj");
 

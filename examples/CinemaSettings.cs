@@ -4,6 +4,7 @@
 // chooser, the user guide canvas and the VR helpers, as the scene holds them.
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -244,17 +245,30 @@ namespace Host
         }
 
         // The seat buttons: a click takes the seat; the arrows move it to the front (-1) or to the rear (+1).
-        // The seat map follows GetFocus/LostFocus, which the seat buttons' pointer events call in the scene
-        // (the engine stand-in raises no pointer events: a test calls them).
+        // The seat map follows the pointer (the gaze): a seat button's pointer enter calls GetFocus with its
+        // seat, its pointer exit LostFocus.
         static void WireSeatSelect(GameObject seatSelect, ElrevanSceneSetting sceneSetting)
         {
             var seatEvent = seatSelect.GetComponent<ElrevanSeatSettingEvent>();
             var seats = new[] { "SeatFront", "SeatCenter", "SeatRear" };
             for (int i = 0; i < seats.Length; i++)
-                UiButton(seats[i], seatSelect).onClick.AddPersistentListener(sceneSetting, "SetImaxSeat", i + 1);
+            {
+                var seat = UiButton(seats[i], seatSelect);
+                seat.onClick.AddPersistentListener(sceneSetting, "SetImaxSeat", i + 1);
+                OnPointer(seat.gameObject, EventTriggerType.PointerEnter).AddPersistentListener(seatEvent, "GetFocus", i + 1);
+                OnPointer(seat.gameObject, EventTriggerType.PointerExit).AddPersistentListener(seatEvent, "LostFocus");
+            }
             UiButton("SeatToFront", seatSelect).onClick.AddPersistentListener(sceneSetting, "ChangeImaxSeat", -1);
             UiButton("SeatToRear", seatSelect).onClick.AddPersistentListener(sceneSetting, "ChangeImaxSeat", 1);
             seatEvent.seatBgObj = seatSelect.transform.Find("SeatMap").gameObject;
+        }
+
+        // A new entry of the object's EventTrigger (added with its first entry) for a pointer event.
+        static EventTrigger.TriggerEvent OnPointer(GameObject go, EventTriggerType type)
+        {
+            var entry = new EventTrigger.Entry { eventID = type };
+            (go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
+            return entry.callback;
         }
 
         // Wires a button of another part to this part's handler, unless that part wired it already.

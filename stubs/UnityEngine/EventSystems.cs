@@ -1,9 +1,11 @@
 // Stand-in for Unity's UnityEngine.EventSystems: EventSystem (EventSystem.current, the selected object, the
-// input modules driven each frame), UIBehaviour, the event data, the handler interfaces and ExecuteEvents.
+// input modules driven each frame), UIBehaviour, the event data, the handler interfaces, ExecuteEvents and
+// EventTrigger (pointer enter, exit, up and click entries, with the inspector's persistent calls).
 // Nothing is raycast: pointer events reach an object when an input module (or the host) sends them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -75,6 +77,11 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, e) => h.OnDeselect(e);
         public static EventFunction<IMoveHandler> moveHandler { get; } = (h, e) => h.OnMove(ValidateEventData<AxisEventData>(e));
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, e) => h.OnSubmit(e);
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, e) => h.OnPointerEnter(ValidateEventData<PointerEventData>(e));
+        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, e) => h.OnPointerExit(ValidateEventData<PointerEventData>(e));
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, e) => h.OnPointerDown(ValidateEventData<PointerEventData>(e));
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, e) => h.OnPointerUp(ValidateEventData<PointerEventData>(e));
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, e) => h.OnPointerClick(ValidateEventData<PointerEventData>(e));
 
         // The components of an active object that handle T (behaviours only when enabled); an exception in one
         // handler is logged and the others still run, as in Unity.
@@ -109,6 +116,30 @@ namespace UnityEngine.EventSystems
                 if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
             return null;
         }
+    }
+
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerUp = 3, PointerClick = 4 }
+
+    // The pointer events of its object call its entries of that event, in order.
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerUpHandler, IPointerClickHandler
+    {
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+        public List<Entry> triggers { get; set; } = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (var entry in triggers)
+                if (entry.eventID == id) entry.callback.Invoke(eventData);
+        }
+        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
+        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
     }
 
     public class EventSystem : UIBehaviour
