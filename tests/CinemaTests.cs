@@ -11,13 +11,10 @@ namespace Tests
     // The cinema scene's loading and helpers, shared with the gamepad tests.
     public abstract class CinemaTest : EngineTest
     {
-        // The cinema scene in VR or in 2D, with short fades (the fade's inspector values); the app's static
-        // theatre and seat start as a fresh run has them.
+        // The cinema scene in VR or in 2D, with short fades (the fade's inspector values).
         protected static ElrevanSceneSetting LoadCinema(bool vr = true)
         {
             ElrevanStartControl.VRMode = vr;
-            ElrevanSceneSetting.Scene = ElrevanSceneSetting.CinemaScene.REGULAR;
-            ElrevanSceneSetting.Seat = ElrevanSceneSetting.IMAXSeat.CENTER;
             GazeInputModule.ResetGaze();
             Engine.LoadScene(Scenes.Cinema);
             var settings = Find("ElrevanSettings");
@@ -35,20 +32,13 @@ namespace Tests
             var t = root == null ? null : root.transform.Find(path.Substring(slash + 1));
             return t == null ? null : t.gameObject;
         }
-        // The next run of the app: a new engine, the same PlayerPrefs file.
+        // The next run of the app, in VR.
         protected static void Restart()
         {
-            Engine.Reset();
-            Scenes.Register();
+            NewRun();
             LoadCinema();
         }
         protected static void Click(string path) { Obj(path).GetComponent<Button>().onClick.Invoke(); }
-        // Runs until the fade out and in of a theatre change is over.
-        protected static void Settle()
-        {
-            var fade = Object.FindObjectOfType<ElrevanFadeControl>();
-            Assert.True(RunUntil(() => fade.GetFadeEndFlag() && fade.fadeImage.GetComponent<Image>().color.a <= 0f, 5));
-        }
         protected static string SphereTexture()
         {
             var tex = Obj("SceneSettings/SphereScene/SphereLeft").GetComponent<MeshRenderer>().material.mainTexture;
@@ -74,15 +64,10 @@ namespace Tests
             Settle();
             Assert.Null(Obj("SceneSettings/CanvasForHelpInfo"));
             Assert.True(Obj("VideoSelectControlSystem/CanvasTheaterSelect").activeSelf);
-            Assert.True(Obj("VideoSelectControlSystem/CanvasForVideoPath").activeSelf);
-            Assert.Equal("regular", SphereTexture());
             Assert.Equal(0f, ElrevanVrSdkCall.Instance.HeadPosQrientation.eulerAngles.y, 2);
 
-            // IMAX: a preview in the FREE version, the FREE panel in front, the list hidden; the seat moves.
-            Click(Theatres + "BtTheaterIMAX");
-            Settle();
+            // A run starts in IMAX's centre seat: a preview in the FREE version, the FREE panel in front, the list hidden; the seat moves.
             Assert.Equal(ElrevanSceneSetting.CinemaScene.IMAX, setting.GetCinemaScene());
-            Assert.Equal(2, PlayerPrefs.GetInt("CinemaScene"));
             Assert.True(Obj("SceneSettings/CanvasFreeVersion/Panel/Button").activeInHierarchy);
             Assert.False(Obj("VideoSelectControlSystem/CanvasForVideoPath").activeSelf);
             Assert.Equal("imax_seat7", SphereTexture());
@@ -101,19 +86,24 @@ namespace Tests
             Settle();
             Assert.Equal("home", SphereTexture());
             Assert.True(Obj("SceneSettings/CanvasFreeVersion").activeSelf);
-            // The FREE panel's one button goes back to the regular theatre and its list.
+            // The FREE panel's one button goes to the regular theatre and its list.
             Click("SceneSettings/CanvasFreeVersion/Panel/Button");
             Settle();
             Assert.Equal(ElrevanSceneSetting.CinemaScene.REGULAR, setting.GetCinemaScene());
+            Assert.Equal("regular", SphereTexture());
             Assert.False(Obj("SceneSettings/CanvasFreeVersion").activeSelf);
             Assert.True(Obj("VideoSelectControlSystem/CanvasForVideoPath").activeSelf);
+            // IMAX again, at the saved seat.
+            Click(Theatres + "BtTheaterIMAX");
+            Settle();
+            Assert.Equal(2, PlayerPrefs.GetInt("CinemaScene"));
+            Assert.Equal("imax_seat4", SphereTexture());
         }
 
         [Fact]
         public void TwoDStartIsForcedToRegularAndThePickerOffersFiveTheatres()
         {
             SystemInfo.supportsGyroscope = false;
-            ElrevanSceneSetting.Scene = ElrevanSceneSetting.CinemaScene.IMAX;
             var setting = LoadCinema(vr: false);
             Settle();
             Assert.Equal(ElrevanSceneSetting.CinemaScene.REGULAR, setting.GetCinemaScene());
@@ -311,14 +301,14 @@ namespace Tests
             var guide = Obj("VideoSelectControlSystem/CanvasUserGuide");
             Assert.True(guide.activeSelf);
             Assert.True(guide.transform.Find("ControlPanel/GamePadHint").gameObject.activeSelf);
-            // The list waits for the guide.
-            Assert.False(Obj("VideoSelectControlSystem/CanvasSourceSelect").activeSelf);
+            // What a run's IMAX start shows after it, the FREE panel, waits for the guide.
+            Assert.False(Obj("SceneSettings/CanvasFreeVersion").activeSelf);
             guide.transform.Find("LockUnlockPanel/Toggle").GetComponent<Toggle>().isOn = true;
             Assert.Equal(1, PlayerPrefs.GetInt("toggleNoShowAgain"));
             guide.transform.Find("LockUnlockPanel/Toggle").GetComponent<Toggle>().isOn = false;
             Assert.Equal(0, PlayerPrefs.GetInt("toggleNoShowAgain"));
             Click("VideoSelectControlSystem/CanvasUserGuide/ControlPanel/ReturnButton");
-            Assert.True(Obj("VideoSelectControlSystem/CanvasSourceSelect").activeSelf);
+            Assert.True(Obj("SceneSettings/CanvasFreeVersion").activeSelf);
             Engine.RunFrames(1);
             Assert.Null(Obj("VideoSelectControlSystem/CanvasUserGuide"));
 
@@ -334,7 +324,7 @@ namespace Tests
             Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
             Settle();
             Assert.Null(Obj("VideoSelectControlSystem/CanvasUserGuide"));
-            Assert.True(Obj("VideoSelectControlSystem/CanvasSourceSelect").activeSelf);
+            Assert.True(Obj("SceneSettings/CanvasFreeVersion").activeSelf);
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,6 +26,15 @@ namespace Tests
             // The video service stand-in, once per test run, on a free 127.0.0.1 port; the ping goes to this machine.
             Environment.SetEnvironmentVariable("ELREVAN_YOUTUBE_API_URL", VideoService.Start());
             Environment.SetEnvironmentVariable("ELREVAN_PING_ADDRESS", "127.0.0.1");
+            Application.OpenedURLs.Clear();
+            SystemInfo.supportsGyroscope = true;
+            NewRun();
+        }
+
+        // A new run of the app on the same phone (the same PlayerPrefs file and storage): a new engine, the
+        // scripts' statics at their start values, the host's scenes registered.
+        protected static void NewRun()
+        {
             Engine.Reset();
             // The app's plain singletons live as long as the process: a new run of the app starts them afresh.
             foreach (var type in new[] { typeof(SourceList), typeof(YouTubeStreamInfoList), typeof(YouTubeCateInfoList), typeof(CountryCodeHandler),
@@ -39,15 +49,29 @@ namespace Tests
             ElrevanGampadSetting.isWizardOn = false;
             ElrevanShowGazePointControl.isInputConfigLoad = false;
             ElrevanShowGazePointControl.isVideoCtrlBarExecuted = false;
-            Application.OpenedURLs.Clear();
-            SystemInfo.supportsGyroscope = true;
             ElrevanStartControl.VRMode = true;
             ElrevanStartControl.GyroDetect = true;
+            ElrevanSceneSetting.Scene = ElrevanSceneSetting.CinemaScene.IMAX;
+            ElrevanSceneSetting.Seat = ElrevanSceneSetting.IMAXSeat.CENTER;
             Scenes.Register();
         }
 
         protected static GameObject Find(string path) { return GameObject.Find(path); }
         protected static bool RunUntil(Func<bool> until, float seconds = 10f) { return Engine.RunUntil(until, seconds); }
+        // Runs until the fade out and in of a theatre change is over.
+        protected static void Settle()
+        {
+            var fade = UnityEngine.Object.FindObjectOfType<ElrevanFadeControl>();
+            Assert.True(RunUntil(() => fade.GetFadeEndFlag() && fade.fadeImage.GetComponent<Image>().color.a <= 0f, 5));
+        }
+        // A run starts in the IMAX theatre, where VR shows the FREE panel in place of the list: once the first
+        // recenter's fade is over, the user takes the panel's button to the regular theatre.
+        protected static void Regular()
+        {
+            Settle();
+            Find("SceneSettings/CanvasFreeVersion/Panel/Button").GetComponent<Button>().onClick.Invoke();
+            Settle();
+        }
 
         public virtual void Dispose()
         {

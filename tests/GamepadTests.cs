@@ -14,14 +14,14 @@ namespace Tests
     {
         const string InputKey = "VUCinema.InputConfig";
 
-        // VR past the first recenter and the guide.
+        // VR past the first recenter and the guide, in the regular theatre.
         static void ReadyVr()
         {
             PlayerPrefs.SetInt("toggleNoShowAgain", 1);
             LoadCinema();
             Find("ElrevanSettings/Timer/GazeInput").GetComponent<Timer>().Duration = 0.5f;
             Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
-            Settle();
+            Regular();
         }
         static void Tap(KeyCode key) { Input.PressKey(key); Engine.RunFrames(1); Input.ReleaseKey(key); Engine.RunFrames(1); }
         static void Tilt(int axis, float value)
@@ -99,10 +99,7 @@ namespace Tests
             Assert.Equal(KeyCode.JoystickButton9, InputManager.GetAxisConfiguration(PlayerID.One, "ReCenter").positive);
 
             // Next start: no question; the saved layout is loaded at the first press.
-            Engine.Reset();
-            ElrevanShowGazePointControl.isInputConfigLoad = false;
-            ElrevanShowGazePointControl.isVideoCtrlBarExecuted = false;
-            Host.Scenes.Register();
+            NewRun();
             ReadyVr();
             Assert.Equal(0, InputManager.GetAxisConfiguration(PlayerID.One, "Horizontal").axis);
             Tap(KeyCode.Joystick1Button0);

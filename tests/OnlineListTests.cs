@@ -16,16 +16,18 @@ namespace Tests
         protected GameObject Menu { get { return Find(Scenes.VideoSelectControlSystemName); } }
         protected ElrevanVideoControl Control { get { return Menu.GetComponent<ElrevanVideoControl>(); } }
 
-        // The user guide was closed for good on an earlier run; in VR the user recenters, then the menu shows.
+        // The user guide was closed for good on an earlier run; in VR the user recenters and takes the regular theatre, whose menu shows.
         protected void LoadCinema(string countryCode = "US")
         {
             PlayerPrefs.SetInt("toggleNoShowAgain", 1);
             if (countryCode != null) PlayerPrefs.SetString("CountryCode", countryCode);
-            ElrevanSceneSetting.Scene = ElrevanSceneSetting.CinemaScene.REGULAR;
             Engine.LoadScene(Scenes.Cinema);
             Engine.RunFrames(2);
             if (ElrevanStartControl.VRMode && SystemInfo.supportsGyroscope)
+            {
                 Find("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter").GetComponent<Button>().onClick.Invoke();
+                Regular();
+            }
         }
         protected void Click(string path) { Menu.transform.Find(path).GetComponent<Button>().onClick.Invoke(); }
 

@@ -27,14 +27,12 @@ namespace Tests
             Engine.LoadScene(Scenes.Cinema);
             Engine.RunFrames(2);
             Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
+            Regular();
             var items = Object.FindObjectOfType<ElrevanVideoControl>().videoSelects;
-            System.Func<int, Text> title = i => items[i].transform.Find("Description/Image/Text").GetComponent<Text>();
-            RunUntil(() => Find("SceneSettings/CanvasFreeVersion/Panel/Button") != null || title(0).text != "", 5);
-            if (title(0).text == "") Click("SceneSettings/CanvasFreeVersion/Panel/Button");
             int folder = -1;
             Assert.True(RunUntil(() => (folder = System.Array.FindIndex(items, v => v.activeInHierarchy && v.transform.Find("Description/Image/Text").GetComponent<Text>().text == "PlaybackMovies(1)")) >= 0, 10));
             items[folder].transform.Find("PlayButton").GetComponent<Button>().onClick.Invoke();
-            Assert.Equal(file, title(0).text);
+            Assert.Equal(file, items[0].transform.Find("Description/Image/Text").GetComponent<Text>().text);
             Assert.True(RunUntil(() => ElrevanVideoControl.VideoList.getThumbnail(0) != null, 5));
             return path;
         }
