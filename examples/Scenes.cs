@@ -40,7 +40,8 @@ namespace Host
         }
         public static GameObject Inactive(GameObject go) { go.SetActive(false); return go; }
 
-        // The start scene: logo, version, note page, the store icons; the cinema scene loads behind it.
+        // The start scene: logo, version, note page with the store icons and the VR and gyro switches; the
+        // cinema scene loads behind it. ElrevanDontDestroy has its own object, which outlives the scene.
         static void BuildStart()
         {
             var startImage = Inactive(Make("startImage", (Transform)null, typeof(Image)));
@@ -48,9 +49,8 @@ namespace Host
             var iconImage = Inactive(Make("iconImage", (Transform)null, typeof(Image)));
             var iconImageForHead = Inactive(Make("iconImageForHead", (Transform)null, typeof(Image)));
             var notePage = Inactive(Make("notePage", (Transform)null, typeof(Image)));
-            var control = new GameObject("StartControl");
-            var start = control.AddComponent<ElrevanStartControl>();
-            control.AddComponent<ElrevanDontDestroy>();
+            var start = new GameObject("StartControl").AddComponent<ElrevanStartControl>();
+            new GameObject("DontDestroy", typeof(ElrevanDontDestroy));
             start.startImage = startImage;
             start.iconImage = iconImage;
             start.iconImageForHead = iconImageForHead;
@@ -61,6 +61,13 @@ namespace Host
             skipStart.onClick.AddPersistentListener(start, "ClickSkip");
             for (int i = 1; i <= 4; i++)
                 Make("AppIcon" + i, notePage, typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(start, "ClickAppIcon", i);
+            // The VR and gyro detection switches, on (as the statics start), pass their value to the handlers.
+            var vr = Make("VRToggle", notePage, typeof(Toggle)).GetComponent<Toggle>();
+            vr.isOn = true;
+            vr.onValueChanged.AddPersistentListener(start, "setVREnable");
+            var gyro = Make("GyroToggle", notePage, typeof(Toggle)).GetComponent<Toggle>();
+            gyro.isOn = true;
+            gyro.onValueChanged.AddPersistentListener(start, "setGyroDetectEnable");
         }
 
         // The splash scene: a button whose first child's Text shows the loading progress.

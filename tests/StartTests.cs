@@ -2,6 +2,7 @@
 using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -30,6 +31,9 @@ namespace Tests
             control.startImage.transform.Find("Skip").GetComponent<Button>().onClick.Invoke();
             Assert.True(control.iconImage.activeSelf);
             Assert.True(RunUntil(() => Engine.ActiveScene == Scenes.Cinema, 5));
+            // The start control goes with its scene.
+            Engine.RunFrames(1);
+            Assert.Null(Object.FindObjectOfType<ElrevanStartControl>());
         }
 
         [Fact]
@@ -53,6 +57,21 @@ namespace Tests
             Assert.True(control.iconImage.activeSelf);
             Assert.False(control.startImage.activeSelf);
             Assert.True(RunUntil(() => Engine.ActiveScene == Scenes.Cinema, 5));
+        }
+
+        [Fact]
+        public void TheNotePagesVrSwitchTurnedOffOpensTheCinemaIn2D()
+        {
+            Engine.LoadScene(Scenes.Start);
+            Engine.RunFrames(2);
+            var vr = GameObject.Find("notePage/VRToggle").GetComponent<Toggle>();
+            Assert.True(vr.isOn);
+            vr.OnPointerClick(new PointerEventData(null));
+            Assert.False(ElrevanStartControl.VRMode);
+            GameObject.Find("notePage/Skip").GetComponent<Button>().onClick.Invoke();
+            GameObject.Find("startImage/Skip").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunUntil(() => GameObject.Find("VideoSelectControlSystem/CanvasFor2DScreen") != null, 5));
+            Assert.False(ElrevanVrSdkCall.Instance.VREnable);
         }
 
         [Fact]
