@@ -161,15 +161,6 @@ namespace Host
             UiText("Text", canvasUnlockMessage, "Shake your head to unlock");
             Make("ShowPlayDimensionMenuTimer", Make("Timer", system), typeof(Timer));
 
-            // The player engine and start delay controls (a debug page, hidden).
-            var playerSelect = Inactive(UiObject("CanvasMediaPlayerSelect", system, typeof(Canvas), typeof(MediaPlayerSelect), typeof(setStartPlayDelay)));
-            foreach (IjkMediaPlayer engine in Enum.GetValues(typeof(IjkMediaPlayer)))
-                BarButton(engine.ToString(), playerSelect, playerSelect.GetComponent<MediaPlayerSelect>(), "SetVideoPlayer", (int)engine);
-            var delay = UiSlider("PlayDelay", playerSelect);
-            delay.maxValue = 5f;
-            delay.onValueChanged.AddPersistentListener(playerSelect.GetComponent<setStartPlayDelay>(), "onSetPlayDelaySeconds");
-            BarButton("MpdResolutionList", playerSelect, playerSelect.GetComponent<setStartPlayDelay>(), "getMpdResolutionList");
-
             // The bar's inspector values.
             bar.VideoManager = player;
             bar.CanvasBar = canvasBar;

@@ -193,24 +193,28 @@ namespace Tests
         }
 
         [Fact]
-        public void EngineChoiceAndStartDelayReachThePlayersJavaSide()
+        public void TheDebugScenesEnginePageSetsTheEngineAndTheDelayOfTheNextLoad()
         {
-            var path = OpenVrFolder();
-            var page = Object.FindObjectOfType<ElrevanVideoControl>().VideoControlBarSystem.transform.Find("CanvasMediaPlayerSelect").gameObject;
-            page.SetActive(true);
+            File.WriteAllBytes(Path.Combine(Storage, "clip.mp4"), new byte[16]);
+            PlayerPrefs.SetString("videoPath", Path.Combine(Storage, "clip.mp4"));
+            Engine.LoadScene(Scenes.DebugOverlays);
+            Assert.True(WaitPlaying());
             foreach (IjkMediaPlayer engine in System.Enum.GetValues(typeof(IjkMediaPlayer)))
             {
-                page.transform.Find(engine.ToString()).GetComponent<Button>().onClick.Invoke();
+                Click("CanvasMediaPlayerSelect/" + engine);
                 Assert.Equal((int)engine, org.monoflow.media.MPMP.MediaPlayer);
             }
-            page.transform.Find("PlayDelay").GetComponent<Slider>().value = 1f;
-            Assert.Equal(1f, PlayerPrefs.GetFloat("PlayDelaySeconds"));
             int reads = org.monoflow.media.MPMP.ResolutionListReads;
-            page.transform.Find("MpdResolutionList").GetComponent<Button>().onClick.Invoke();
+            Click("CanvasMediaPlayerSelect/MpdResolutionList");
             Assert.Equal(reads + 1, org.monoflow.media.MPMP.ResolutionListReads);
+            Find("CanvasMediaPlayerSelect/PlayDelay").GetComponent<Slider>().value = 1f;
+            Assert.Equal(1f, PlayerPrefs.GetFloat("PlayDelaySeconds"));
 
-            Click("VideoSelectControlSystem/CanvasForVideoPath/Panel/VideoList/V0/PlayButton");
-            Assert.True(RunUntil(() => Player() != null && Player().videoPath == path && !Player().IsLoading(), 10));
+            // The next load (L reloads the player) waits that long before it plays.
+            Input.PressKey(KeyCode.L);
+            Engine.RunFrames(1);
+            Input.ReleaseKey(KeyCode.L);
+            Assert.True(RunUntil(() => !Player().IsLoading(), 5));
             float loaded = Time.time;
             Assert.Equal(1f, org.monoflow.media.MPMP.StartDelaySeconds);
             Assert.False(Player().IsPlaying());
