@@ -55,6 +55,7 @@ namespace Host
             VideoSelectUi.VideoButton("Next", category, "ClickChangeYouTubeCategory", 1);
             var videoList = VideoSelectUi.Node("VideoList", panel, typeof(ElrevanPhotoControlEvent));
             var photoEvent = videoList.GetComponent<ElrevanPhotoControlEvent>();
+            var plays = new Button[control.videoSelects.Length];
             for (int i = 0; i < control.videoSelects.Length; i++)
             {
                 // RawImage (thumbnail), Highlight (child 1, ElrevanVideoButton.GazeVideo), Description/Image/Text
@@ -67,6 +68,7 @@ namespace Host
                 play.onClick.AddPersistentListener(item.GetComponent<ElrevanVideoButton>(), "OnClickVideo", i);
                 play.onClick.AddPersistentListener(photoEvent, "onClickPhoto", i);
                 control.videoSelects[i] = item;
+                plays[i] = play;
             }
             var pageGroup = VideoSelectUi.Node("PageGroup", panel);
             var prevPage = VideoSelectUi.VideoButton("LEFT", pageGroup, "OnClickPage", 0).gameObject;
@@ -78,8 +80,15 @@ namespace Host
             var backFolder = VideoSelectUi.VideoButton("BackFolder", panel, "ClickBackToFolder").gameObject;
             var folderTitle = VideoSelectUi.Label("FolderTitle", panel);
             VideoSelectUi.Inactive(VideoSelectUi.Node("ProOnlyImage", panel, typeof(Image)));
-            // The grid's buttons move by the explicit links that the scripts set (navigation mode Explicit).
+            // The grid's buttons move by explicit links (navigation mode Explicit): the scripts set the tools' links and
+            // the items' up and down; the inspector's join neighbouring items of each row of three left and right.
             foreach (var b in panel.GetComponentsInChildren<Button>(true)) { var n = b.navigation; n.mode = Navigation.Mode.Explicit; b.navigation = n; }
+            for (int i = 0; i + 1 < plays.Length; i++)
+            {
+                if (i % 3 == 2) continue;
+                ElrevanNavigation.set(ElrevanNavigation.Direction.RIGHT, plays[i], plays[i + 1]);
+                ElrevanNavigation.set(ElrevanNavigation.Direction.LEFT, plays[i + 1], plays[i]);
+            }
 
             // Loading and error messages: child 1 is the content that the FREE panel replaces in IMAX/HOME.
             var loading = VideoSelectUi.Inactive(VideoSelectUi.Node("CanvasLoading", system, typeof(Canvas), typeof(AnimationLoadingErrorMessage)));

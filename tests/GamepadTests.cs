@@ -225,6 +225,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheStickMovesRightAndLeftAlongARowOfTheList()
+        {
+            foreach (var folder in new[] { "Movies", "Clips" })
+                File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(Storage, folder)).FullName, "m.mp4"), new byte[16]);
+            Declined();
+            Assert.True(RunUntil(() => Shown(2), 5));
+            Tap(KeyCode.Joystick1Button5);
+            Tap(KeyCode.Joystick1Button5);
+            Assert.Same(Obj(Grid + "VideoList/V0/PlayButton"), Selected);
+            Move(0, 1f, "VideoList/V1/PlayButton");
+            Move(0, -1f, "VideoList/V0/PlayButton");
+        }
+
+        [Fact]
         public void WithTheKeyboardOpenAPressSelectsSearchEveryKeyLeadsUpToItAndOkSearches()
         {
             Declined();
