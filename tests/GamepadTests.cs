@@ -14,14 +14,14 @@ namespace Tests
     {
         const string InputKey = "VUCinema.InputConfig";
 
-        // VR past the first recenter and the guide.
+        // VR past the first recenter and the guide, in the regular theatre.
         static void ReadyVr()
         {
             PlayerPrefs.SetInt("toggleNoShowAgain", 1);
             LoadCinema();
             Find("ElrevanSettings/Timer/GazeInput").GetComponent<Timer>().Duration = 0.5f;
             Click("SceneSettings/ComponentForScene/PanelRecenter/BtReCenter");
-            Settle();
+            Regular();
         }
         static void Tap(KeyCode key) { Input.PressKey(key); Engine.RunFrames(1); Input.ReleaseKey(key); Engine.RunFrames(1); }
         static void Tilt(int axis, float value)
@@ -99,10 +99,7 @@ namespace Tests
             Assert.Equal(KeyCode.JoystickButton9, InputManager.GetAxisConfiguration(PlayerID.One, "ReCenter").positive);
 
             // Next start: no question; the saved layout is loaded at the first press.
-            Engine.Reset();
-            ElrevanShowGazePointControl.isInputConfigLoad = false;
-            ElrevanShowGazePointControl.isVideoCtrlBarExecuted = false;
-            Host.Scenes.Register();
+            NewRun();
             ReadyVr();
             Assert.Equal(0, InputManager.GetAxisConfiguration(PlayerID.One, "Horizontal").axis);
             Tap(KeyCode.Joystick1Button0);
@@ -225,6 +222,20 @@ namespace Tests
             Move(1, 1f, "PageGroup/LEFT");
             Move(0, 1f, "BackFolder");
             Move(1, -1f, "VideoList/V1/PlayButton");
+        }
+
+        [Fact]
+        public void TheStickMovesRightAndLeftAlongARowOfTheList()
+        {
+            foreach (var folder in new[] { "Movies", "Clips" })
+                File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(Storage, folder)).FullName, "m.mp4"), new byte[16]);
+            Declined();
+            Assert.True(RunUntil(() => Shown(2), 5));
+            Tap(KeyCode.Joystick1Button5);
+            Tap(KeyCode.Joystick1Button5);
+            Assert.Same(Obj(Grid + "VideoList/V0/PlayButton"), Selected);
+            Move(0, 1f, "VideoList/V1/PlayButton");
+            Move(0, -1f, "VideoList/V0/PlayButton");
         }
 
         [Fact]
