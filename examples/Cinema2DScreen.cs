@@ -81,6 +81,8 @@ namespace Host
             var grid = content.GetComponent<GridLayoutGroup>();
             grid.cellSize = new Vector2(520, 450);
             grid.spacing = new Vector2(20, 20);
+            // Half the spacing around the cells: two columns fill the 1080 width, each row takes cell + spacing.
+            grid.padding = new RectOffset(10, 10, 10, 10);
             var photoItem = VideoSelectUi.Inactive(VideoSelectUi.Node("DummyThumbnail", content));
             ThumbnailButton("ImageButton", photoItem);
             var textItem = VideoSelectUi.Inactive(VideoSelectUi.Node("DummyThumbnailText", content));

@@ -1,5 +1,5 @@
 // The 2D screen (no gyro): the 2D paths of J5-J9 (local folders, an online category and its list, a keyword, a country) and J10 voice search;
-// the prompt message and the online list's next page.
+// the prompt message, a thumbnail for every row of the grid and the online list's next page.
 using System;
 using System.Linq;
 using Host;
@@ -53,11 +53,17 @@ namespace Tests
             return find();
         }
 
-        [Fact]
-        public void LocalVideoFoldersOpenAndLeave()
+        // A Movies folder with clip0..clip2.mp4 on the phone.
+        void ThreeClips()
         {
             var dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Storage, "Movies")).FullName;
             for (int i = 0; i < 3; i++) System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, "clip" + i + ".mp4"), new byte[16]);
+        }
+
+        [Fact]
+        public void LocalVideoFoldersOpenAndLeave()
+        {
+            ThreeClips();
             Open2D();
             Tap("SourcePanel/LocalPhotoButton");
             Tap("SourcePanel/LocalVideoButton");
@@ -68,6 +74,19 @@ namespace Tests
             Tap("ToolPanel/FunctionButton");
             Assert.True(RunUntil(() => Items().SequenceEqual(new[] { "Movies(3)" }), 5));
             Assert.Equal("Directories", Title);
+        }
+
+        [Fact]
+        public void EveryRowOfAFolderGetsItsThumbnail()
+        {
+            ThreeClips();
+            Open2D();
+            Assert.True(RunUntil(() => Items().Contains("Movies(3)"), 10));
+            TapItem("Movies(3)");
+            Assert.True(RunUntil(() => Items().Length == 3, 5));
+            // Two rows: the second row's clip shows its frame too.
+            var content = Screen2D.Find("VideoListScrollView/Viewport/Content");
+            Assert.True(RunUntil(() => Enumerable.Range(0, 3).All(i => content.Find(i + "/Button/RawImage").GetComponent<RawImage>().texture is Texture2D t && t.width == 160), 5));
         }
 
         [Fact]
@@ -164,7 +183,7 @@ namespace Tests
             OpenOnline();
             var content = (RectTransform)Screen2D.Find("VideoListScrollView/Viewport/Content");
             var bar = Screen2D.Find("VideoListScrollView/Scrollbar Vertical").GetComponent<Scrollbar>();
-            Assert.True(RunUntil(() => content.sizeDelta.y == 6 * 470 - 20 && bar.value == 1, 2));   // 12 items, 2 a row
+            Assert.True(RunUntil(() => content.sizeDelta.y == 6 * 470 && bar.value == 1, 2));   // 12 items, 2 a row
             // The user drags the list halfway, then past its bottom.
             Action pull = () =>
             {

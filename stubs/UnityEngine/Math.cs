@@ -1,5 +1,6 @@
-// Stand-in for Unity's math value types (Vector2, Vector3, Quaternion, Color, Color32, Rect, Mathf), with
-// Unity's semantics: Euler angles applied Z, then X, then Y; eulerAngles in [0,360); approximate ==.
+// Stand-in for Unity's math value types (Vector2, Vector3, Quaternion, Color, Color32, Rect, Mathf) and a
+// rect's RectOffset, with Unity's semantics: Euler angles applied Z, then X, then Y; eulerAngles in
+// [0,360); approximate ==.
 using System;
 using System.Globalization;
 
@@ -196,6 +197,19 @@ namespace UnityEngine
         public float xMax { get { return x + width; } }
         public float yMax { get { return y + height; } }
         public override string ToString() { return "(x:" + MathFormat.F(x, "F2") + ", y:" + MathFormat.F(y, "F2") + ", width:" + MathFormat.F(width, "F2") + ", height:" + MathFormat.F(height, "F2") + ")"; }
+    }
+
+    // The margins inside a rect (a layout group's padding).
+    public class RectOffset
+    {
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+        public int horizontal { get { return left + right; } }
+        public int vertical { get { return top + bottom; } }
     }
 
     public static class Mathf

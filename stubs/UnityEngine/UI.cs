@@ -1,7 +1,8 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Graphic, Text, Image, RawImage, Selectable, Button, Toggle,
 // ToggleGroup, Slider, Scrollbar, ScrollRect, InputField, Shadow/Outline, CanvasScaler, GridLayoutGroup,
 // ContentSizeFitter; UnityEngine: Canvas): the components keep their values and fire their events with
-// Unity's rules; nothing is drawn, and the only layout is a ContentSizeFitter fitting a grid's height.
+// Unity's rules; nothing is drawn, and the only layout is a ContentSizeFitter fitting a grid's height
+// (its rows and padding).
 // Selection goes through EventSystem.current; a click is onClick.Invoke() or a
 // pointer-click event sent through ExecuteEvents.
 using System;
@@ -527,20 +528,24 @@ namespace UnityEngine.UI
         public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
     }
 
-    public abstract class LayoutGroup : UIBehaviour { }
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        public RectOffset padding { get; set; } = new RectOffset();
+    }
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }
-        // The flexible constraint: as many columns as the width holds, the rows the active children fill.
+        // The flexible constraint: as many columns as the width inside the padding holds, the rows the active
+        // children fill, and the padding above and below.
         public float preferredHeight
         {
             get
             {
                 int children = 0;
                 foreach (Transform child in transform) if (child.gameObject.activeInHierarchy) children++;
-                int columns = Math.Max(1, (int)Math.Floor((((RectTransform)transform).rect.width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
-                return Math.Max(0f, (cellSize.y + spacing.y) * ((children + columns - 1) / columns) - spacing.y);
+                int columns = Math.Max(1, (int)Math.Floor((((RectTransform)transform).rect.width - padding.horizontal + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
+                return Math.Max(0f, padding.vertical + (cellSize.y + spacing.y) * ((children + columns - 1) / columns) - spacing.y);
             }
         }
     }
