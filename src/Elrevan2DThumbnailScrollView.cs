@@ -213,6 +213,7 @@ public class Elrevan2DThumbnailScrollView : MonoBehaviour, YoutubeSearchStatusLi
 			temp.parent = null;
 			Destroy(temp.gameObject);
 		}
+		ScrollBarSize = 0;
 		Resources.UnloadUnusedAssets();
 	}
 	

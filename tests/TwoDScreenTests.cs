@@ -1,5 +1,5 @@
 // The 2D screen (no gyro): the 2D paths of J5-J9 (local folders, an online category and its list, a keyword, a country) and J10 voice search;
-// the prompt message, a thumbnail for every row of the grid and the online list's next page.
+// the prompt message, a thumbnail for every row of the grid, the online list's next page and a category chosen in a scrolled list.
 using System;
 using System.Linq;
 using Host;
@@ -199,6 +199,21 @@ namespace Tests
             pull();
             Assert.True(RunUntil(() => Items().Length == 24, 2));
             Assert.Equal(YouTubeStreamInfoList.Instance.videoList.Skip(12).Select(v => v.GetTitle()), Items().Skip(12));
+        }
+
+        [Fact]
+        public void CategoryChosenInAScrolledListShowsItsOwnVideos()
+        {
+            OpenOnline();
+            var content = Screen2D.Find("VideoListScrollView/Viewport/Content");
+            var bar = Screen2D.Find("VideoListScrollView/Scrollbar Vertical").GetComponent<Scrollbar>();
+            content.localPosition = new Vector3(0, 850 + 2 * 470, 0);   // two rows down
+            Assert.True(RunUntil(() => bar.value > 0 && bar.value < 1, 2));
+            Tap("ToolPanel/FunctionButton");
+            Entry("ToolPanel/CategoryListScrollView", "Sports").isOn = true;
+            Assert.True(RunUntil(() => LastRequest.Contains("&videoCategoryId=17&") && Items().Length == 4, 10));
+            Assert.Equal("Sports", Title);
+            Assert.Equal(YouTubeStreamInfoList.Instance.videoList.Select(v => v.GetTitle()), Items());
         }
 
         [Fact]
