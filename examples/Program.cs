@@ -27,24 +27,32 @@ namespace Host
         }
 
         // Runs the player loop through the user's steps, split by ';', one a frame; true once all are done.
-        // A step is a key pressed for a frame (a KeyCode name, e.g. "Escape"), or one on the object at a
-        // path, taken in the frame after it shows: "click:<path>" a pointer click (a Button presses, a Toggle
-        // flips), "slide:<path>=<value>" a finger moving a Slider to the value and letting go, "gaze:<path>"
-        // or "gaze:<path>@<point>" looking at it (at the point along it, 0 to 1; its middle if none named).
-        // "gaze:" alone looks at nothing.
+        // A step is a key pressed for a frame (a KeyCode name, e.g. "Escape"), "axis:<name>=<value>" an input
+        // axis held at the value for a frame (a gamepad's stick, e.g. "axis:joystick 1 axis 0=1"), or one on
+        // the object at a path, taken in the frame after it shows: "click:<path>" a pointer click (a Button
+        // presses, a Toggle flips), "slide:<path>=<value>" a finger moving a Slider or a Scrollbar to the value
+        // and letting go, "gaze:<path>" or "gaze:<path>@<point>" looking at it (at the point along it, 0 to 1;
+        // its middle if none named). "gaze:" alone looks at nothing.
         public static bool Steps(string input, float seconds)
         {
             var steps = new Queue<string>(input.Split(';', StringSplitOptions.RemoveEmptyEntries));
             KeyCode? held = null;
+            string tilted = null;
             bool shown = false;
             return Engine.RunUntil(() =>
             {
                 if (held != null) { Input.ReleaseKey(held.Value); held = null; }
+                if (tilted != null) { Input.SetAxis(tilted, 0f); tilted = null; }
                 if (steps.Count == 0) return true;
                 if (Time.frameCount < 1) return false;
                 var step = steps.Peek();
                 int colon = step.IndexOf(':');
                 if (colon < 0) { held = (KeyCode)Enum.Parse(typeof(KeyCode), step); Input.PressKey(held.Value); }
+                else if (step.StartsWith("axis:"))
+                {
+                    var axis = step.Substring(5).Split('=');
+                    Input.SetAxis(tilted = axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+                }
                 else if (step == "gaze:") GazeInputModule.LookAt(null, 0f);
                 else
                 {
@@ -61,7 +69,8 @@ namespace Host
                     else
                     {
                         ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
-                        target.GetComponent<Slider>().value = value;
+                        var slider = target.GetComponent<Slider>();
+                        if (slider != null) slider.value = value; else target.GetComponent<Scrollbar>().value = value;
                         ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
                     }
                 }

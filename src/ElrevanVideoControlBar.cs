@@ -1017,7 +1017,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
     public void SeekTo()
     {
         float seek = 0f;
-        if (!ElrevanShowGazePointControl.GyroSupport() || ElrevanScreenLock.GetLockStatus() == ElrevanScreenLock.ScreenLockStatus.LOCK)
+        if (!ElrevanShowGazePointControl.GyroSupport() || !ElrevanStartControl.VRMode || ElrevanScreenLock.GetLockStatus() == ElrevanScreenLock.ScreenLockStatus.LOCK)
         {
             if (SliderBarForNoGyroVideo.activeInHierarchy)
             {

@@ -15,7 +15,6 @@ namespace Tests
         protected static ElrevanSceneSetting LoadCinema(bool vr = true)
         {
             ElrevanStartControl.VRMode = vr;
-            GazeInputModule.ResetGaze();
             Engine.LoadScene(Scenes.Cinema);
             var settings = Find("ElrevanSettings");
             var fade = settings.GetComponent<ElrevanFadeControl>();

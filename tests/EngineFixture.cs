@@ -53,6 +53,7 @@ namespace Tests
             ElrevanStartControl.GyroDetect = true;
             ElrevanSceneSetting.Scene = ElrevanSceneSetting.CinemaScene.IMAX;
             ElrevanSceneSetting.Seat = ElrevanSceneSetting.IMAXSeat.CENTER;
+            GazeInputModule.ResetGaze();
             Scenes.Register();
         }
 

@@ -2,6 +2,7 @@
 // gaze and gamepad input in the cinema scene.
 using System.IO;
 using System.Linq;
+using Host;
 using TeamUtility.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -26,9 +27,7 @@ namespace Tests
         static void Tap(KeyCode key) { Input.PressKey(key); Engine.RunFrames(1); Input.ReleaseKey(key); Engine.RunFrames(1); }
         static void Tilt(int axis, float value)
         {
-            Input.SetAxis("joystick 1 axis " + axis, value);
-            Engine.RunFrames(2);
-            Input.SetAxis("joystick 1 axis " + axis, 0f);
+            Assert.True(Program.Steps("axis:joystick 1 axis " + axis + "=" + value.ToString(System.Globalization.CultureInfo.InvariantCulture), 1));
         }
         static Text Cell(string row, string cell) { return Obj("VideoControlBarSystem/CanvasForVideoControlBar/SETTING/GamePadSettingPanel/Col1/" + row + "/" + cell + "/SelectPanel/s0/Text").GetComponent<Text>(); }
         // VR with the first-start question answered "No" (the default layout saved), the saved source listed.

@@ -24,8 +24,6 @@ namespace Tests
             Settle();
         }
 
-        public override void Dispose() { GazeInputModule.ResetGaze(); base.Dispose(); }
-
         [Fact]
         public void TheSeatMapFollowsTheGazeOverTheImaxSeats()
         {
@@ -58,7 +56,10 @@ namespace Tests
         [Fact]
         public void ATwoDSeekIsTheSliderLetGoAtItsValue()
         {
-            PlaybackTests.SearchOnline2D(null).Find("0/Button").GetComponent<Button>().onClick.Invoke();
+            // 2D on a gyro phone, as the user takes it: the note page's VR switch turned off.
+            const string screen = "VideoSelectControlSystem/CanvasFor2DScreen/";
+            Engine.LoadScene(Scenes.Start);
+            Steps("click:notePage/VRToggle;click:notePage/Skip;click:" + screen + "SourcePanel/YouTubeButton;click:" + screen + "VideoListScrollView/Viewport/Content/0/Button");
             Assert.True(PlaybackTests.WaitPlaying());
             Steps("click:VideoControlBarSystem/CanvasForWakeandBack/WakeandBack;slide:" + PlaybackTests.Bar + "CanvasForNoGyroVideoControl/Panel/SliderBar=0.4");
             Assert.InRange(PlaybackTests.Player().GetCurrentPosition(), 24f, 25f);

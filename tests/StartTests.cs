@@ -2,7 +2,6 @@
 using System.Linq;
 using Host;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -66,10 +65,9 @@ namespace Tests
             Engine.RunFrames(2);
             var vr = GameObject.Find("notePage/VRToggle").GetComponent<Toggle>();
             Assert.True(vr.isOn);
-            vr.OnPointerClick(new PointerEventData(null));
+            Assert.True(Program.Steps("click:notePage/VRToggle", 1));
             Assert.False(ElrevanStartControl.VRMode);
-            GameObject.Find("notePage/Skip").GetComponent<Button>().onClick.Invoke();
-            GameObject.Find("startImage/Skip").GetComponent<Button>().onClick.Invoke();
+            Assert.True(Program.Steps("click:notePage/Skip", 1));
             Assert.True(RunUntil(() => GameObject.Find("VideoSelectControlSystem/CanvasFor2DScreen") != null, 5));
             Assert.False(ElrevanVrSdkCall.Instance.VREnable);
         }

@@ -205,10 +205,8 @@ namespace Tests
         public void CategoryChosenInAScrolledListShowsItsOwnVideos()
         {
             OpenOnline();
-            var content = Screen2D.Find("VideoListScrollView/Viewport/Content");
-            var bar = Screen2D.Find("VideoListScrollView/Scrollbar Vertical").GetComponent<Scrollbar>();
-            content.localPosition = new Vector3(0, 850 + 2 * 470, 0);   // two rows down
-            Assert.True(RunUntil(() => bar.value > 0 && bar.value < 1, 2));
+            // The finger drags the list's bar about two rows down (of the 1120 the 12 items hide).
+            Assert.True(Program.Steps("slide:" + Scenes.VideoSelectControlSystemName + "/CanvasFor2DScreen/VideoListScrollView/Scrollbar Vertical=0.2", 2));
             Tap("ToolPanel/FunctionButton");
             Entry("ToolPanel/CategoryListScrollView", "Sports").isOn = true;
             Assert.True(RunUntil(() => LastRequest.Contains("&videoCategoryId=17&") && Items().Length == 4, 10));
