@@ -13,21 +13,19 @@ namespace Tests
         const string Recenter = "SceneSettings/ComponentForScene/PanelRecenter/BtReCenter";
 
         static void Steps(string input) { Assert.True(Program.Steps(input, 10)); }
-        // VR past the first recenter (the guide not shown), in the theatre the user picks.
-        static void VrTheatre(string theatre)
+        // VR past the first recenter (the guide not shown), in the IMAX theatre a run starts in.
+        static void Recentered()
         {
             PlayerPrefs.SetInt("toggleNoShowAgain", 1);
             LoadCinema();
             Steps("click:" + Recenter);
-            Settle();
-            Steps("click:" + Theatres + theatre);
             Settle();
         }
 
         [Fact]
         public void TheSeatMapFollowsTheGazeOverTheImaxSeats()
         {
-            VrTheatre("BtTheaterIMAX");
+            Recentered();
             var map = Obj(Seats + "SeatMap").GetComponent<RawImage>();
             foreach (var seat in new[] { "Front", "Center", "Rear" })
             {
@@ -43,7 +41,8 @@ namespace Tests
         {
             Directory.CreateDirectory(Path.Combine(Storage, "Movies"));
             File.WriteAllBytes(Path.Combine(Storage, "Movies", "clip.mp4"), new byte[16]);
-            VrTheatre("BtTheaterREGULAR");
+            Recentered();
+            Regular();
             const string v0 = "VideoSelectControlSystem/CanvasForVideoPath/Panel/VideoList/V0/";
             Assert.True(RunUntil(() => Obj(v0 + "Description/Image/Text").GetComponent<Text>().text == "Movies(1)", 10));
             Steps("click:" + v0 + "PlayButton;click:" + v0 + "PlayButton");
