@@ -200,7 +200,7 @@ namespace Tests
             // Level: nothing happens.
             Engine.RunFor(0.3f);
             Assert.Empty(seen);
-            Input.gyro.attitude = Quaternion.Euler(0f, 0f, 45f);
+            Assert.True(Program.Steps("head:0,0,45", 1));
             Assert.True(RunUntil(() => until(ElrevanScreenLock.ScreenLockStatus.LOCK), 8));
             Assert.False(ElrevanVrSdkCall.Instance.Head.trackRotation);
             Assert.True(RunUntil(() => until(ElrevanScreenLock.ScreenLockStatus.UNLOCK), 12));
@@ -208,7 +208,7 @@ namespace Tests
             Assert.Equal(new[] { "Screen Lock in 3 seconds", "Screen Lock in 2 seconds", "Screen Lock in 1 seconds", "Locked",
                 "Screen Unlock in 3 seconds", "Screen Unlock in 2 seconds", "Screen Unlock in 1 seconds", "Unlocked" }, seen);
             // Back to level before the count ends: the count starts again and the bar goes.
-            Input.gyro.attitude = Quaternion.identity;
+            Assert.True(Program.Steps("head:0,0,0", 1));
             Assert.True(RunUntil(() => !bar.gameObject.activeInHierarchy, 4));
             Assert.Equal(ElrevanScreenLock.ScreenLockStatus.UNLOCK, ElrevanScreenLock.GetLockStatus());
         }

@@ -155,9 +155,7 @@ namespace Tests
             Assert.EndsWith("_ELREVAN_YOUTUBE_SEND_TOKEN_=_ELREVAN_YOUTUBE_SEND_TOKEN_=mpd", player.videoPath);
             var first = player.videoPath;
 
-            Input.PressMouse(0);   // a touch on the screen wakes the no-gyro bar
-            Engine.RunFrames(1);
-            Input.ReleaseMouse(0);
+            Assert.True(Program.Steps("tap", 1));   // a touch on the screen wakes the no-gyro bar
             var noGyro = Bar + "CanvasForNoGyroVideoControl/Panel/";
             Find(noGyro + "SliderBar").GetComponent<Slider>().value = 0.5f;
             Find(noGyro.TrimEnd('/')).GetComponentInParent<ElrevanVideoControlBarEvent>().SliderBarSeek();

@@ -13,9 +13,9 @@ namespace Tests
         public void StartShowsVersionAndNotePageThenEntersTheCinema()
         {
             Application.version = "2.5";
-            Input.deviceOrientation = DeviceOrientation.Portrait;
             Engine.LoadScene(Scenes.Start);
             Engine.RunFrames(2);
+            Assert.True(Program.Steps("orientation:Portrait", 1));
             var control = Object.FindObjectOfType<ElrevanStartControl>();
             Assert.Equal("FENVONEX full screen-01", control.iconImage.GetComponent<Image>().sprite.name);
             Assert.Equal("Ver  2.5", control.startImage.transform.Find("Version").GetComponent<Text>().text);

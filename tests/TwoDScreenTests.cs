@@ -115,9 +115,7 @@ namespace Tests
         {
             OpenOnline();
             Tap("ToolPanel/SearchButton");
-            var input = Screen2D.Find("SearchPanel/InputField").GetComponent<InputField>();
-            input.text = "robot";
-            input.onEndEdit.Invoke(input.text);
+            Assert.True(Program.Steps("type:" + Scenes.VideoSelectControlSystemName + "/CanvasFor2DScreen/SearchPanel/InputField=robot", 2));
             Assert.True(RunUntil(() => Items().Length == 2, 10));
             Assert.EndsWith("&q=robot&type=video", LastRequest);
             Assert.Equal(new[] { "Cat Meets Robot Vacuum", "Building a Tiny Robot at Home" }, Items());
@@ -146,7 +144,7 @@ namespace Tests
             OpenOnline();
             Tap("ToolPanel/SearchButton");
             var input = Screen2D.Find("SearchPanel/InputField").GetComponent<InputField>();
-            com.mirera.androidplugin.SpeechToText.QueueSpeech("robot");
+            Assert.True(Program.Steps("say:robot", 1));
             Tap("SearchPanel/VoiceButton");
             Assert.True(RunUntil(() => Items().Length == 2 && LastRequest.EndsWith("&q=robot&type=video"), 10));
             Assert.Equal("robot", input.text);
@@ -184,19 +182,14 @@ namespace Tests
             var content = (RectTransform)Screen2D.Find("VideoListScrollView/Viewport/Content");
             var bar = Screen2D.Find("VideoListScrollView/Scrollbar Vertical").GetComponent<Scrollbar>();
             Assert.True(RunUntil(() => content.sizeDelta.y == 6 * 470 && bar.value == 1, 2));   // 12 items, 2 a row
-            // The user drags the list halfway, then past its bottom.
-            Action pull = () =>
-            {
-                content.localPosition = new Vector3(0, 850 + (content.sizeDelta.y - 1700) / 2, 0);
-                Assert.True(RunUntil(() => bar.value > 0 && bar.value < 1, 2));
-                content.localPosition = new Vector3(0, 850 + content.sizeDelta.y - 1700 + 300, 0);
-                Assert.True(RunUntil(() => bar.value == 0, 2));
-            };
-            pull();
+            // The user drags the list halfway, then 300 past its bottom (of the 1120 the 12 items hide).
+            var list = Scenes.VideoSelectControlSystemName + "/CanvasFor2DScreen/VideoListScrollView=";
+            Assert.True(Program.Steps("drag:" + list + "560;drag:" + list + "860", 2));
+            Assert.True(RunUntil(() => bar.value == 0, 2));
             Assert.True(RunUntil(() => LastRequest.Contains("&pageToken=") && YouTubeStreamInfoList.Instance.videoList.Count == 24, 10));
             Assert.Equal(12, Items().Length);
-            // The next pull shows the page that came.
-            pull();
+            // The next pull, up from the bottom and back past it, shows the page that came.
+            Assert.True(Program.Steps("drag:" + list + "-560;drag:" + list + "860", 2));
             Assert.True(RunUntil(() => Items().Length == 24, 2));
             Assert.Equal(YouTubeStreamInfoList.Instance.videoList.Skip(12).Select(v => v.GetTitle()), Items().Skip(12));
         }

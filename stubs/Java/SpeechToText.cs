@@ -1,6 +1,6 @@
 // Stand-in for the speech recognizer Java plug-in (com.mirera.androidplugin.SpeechToText) with a stand-in
-// microphone: it hears what the host or a test has queued with QueueSpeech (one utterance a call, taken
-// by one listening session) and hears nothing otherwise. A session runs on a worker thread and reports
+// microphone: it hears what the host's "say:<words>" step or a test has queued with QueueSpeech (one
+// utterance a call, taken by one listening session) and hears nothing otherwise. A session runs on a worker thread and reports
 // its statuses by name to the GameObject and method of setUnityParameter (UnitySendMessage, main thread):
 // READY_FOR_SPEECH, BEGINNING_OF_SPEECH when speech comes within the silence length,
 // WAITING_RECOGNITION_RESULT after that silence (or stopListening), then RECOGNITION_DONE with the words
