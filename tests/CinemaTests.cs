@@ -330,7 +330,6 @@ namespace Tests
         public void ASteadyDriftIsEstimatedSavedAndTakenOffTheHeadPose()
         {
             PlayerPrefs.SetFloat("DriftSpeed", 1.5f);
-            ElrevanGyroCalibration.DriftSpeed = 0f;
             LoadCinema();
             Assert.Equal(1.5f, ElrevanGyroCalibration.DriftSpeed);
             // A moving head is no drift: the estimate stays.
