@@ -41,7 +41,7 @@ namespace Tests
                 typeof(VideoProcessStatusHandler), typeof(YouTubeStreamInfoHandler), typeof(LocalFileInfoList), typeof(FolderFileControl), typeof(LocalFileSearch),
                 typeof(ElrevanVideoControl).GetNestedType("CountryCodeInitStateKeeper", BindingFlags.NonPublic) })
                 type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).First(f => f.FieldType == type).SetValue(null, null);
-            // So are the gyro drift estimate's statics: its head samples and its speed (a head turned steadily in the last test is no drift of this run).
+            // So are the gyro drift estimate's statics: its head samples, speed and angle (a head turned steadily in the last test is no drift of this run).
             foreach (var f in typeof(ElrevanGyroCalibration).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
                 if (f.FieldType == typeof(System.Collections.Queue)) ((System.Collections.Queue)f.GetValue(null)).Clear();
                 else if (f.Name != "Threshold") f.SetValue(null, Activator.CreateInstance(f.FieldType));
