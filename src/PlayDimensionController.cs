@@ -87,6 +87,7 @@ public class PlayDimensionController : MonoBehaviour, TimerListener {
                 onPauseUpdateUI();
                 if(
                    ElrevanShowGazePointControl.GyroSupport() &&
+                   UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject != null &&
                    UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject
                    != focusObject
                    ){

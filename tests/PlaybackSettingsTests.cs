@@ -117,6 +117,9 @@ namespace Tests
             Assert.InRange(int.Parse(countdown.text), 4, 5);
             Assert.Equal("icon_2D2_f", Sprite(menu.transform.Find("OptionList/2D").gameObject));   // the detected 2D, saved at the start
             Assert.True(Screens().screen2D.activeSelf);
+            // A tap on the screen (the viewer's button; nothing selected yet) restarts the countdown at 3 s.
+            Assert.True(Program.Steps("tap", 1));
+            Assert.True(RunUntil(() => countdown.text == "3", 1));
 
             menu.transform.Find("OptionList/SBS").GetComponent<Button>().onClick.Invoke();
             Assert.Equal(1, PlayerPrefs.GetInt(ElrevanDefines.PrefabVideoPlayDimensionMode));
