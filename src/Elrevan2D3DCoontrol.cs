@@ -79,7 +79,7 @@ public class Elrevan2D3DCoontrol : MonoBehaviour
 			ElrevanVrSdkCall.Instance.RightEye.toggleCullingMask = LayerMask.GetMask("LeftScreen") | LayerMask.GetMask("LeftPanorama");
 
 			screen2D.SetActive(true);
-			ElrevanDefines.ELREVAN_3D = true;
+			ElrevanDefines.ELREVAN_3D = false;
 			FindObjectOfType<StereoController>().UpdateStereoValues();
 		}
 		else if (mode == MODE3D.TB)

@@ -117,6 +117,7 @@ namespace Tests
             Assert.InRange(int.Parse(countdown.text), 4, 5);
             Assert.Equal("icon_2D2_f", Sprite(menu.transform.Find("OptionList/2D").gameObject));   // the detected 2D, saved at the start
             Assert.True(Screens().screen2D.activeSelf);
+            Assert.False(ElrevanDefines.ELREVAN_3D);
             // A tap on the screen (the viewer's button; nothing selected yet) restarts the countdown at 3 s.
             Assert.True(Program.Steps("tap", 1));
             Assert.True(RunUntil(() => countdown.text == "3", 1));
@@ -125,6 +126,7 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt(ElrevanDefines.PrefabVideoPlayDimensionMode));
             Assert.True(Screens().screen3DLR.activeSelf);
             Assert.False(Screens().screen2D.activeSelf);
+            Assert.True(ElrevanDefines.ELREVAN_3D);
             Assert.Equal("icon_SBS_f", Sprite(menu.transform.Find("OptionList/SBS").gameObject));
             Assert.Equal("icon_2D2", Sprite(menu.transform.Find("OptionList/2D").gameObject));
             Assert.Equal("icon_SBS", Sprite(bar.button2D3D));
