@@ -430,7 +430,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
         transform.FindChild("CanvasPlayDimensionController").gameObject.SetActive(true);
     }
 	
-	void Start ()
+	void Awake ()
 	{
 		using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
 					activityContext = jc.GetStatic<AndroidJavaObject>("currentActivity");

@@ -58,6 +58,7 @@ namespace Tests
             Assert.True(RunUntil(() => text.text == "Hello there", 3));
             Assert.True(Player().GetCurrentPosition() < 1.5f);
             Assert.Equal(28, text.fontSize);                      // first play: middle, saved
+            Assert.NotNull(com.mirera.subtitleparser.SubtitleParser.instance().context);   // the parser has the activity from its first use
             Assert.Equal(3, PlayerPrefs.GetInt("CC_DisplayType"));
             Assert.True(RunUntil(() => text.text == "", 3));     // between the lines
             Assert.InRange(Player().GetCurrentPosition(), 1.5f, 2.6f);

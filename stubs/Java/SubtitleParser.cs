@@ -1,7 +1,7 @@
 // Stand-in for the subtitle parser Java plug-in (com.mirera.subtitleparser.SubtitleParser): it parses a
 // .srt file (index, "hh:mm:ss,mmm --> hh:mm:ss,mmm", text lines, blank line; the Dialogue lines of an
 // .ass/.ssa file too), answers the line on screen at a time in milliseconds ("" between lines), and
-// counts the right-to-left characters of a line (-1 when it has none).
+// counts the right-to-left characters of a line (-1 when it has none). It keeps the activity it was given.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +21,8 @@ namespace com.mirera.subtitleparser
 
         public static SubtitleParser instance() { return single; }
 
-        public void setContext(android.app.Activity context) { }
+        public android.app.Activity context { get; private set; }
+        public void setContext(android.app.Activity context) { this.context = context; }
 
         public bool openSubtitle(string path)
         {
