@@ -186,7 +186,7 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
         }
         return enabledIcons;
     }
-    private List<GameObject> enabledIcons;
+    private List<GameObject> enabledIcons = new List<GameObject>();
 
     public GameObject getPlayingIcon()
     {
@@ -360,6 +360,7 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
             {
                 icons[index].show();
             }
+            enabledIcons.Add(icons[index].getDisPlayItem());
         }
         catch (Exception e)
         {
@@ -369,6 +370,7 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
 
     private void enableValidIcon(ValidResolution validResolution)
     {
+        enabledIcons = new List<GameObject>();
         foreach (StreamResolutionType enabled in validResolution.Valids)
         {
             showIcon(enabled, validResolution);

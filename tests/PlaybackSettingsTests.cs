@@ -194,6 +194,7 @@ namespace Tests
             Assert.Equal(new[] { 360, 720, 1080, 1440, 2160 }, new org.monoflow.media.MPMP(null).getVideoResolutionList());
             Assert.Equal(new[] { "Auto", "360", "480", "720", "1080", "1440", "2160" }, Shown(panel));
             Assert.True(RunUntil(() => TrackLabel().text == Highlighted(panel), 2));
+            Assert.Equal(Shown(panel), panel.transform.parent.GetComponent<PlayResolutionController2D>().getEnabledIcons().Select(o => o.name));
 
             panel.transform.Find("720").GetComponent<Button>().onClick.Invoke();
             Assert.False(panel.transform.parent.gameObject.activeSelf);
