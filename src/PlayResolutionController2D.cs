@@ -190,7 +190,7 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
 
     public GameObject getPlayingIcon()
     {
-        PrintElrevanDebugTrace("playingIcon:" + playingIcon.GetHashCode());
+        PrintElrevanDebugTrace("playingIcon:" + (playingIcon == null ? 0 : playingIcon.GetHashCode()));
         return playingIcon;
     }
     private GameObject playingIcon;
@@ -371,6 +371,7 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
     private void enableValidIcon(ValidResolution validResolution)
     {
         enabledIcons = new List<GameObject>();
+        playingIcon = null;
         foreach (StreamResolutionType enabled in validResolution.Valids)
         {
             showIcon(enabled, validResolution);
