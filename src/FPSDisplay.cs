@@ -34,7 +34,7 @@ public class FPSDisplay : MonoBehaviour
             GuiEnable = !GuiEnable;
         }
         //用此方式來重新播放video，主要是手機重開後會無法正常播放
-        if (Input.touchCount > 0 || Input.GetKeyDown(KeyCode.L))
+        if ((Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began) || Input.GetKeyDown(KeyCode.L))
         {
             player.Load();
         }

@@ -72,6 +72,15 @@ namespace Tests
             player.Pause();
             Press(KeyCode.L);
             Assert.True(RunUntil(player.IsPlaying));
+
+            // A finger kept on the screen reloads the video as it touches, once: the video then plays on.
+            Assert.True(RunUntil(() => player.GetCurrentPosition() > 0.3f));
+            Input.touches = new[] { new Touch { phase = TouchPhase.Began } };
+            Engine.RunFrames(1);
+            Assert.True(player.GetCurrentPosition() < 0.2f);
+            Input.touches = new[] { new Touch { phase = TouchPhase.Stationary } };
+            Assert.True(RunUntil(() => player.GetCurrentPosition() > 0.5f, 3));
+            Input.touches = new Touch[0];
         }
 
         [Fact]
