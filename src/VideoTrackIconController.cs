@@ -273,6 +273,15 @@ public class VideoTrackIconController : MonoBehaviour, YoutubeListener, YouTubeR
         initYouTubeInfo();
     }
 
+    void OnDisable()
+    {
+        YouTubeStreamInfo info = YouTubeStreamInfoList.Instance.getCurrentInfo() as YouTubeStreamInfo;
+        if (info != null)
+        {
+            info.removeListener(this);
+        }
+    }
+
     private void PrintElrevanDebugTrace(string message = "")
     {
         if (ElrevanDefines.DEBUG_LOG_ENABLE && DebugEnable)
