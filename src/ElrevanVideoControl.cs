@@ -1278,6 +1278,7 @@ public class ElrevanVideoControl : MonoBehaviour , VideoPrepareProcessBroadcaste
         }
         catch (System.Exception e)
         {
+            AndroidJNI.DetachCurrentThread();
             PrintElrevanDebugError(e.StackTrace);
             mStartVideoStatus.is3D2DdectectSuccess = false;
         }
@@ -2373,6 +2374,7 @@ public class ElrevanVideoControl : MonoBehaviour , VideoPrepareProcessBroadcaste
     {
         stopLoadingAnimation();
         stopVideoProcessTimeOutMonitor();
+        StopCoroutine("crGetYouTubeInfo");
         startErrorMessageAnimation(getStartVideoErrorMessage());
         StartVideoStatus.ErrorStatus errorCode = mStartVideoStatus.errorCode;
         notifyListenerVideoPrepareStatus();
