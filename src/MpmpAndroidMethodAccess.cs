@@ -43,10 +43,9 @@ public partial class MpmpAndroidMethodAccess
 		return (System.Threading.Thread.CurrentThread.ManagedThreadId == mainThreadId);
 	}
 
-	/// <summary>
-	/// Unlike the other controls, this makes no platform check before calling Java.
-	/// </summary>
 	public void stop() {
+		if (!isAndroidPlatform ())
+			return;
 		PrintElrevanDebugTrace ();
 
 		mpmpObject().Call("Stop");
