@@ -58,6 +58,7 @@ namespace Tests
             Assert.True(RunUntil(() => text.text == "Hello there", 3));
             Assert.True(Player().GetCurrentPosition() < 1.5f);
             Assert.Equal(28, text.fontSize);                      // first play: middle, saved
+            Assert.NotNull(com.mirera.subtitleparser.SubtitleParser.instance().context);   // the parser has the activity from its first use
             Assert.Equal(3, PlayerPrefs.GetInt("CC_DisplayType"));
             Assert.True(RunUntil(() => text.text == "", 3));     // between the lines
             Assert.InRange(Player().GetCurrentPosition(), 1.5f, 2.6f);
@@ -117,11 +118,16 @@ namespace Tests
             Assert.InRange(int.Parse(countdown.text), 4, 5);
             Assert.Equal("icon_2D2_f", Sprite(menu.transform.Find("OptionList/2D").gameObject));   // the detected 2D, saved at the start
             Assert.True(Screens().screen2D.activeSelf);
+            Assert.False(ElrevanDefines.ELREVAN_3D);
+            // A tap on the screen (the viewer's button; nothing selected yet) restarts the countdown at 3 s.
+            Assert.True(Program.Steps("tap", 1));
+            Assert.True(RunUntil(() => countdown.text == "3", 1));
 
             menu.transform.Find("OptionList/SBS").GetComponent<Button>().onClick.Invoke();
             Assert.Equal(1, PlayerPrefs.GetInt(ElrevanDefines.PrefabVideoPlayDimensionMode));
             Assert.True(Screens().screen3DLR.activeSelf);
             Assert.False(Screens().screen2D.activeSelf);
+            Assert.True(ElrevanDefines.ELREVAN_3D);
             Assert.Equal("icon_SBS_f", Sprite(menu.transform.Find("OptionList/SBS").gameObject));
             Assert.Equal("icon_2D2", Sprite(menu.transform.Find("OptionList/2D").gameObject));
             Assert.Equal("icon_SBS", Sprite(bar.button2D3D));
@@ -188,6 +194,7 @@ namespace Tests
             Assert.Equal(new[] { 360, 720, 1080, 1440, 2160 }, new org.monoflow.media.MPMP(null).getVideoResolutionList());
             Assert.Equal(new[] { "Auto", "360", "480", "720", "1080", "1440", "2160" }, Shown(panel));
             Assert.True(RunUntil(() => TrackLabel().text == Highlighted(panel), 2));
+            Assert.Equal(Shown(panel), panel.transform.parent.GetComponent<PlayResolutionController2D>().getEnabledIcons().Select(o => o.name));
 
             panel.transform.Find("720").GetComponent<Button>().onClick.Invoke();
             Assert.False(panel.transform.parent.gameObject.activeSelf);
