@@ -403,21 +403,24 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 	/// <summary>
 	/// Skips the fetch when the ID matches the cached one, so several requests for the same video
 	/// make one network call. The ID is recorded before the fetch, so after a failed fetch later
-	/// calls for that ID return at once with no streams.
+	/// calls for that ID return at once with no streams. Returns the entry it used, so a caller
+	/// reads that video's streams even when another thread has cached another video meanwhile.
 	/// </summary>
-	private void DownloadVideoInfos(string videoId){
+	private VideoInfos DownloadVideoInfos(string videoId){
 
-		if( videoInfos!=null && videoInfos.id == videoId ){
-			return;
+		VideoInfos cached = videoInfos;
+		if( cached!=null && cached.id == videoId ){
+			return cached;
 		}
 
-		videoInfos = new VideoInfos (videoId);
+		videoInfos = cached = new VideoInfos (videoId);
 		try{
 			IEnumerable<VideoInfo> infos = youtubeVideo.getVideoInfos(videoId);
-			videoInfos.infos = infos;
+			cached.infos = infos;
 		}catch(Exception ex){
 			PrintElrevanDebugError (ex.StackTrace);
 		}
+		return cached;
 	}
 
 
@@ -433,13 +436,13 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 		}
 			
 
-		DownloadVideoInfos (videoId);
+		VideoInfos idInfos = DownloadVideoInfos (videoId);
 
 		VideoStreamDetail videoStreamDetail = new VideoStreamDetail ();
 
 		foreach (VideoAudioDetail criteria in criterions) {
 			try{
-				List<VideoInfo> passedInfo = filterStreamInfo (videoInfos.infos, criteria);
+				List<VideoInfo> passedInfo = filterStreamInfo (idInfos.infos, criteria);
 				videoStreamDetail.addStreamVideoAudioDetail (criteria, passedInfo);
 			}catch(Exception e){
 				Debug.Log (e.StackTrace);
