@@ -4,7 +4,8 @@
  * are assigned; crWaitReadyForSpeech then starts listening and cancels if READY_FOR_SPEECH never
  * arrives. monitorRecognitionStatus receives the Java side's status strings, stores SRstatus and
  * hands off between watchdogs. READY_FOR_SPEECH starts crUpdateUI and crWaitSpeechEnd,
- * WAITING_RECOGNITION_RESULT starts crWaitRecognitionFinish, and NO_MATCH or DONE ends it.
+ * WAITING_RECOGNITION_RESULT starts crWaitRecognitionFinish, and NO_MATCH or DONE ends it; ERROR
+ * ends every watchdog.
  * crUpdateUI polls SRstatus while clicks are off, then shows the first result or an error.
  * Coroutines are named by string, so the strings must match the method names.
  */
@@ -169,9 +170,16 @@ public class SpeechToTextHandler : MonoBehaviour
             case SpeechToText.SpeechRecognitionStatus.BEGINNING_OF_SPEECH:
                 //do nothing
                 break;
-            // Only recorded here; crUpdateUI sees it at its next poll and shows the error text.
+            // The session is over: every watchdog is retired with its timer, so none acts on the
+            // next session; crUpdateUI sees the status at its next poll and shows the error text.
             case SpeechToText.SpeechRecognitionStatus.ERROR:
                 updateSRstatus(newState);
+                StopCoroutine("crWaitReadyForSpeech");
+                TWaitReadyForSpeech.StopTimer();
+                StopCoroutine("crWaitSpeechEnd");
+                TWaitSpeechEnd.StopTimer();
+                StopCoroutine("crWaitRecognitionFinish");
+                TWaitingRecognition.StopTimer();
                 break;
             case SpeechToText.SpeechRecognitionStatus.WAITING_RECOGNITION_RESULT:
                 updateSRstatus(newState);

@@ -156,6 +156,29 @@ namespace Tests
         }
 
         [Fact]
+        public void SpokenKeywordAfterARecognitionErrorIsSearched()
+        {
+            OpenOnline();
+            Tap("ToolPanel/SearchButton");
+            var input = Screen2D.Find("SearchPanel/InputField").GetComponent<InputField>();
+            var recognitionWait = Screen2D.Find("SearchPanel").GetComponent<SpeechToTextHandler>().TWaitingRecognition;
+            // The recognizer fails on what it heard (its network): "try again." for its 2 s.
+            com.mirera.androidplugin.SpeechToText.FailNextRecognition();
+            Assert.True(Program.Steps("say:robot", 1));
+            Tap("SearchPanel/VoiceButton");
+            Assert.True(RunUntil(() => input.text == "try again.", 10));
+            Assert.True(RunUntil(() => input.text == "", 5));
+
+            // The user speaks again, at length, before the failed session's recognition wait could end (its last second).
+            Assert.True(RunUntil(() => recognitionWait.IsTimerStopped() || recognitionWait.RemainingTime <= 1, 5));
+            string words = string.Join(" ", Enumerable.Repeat("robot", 15));
+            Assert.True(Program.Steps("say:" + words, 1));
+            Tap("SearchPanel/VoiceButton");
+            Assert.True(RunUntil(() => input.text == words, 10));
+            Assert.True(RunUntil(() => Items().Length == 2 && LastRequest.EndsWith("&q=" + words.Replace(" ", "%20") + "&type=video"), 10));
+        }
+
+        [Fact]
         public void PromptShowsTheSearchsNetworkErrorAndHidesAfterItsTime()
         {
             OpenOnline();

@@ -4,7 +4,8 @@
 // its statuses by name to the GameObject and method of setUnityParameter (UnitySendMessage, main thread):
 // READY_FOR_SPEECH, BEGINNING_OF_SPEECH when speech comes within the silence length,
 // WAITING_RECOGNITION_RESULT after that silence (or stopListening), then RECOGNITION_DONE with the words
-// or RECOGNITION_NO_MATCH. The system-dialog form hears the same way and reports only the outcome.
+// or RECOGNITION_NO_MATCH; after FailNextRecognition, the next session's recognition fails instead (as on a
+// lost network) and reports ERROR. The system-dialog form hears the same way and reports only the outcome.
 // The status codes are the positions of the callers' SpeechRecognitionStatus; IDLE when no session runs.
 using System;
 using System.Collections.Generic;
@@ -24,6 +25,7 @@ namespace com.mirera.androidplugin
         string objectName, methodName;
         int silenceLength = 1000, session;
         bool stopRequested;
+        static bool failRecognition;
         Status status = Status.IDLE;
         string[] result = new string[0];
 
@@ -42,6 +44,9 @@ namespace com.mirera.androidplugin
 
         public void startListening(android.app.Activity activity) { Start(false); }
         public void startVoiceDialog(android.app.Activity activity) { Start(true); }
+
+        // The recognizer fails on the next session's speech: ERROR in place of its result.
+        public static void FailNextRecognition() { lock (gate) failRecognition = true; }
 
         // Ends the listening: what was heard so far is recognized.
         public void stopListening() { lock (gate) { stopRequested = true; Monitor.PulseAll(gate); } }
@@ -84,8 +89,9 @@ namespace com.mirera.androidplugin
                     if (!Wait(id, MsPerWord * words.Split(' ').Length + silenceLength, () => stopRequested)) return;
                 }
                 if (!Report(id, Status.WAITING_RECOGNITION_RESULT, dialog) || !Wait(id, RecognitionMs)) return;
-                result = words == null ? new string[0] : new[] { words };
                 status = Status.IDLE;
+                if (failRecognition) { failRecognition = false; Send(Status.ERROR); return; }
+                result = words == null ? new string[0] : new[] { words };
                 Send(words == null ? Status.RECOGNITION_NO_MATCH : Status.RECOGNITION_DONE);
             }
         }
