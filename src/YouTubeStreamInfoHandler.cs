@@ -316,14 +316,17 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 
 	/// <summary>
 	/// Runs on the background thread; startPage is read from the list when the thread starts, so a
-	/// page change made before the launch is picked up.
+	/// page change made before the launch is picked up. The run ends even when the walk throws (a
+	/// page shorter than the items per page, a failed manifest fetch), so a later run can start.
 	/// </summary>
 	private void DownloadYoutubeStreamDetailThread ()
 	{
 		setDataForStartDownload ();
-		startDownload (startPage*VideoList.GetItemPerPage() );
-
-		setDataForEndDownload ();
+		try{
+			startDownload (startPage*VideoList.GetItemPerPage() );
+		}finally{
+			setDataForEndDownload ();
+		}
 	}
 
 	/// <summary>
