@@ -32,7 +32,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     public int maxresults;
     /// <summary>
     /// Holds which API the current request uses and whether it starts a new list or adds the next
-    /// page; YoutubeV3Call, KeywordSearch and crSearchVideoInfo replace it.
+    /// page; YoutubeV3Call and KeywordSearch replace it.
     /// </summary>
     private SearchPageInfo mSearchPageInfo;
     /// <summary>
@@ -744,10 +744,10 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     IEnumerator crSearchVideoInfo(string id)
     {
         initDebugShowTagStatusOnImage();
-        mSearchPageInfo = new SearchPageInfo();
-        mSearchPageInfo.api = SearchUrl.SearchAPI.SINGLE_VIDEO;
-        SearchUrl url = new SearchUrl(mSearchPageInfo.api);
-        PrintElrevanDebugTrace("api:" + mSearchPageInfo.api);
+        SearchPageInfo videoInfoPage = new SearchPageInfo();
+        videoInfoPage.api = SearchUrl.SearchAPI.SINGLE_VIDEO;
+        SearchUrl url = new SearchUrl(videoInfoPage.api);
+        PrintElrevanDebugTrace("api:" + videoInfoPage.api);
         url.ID = id;
         WWW www = new WWW(url.URL);
         yield return www;
