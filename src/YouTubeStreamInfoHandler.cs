@@ -194,7 +194,7 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 		if (isDeviceScreenMatch(1920, 1080, 0, 0)) return DeviceResolution.HD;
 		else if (isDeviceScreenMatch(2560, 1440, 1920, 1080)) return DeviceResolution.FULLHD;
 		else if (isDeviceScreenMatch(3920, 2160, 2560, 1440)) return DeviceResolution.R1440P;
-		else if (isDeviceScreenMatch(7840, 4320, 3920, 2160)) return DeviceResolution.UHD;
+		else if (isDeviceScreenMatch(7840, 4320, 3840, 2160)) return DeviceResolution.UHD;
 		return DeviceResolution.FULLHD;
 	}
 
@@ -210,7 +210,7 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 			streamFilterCriteria = streamFilterCriteriaFullHD;
 		}else if( isDeviceScreenMatch(3920, 2160, 2560, 1440) ){
 			streamFilterCriteria = streamFilterCriteria1440P;
-		}else if( isDeviceScreenMatch(7840, 4320, 3920, 2160)  ){
+		}else if( isDeviceScreenMatch(7840, 4320, 3840, 2160)  ){
 			streamFilterCriteria = streamFilterCriteria4K2K;
 		}else{
 			streamFilterCriteria = streamFilterCriteriaFullHD;
