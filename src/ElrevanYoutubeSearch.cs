@@ -768,6 +768,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
                 if (thisInfo.ID != null && thisInfo.ID.Equals(id)) {
                     break;
                 }
+                thisInfo = null;
             }
         }
 
