@@ -439,7 +439,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
         } 
         else if (YouTubeCategoryList.CurrentData.SearchType == YouTubeCateInfo.YouTubeSearchType.SEARCH) {
 
-            url.QueryKeyword = YouTubeCategoryList.CurrentData.Keyword;
+            url.QueryKeyword = Uri.EscapeDataString(YouTubeCategoryList.CurrentData.Keyword);
 
             mParseToken.Id = "\"videoId\": \"";
             mParseToken.Items = "\"kind\": \"youtube#searchResult\",";
@@ -459,7 +459,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
 
         PrintElrevanDebugTrace("replace \" \" to %20, url:" + url.URL.Replace(" ", "%20"));
         // Started by name so that stopSearch can stop it with StopCoroutine(string).
-        StartCoroutine("VideoSearchV3", url.URL.Replace(" ", "%20")); //url will contain space always, if not replace.
+        StartCoroutine("VideoSearchV3", url.URL.Replace(" ", "%20"));
 
         // Started after the request goes out; Update's WIP branch watches it, and the END branch
         // stops it.
