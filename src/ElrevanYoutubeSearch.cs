@@ -697,13 +697,14 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
         yield return www;
 
         // LoadImageIntoTexture resizes this texture to the downloaded image; if the download
-        // fails, the default thumbnail is used instead.
+        // fails, it is destroyed and the default thumbnail is used instead.
         Texture2D thumb = new Texture2D(100, 100);
         if (www.error == null)
         {
             www.LoadImageIntoTexture(thumb);
         }else
         {
+            Destroy(thumb);
             thumb = ElrevanDefines.getDefaultThumbnail();
         }
         setThumbnailToInfoItem(url, thumb);
