@@ -813,13 +813,15 @@ public class YouTubeStreamInfo : IVideoInfo, IYouTubeInfo, YouTubeInfoUpdateBroa
 
     public ValidResolution getValdiResolution()
     {
-        return new ValidResolution(videoUriMembers.getCurrentVideoResolution(), videoUriMembers.getValidResolution());
+        List<StreamResolutionType> valids = videoUriMembers.getValidResolution();
+        return new ValidResolution(videoUriMembers.getCurrentVideoResolution(), valids);
     }
     
     void collectValidResolution(){
         
         try{
-            validResolution =  new ValidResolution(videoUriMembers.getCurrentVideoResolution(), videoUriMembers.getValidResolution());
+            List<StreamResolutionType> valids = videoUriMembers.getValidResolution();
+            validResolution =  new ValidResolution(videoUriMembers.getCurrentVideoResolution(), valids);
         }catch(System.Exception e){
             PrintElrevanDebugError(e.StackTrace);
             validResolution = new ValidResolution();
