@@ -288,8 +288,8 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 	/// <summary>
 	/// Processes one page's worth of items, fetching the manifest and then the stream details for
 	/// each, one at a time. Example: startIndex 20 with 10 items per page covers indexes 20 to 29.
-	/// If the current page moves ahead mid-run, the index jumps to that page's start while the end
-	/// bound is recomputed from the original startIndex.
+	/// If the current page moves ahead mid-run, the index jumps to that page's start and the end
+	/// bound moves with it, so the new page is covered.
 	/// </summary>
 	private void startDownload(int startIndex){
 		int downloadToItem = startIndex + VideoList.GetItemPerPage ();
@@ -302,7 +302,7 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 
 			if( isNeedToResetStartIndex() ){
 				resetCurrentDownloadIndex ();
-				downloadToItem = startIndex + VideoList.GetItemPerPage ();
+				downloadToItem = currentDownloadIndex + VideoList.GetItemPerPage ();
 			}
 			PrintElrevanDebugTrace ("currentDownloadIndex:"+currentDownloadIndex);
 
