@@ -32,7 +32,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     public int maxresults;
     /// <summary>
     /// Holds which API the current request uses and whether it starts a new list or adds the next
-    /// page; YoutubeV3Call, KeywordSearch and crSearchVideoInfo replace it.
+    /// page; YoutubeV3Call and KeywordSearch replace it.
     /// </summary>
     private SearchPageInfo mSearchPageInfo;
     /// <summary>
@@ -439,7 +439,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
         } 
         else if (YouTubeCategoryList.CurrentData.SearchType == YouTubeCateInfo.YouTubeSearchType.SEARCH) {
 
-            url.QueryKeyword = YouTubeCategoryList.CurrentData.Keyword;
+            url.QueryKeyword = Uri.EscapeDataString(YouTubeCategoryList.CurrentData.Keyword);
 
             mParseToken.Id = "\"videoId\": \"";
             mParseToken.Items = "\"kind\": \"youtube#searchResult\",";
@@ -459,7 +459,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
 
         PrintElrevanDebugTrace("replace \" \" to %20, url:" + url.URL.Replace(" ", "%20"));
         // Started by name so that stopSearch can stop it with StopCoroutine(string).
-        StartCoroutine("VideoSearchV3", url.URL.Replace(" ", "%20")); //url will contain space always, if not replace.
+        StartCoroutine("VideoSearchV3", url.URL.Replace(" ", "%20"));
 
         // Started after the request goes out; Update's WIP branch watches it, and the END branch
         // stops it.
@@ -697,13 +697,14 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
         yield return www;
 
         // LoadImageIntoTexture resizes this texture to the downloaded image; if the download
-        // fails, the default thumbnail is used instead.
+        // fails, it is destroyed and the default thumbnail is used instead.
         Texture2D thumb = new Texture2D(100, 100);
         if (www.error == null)
         {
             www.LoadImageIntoTexture(thumb);
         }else
         {
+            Destroy(thumb);
             thumb = ElrevanDefines.getDefaultThumbnail();
         }
         setThumbnailToInfoItem(url, thumb);
@@ -744,10 +745,10 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     IEnumerator crSearchVideoInfo(string id)
     {
         initDebugShowTagStatusOnImage();
-        mSearchPageInfo = new SearchPageInfo();
-        mSearchPageInfo.api = SearchUrl.SearchAPI.SINGLE_VIDEO;
-        SearchUrl url = new SearchUrl(mSearchPageInfo.api);
-        PrintElrevanDebugTrace("api:" + mSearchPageInfo.api);
+        SearchPageInfo videoInfoPage = new SearchPageInfo();
+        videoInfoPage.api = SearchUrl.SearchAPI.SINGLE_VIDEO;
+        SearchUrl url = new SearchUrl(videoInfoPage.api);
+        PrintElrevanDebugTrace("api:" + videoInfoPage.api);
         url.ID = id;
         WWW www = new WWW(url.URL);
         yield return www;
@@ -768,6 +769,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
                 if (thisInfo.ID != null && thisInfo.ID.Equals(id)) {
                     break;
                 }
+                thisInfo = null;
             }
         }
 

@@ -194,7 +194,7 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 		if (isDeviceScreenMatch(1920, 1080, 0, 0)) return DeviceResolution.HD;
 		else if (isDeviceScreenMatch(2560, 1440, 1920, 1080)) return DeviceResolution.FULLHD;
 		else if (isDeviceScreenMatch(3920, 2160, 2560, 1440)) return DeviceResolution.R1440P;
-		else if (isDeviceScreenMatch(7840, 4320, 3920, 2160)) return DeviceResolution.UHD;
+		else if (isDeviceScreenMatch(7840, 4320, 3840, 2160)) return DeviceResolution.UHD;
 		return DeviceResolution.FULLHD;
 	}
 
@@ -210,7 +210,7 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 			streamFilterCriteria = streamFilterCriteriaFullHD;
 		}else if( isDeviceScreenMatch(3920, 2160, 2560, 1440) ){
 			streamFilterCriteria = streamFilterCriteria1440P;
-		}else if( isDeviceScreenMatch(7840, 4320, 3920, 2160)  ){
+		}else if( isDeviceScreenMatch(7840, 4320, 3840, 2160)  ){
 			streamFilterCriteria = streamFilterCriteria4K2K;
 		}else{
 			streamFilterCriteria = streamFilterCriteriaFullHD;
@@ -288,8 +288,8 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 	/// <summary>
 	/// Processes one page's worth of items, fetching the manifest and then the stream details for
 	/// each, one at a time. Example: startIndex 20 with 10 items per page covers indexes 20 to 29.
-	/// If the current page moves ahead mid-run, the index jumps to that page's start while the end
-	/// bound is recomputed from the original startIndex.
+	/// If the current page moves ahead mid-run, the index jumps to that page's start and the end
+	/// bound moves with it, so the new page is covered.
 	/// </summary>
 	private void startDownload(int startIndex){
 		int downloadToItem = startIndex + VideoList.GetItemPerPage ();
@@ -302,7 +302,7 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 
 			if( isNeedToResetStartIndex() ){
 				resetCurrentDownloadIndex ();
-				downloadToItem = startIndex + VideoList.GetItemPerPage ();
+				downloadToItem = currentDownloadIndex + VideoList.GetItemPerPage ();
 			}
 			PrintElrevanDebugTrace ("currentDownloadIndex:"+currentDownloadIndex);
 
@@ -316,14 +316,17 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 
 	/// <summary>
 	/// Runs on the background thread; startPage is read from the list when the thread starts, so a
-	/// page change made before the launch is picked up.
+	/// page change made before the launch is picked up. The run ends even when the walk throws (a
+	/// page shorter than the items per page, a failed manifest fetch), so a later run can start.
 	/// </summary>
 	private void DownloadYoutubeStreamDetailThread ()
 	{
 		setDataForStartDownload ();
-		startDownload (startPage*VideoList.GetItemPerPage() );
-
-		setDataForEndDownload ();
+		try{
+			startDownload (startPage*VideoList.GetItemPerPage() );
+		}finally{
+			setDataForEndDownload ();
+		}
 	}
 
 	/// <summary>
@@ -403,21 +406,24 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 	/// <summary>
 	/// Skips the fetch when the ID matches the cached one, so several requests for the same video
 	/// make one network call. The ID is recorded before the fetch, so after a failed fetch later
-	/// calls for that ID return at once with no streams.
+	/// calls for that ID return at once with no streams. Returns the entry it used, so a caller
+	/// reads that video's streams even when another thread has cached another video meanwhile.
 	/// </summary>
-	private void DownloadVideoInfos(string videoId){
+	private VideoInfos DownloadVideoInfos(string videoId){
 
-		if( videoInfos!=null && videoInfos.id == videoId ){
-			return;
+		VideoInfos cached = videoInfos;
+		if( cached!=null && cached.id == videoId ){
+			return cached;
 		}
 
-		videoInfos = new VideoInfos (videoId);
+		videoInfos = cached = new VideoInfos (videoId);
 		try{
 			IEnumerable<VideoInfo> infos = youtubeVideo.getVideoInfos(videoId);
-			videoInfos.infos = infos;
+			cached.infos = infos;
 		}catch(Exception ex){
 			PrintElrevanDebugError (ex.StackTrace);
 		}
+		return cached;
 	}
 
 
@@ -433,13 +439,13 @@ public class YouTubeStreamInfoHandler : TimerListener, YoutubeSearchStatusListen
 		}
 			
 
-		DownloadVideoInfos (videoId);
+		VideoInfos idInfos = DownloadVideoInfos (videoId);
 
 		VideoStreamDetail videoStreamDetail = new VideoStreamDetail ();
 
 		foreach (VideoAudioDetail criteria in criterions) {
 			try{
-				List<VideoInfo> passedInfo = filterStreamInfo (videoInfos.infos, criteria);
+				List<VideoInfo> passedInfo = filterStreamInfo (idInfos.infos, criteria);
 				videoStreamDetail.addStreamVideoAudioDetail (criteria, passedInfo);
 			}catch(Exception e){
 				Debug.Log (e.StackTrace);
