@@ -645,8 +645,11 @@ public class ElrevanGampadSetting : MonoBehaviour
     }
     private void axisRawPolarityCheck(string inputName)
     {
-        float axisRaw = InputManager.GetAxisRaw(inputName, PlayerID.One);
         AxisConfiguration axisInput = InputManager.GetAxisConfiguration(PlayerID.One, inputName);
+        int configuredAxis = axisInput.axis;
+        axisInput.SetAnalogAxis(axisInput.joystick, tempDicForScanInputAxis[inputName]);
+        float axisRaw = InputManager.GetAxisRaw(inputName, PlayerID.One);
+        axisInput.SetAnalogAxis(axisInput.joystick, configuredAxis);
         switch (directionBeSet)
         {
             case gamePadDirection.up:

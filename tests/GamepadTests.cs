@@ -138,7 +138,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WithoutGyroThePageShowsThePlaybackLayoutAndOneKeyIsRemapped()
+        public void WithoutGyroThePageShowsThePlaybackLayoutAndOneStickAndOneKeyAreRemapped()
         {
             SystemInfo.supportsGyroscope = false;
             var setting = LoadCinema(vr: false);
@@ -157,11 +157,19 @@ namespace Tests
             Assert.False(Obj(page + "/Col1/Row1/ReCenter").activeSelf);
             Assert.False(Obj(page + "/Col1/Row1/SourceSelect").activeSelf);
 
+            // Vol Up: its cell scans the next stick, here one whose up is its plus side; the side is read from that stick.
+            Click(page + "/Col1/Row0/VerticalAxis0/SelectPanel/s0");
+            Tilt(5, 1f);
+            Engine.RunFrames(2);
+            Assert.Equal("Axis 5-", Obj(page + "/Col1/Row0/VerticalAxis0/SelectPanel/s0/Text").GetComponent<Text>().text);
             // Stop: its cell scans the next button, which becomes the mapping once saved.
             Click(page + "/Col1/Row1/Cancel/SelectPanel/s0");
             Tap(KeyCode.Joystick1Button6);
             Engine.RunFrames(2);
             Obj(page).GetComponent<ElrevanGampadSetting>().saveInputConfiguration();
+            Input.SetAxis("joystick 1 axis 5", 1f);
+            Assert.Equal(1f, InputManager.GetAxis("Volume"));
+            Input.SetAxis("joystick 1 axis 5", 0f);
             Assert.Equal(KeyCode.JoystickButton6, InputManager.GetAxisConfiguration(PlayerID.One, "Stop").positive);
             Assert.Equal(KeyCode.JoystickButton0, InputManager.GetAxisConfiguration(PlayerID.One, "PlayPause").positive);
             Assert.Contains("CustomizationNoGyro", PlayerPrefs.GetString(InputKey));
