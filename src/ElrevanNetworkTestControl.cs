@@ -43,6 +43,11 @@ public class ElrevanNetworkTestControl : MonoBehaviour, NetworkTestBroadcaster
 			{
 				yield return new WaitForSeconds((float)ElrevanDefines.NetworkTestControl.pingTestCheckPeriod);
 			}
+			if (this.testPing.time < 0)
+			{
+				yield return new WaitForSeconds((float)ElrevanDefines.NetworkTestControl.pingTestCheckPeriod);
+				continue;
+			}
 			this.PrintElrevanDebugTrace(string.Concat(new object[]
 			{
 				"crStartTestProcess Ping success, elapsed time:",
