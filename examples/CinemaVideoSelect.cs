@@ -197,6 +197,16 @@ namespace Host
             VideoSelectUi.Label("Slash", picker.Page, "/");
             VideoSelectUi.Label("TotalPages", picker.Page, "0");
             VideoSelectUi.VideoButton("OK", panel, "CountryCodeCanvasExit");
+            // The countries move by explicit links (navigation mode Explicit): the inspector's join each to its neighbours
+            // in its row and in the rows above and below; the script links a page's last row down to the arrows and OK.
+            foreach (var b in panel.GetComponentsInChildren<Button>(true)) { var n = b.navigation; n.mode = Navigation.Mode.Explicit; b.navigation = n; }
+            Func<int, int, Button> country = (r, k) => picker.ItemList[r].transform.GetChild(k).GetComponent<Button>();
+            for (int r = 0; r < rows; r++)
+                for (int k = 0; k < perRow; k++)
+                {
+                    if (k + 1 < perRow) { ElrevanNavigation.set(ElrevanNavigation.Direction.RIGHT, country(r, k), country(r, k + 1)); ElrevanNavigation.set(ElrevanNavigation.Direction.LEFT, country(r, k + 1), country(r, k)); }
+                    if (r + 1 < rows) { ElrevanNavigation.set(ElrevanNavigation.Direction.DOWN, country(r, k), country(r + 1, k)); ElrevanNavigation.set(ElrevanNavigation.Direction.UP, country(r + 1, k), country(r, k)); }
+                }
             return canvas;
         }
 

@@ -114,6 +114,10 @@ public class CountryCodeCanvas : MonoBehaviour,ICountryCodeControl
                 GameObject item = row.transform.GetChild(j).gameObject;
                 item.transform.FindChild("Text").GetComponent<Text>().text = "";
                 item.GetComponent<Button>().colors = BackupButtonColorBlock;
+                Navigation nav = item.GetComponent<Button>().navigation;
+                if (i + 1 < ItemList.Count)
+                    nav.selectOnDown = ItemList[i + 1].transform.GetChild(j).GetComponent<Button>();
+                item.GetComponent<Button>().navigation = nav;
                 item.SetActive(false);
             }
         }

@@ -232,6 +232,29 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterTheLastCountryPageTheStickStillMovesDownTheRowsOfAFullPage()
+        {
+            Declined();
+            Click("VideoSelectControlSystem/CanvasSourceSelect/Panel/SourceYouTube");
+            Assert.True(RunUntil(() => Shown(6) && Obj(Grid + "Tool").activeSelf, 10));
+            Click(Grid + "Tool/CountryCode");
+            // On to the last page (two rows), then round to the first (four rows).
+            const string picker = "VideoSelectControlSystem/CanvasCountryCode/Panel/";
+            var page = Obj(picker + "Page/CurrentPage").GetComponent<Text>();
+            for (int i = 0; i < 5 && page.text != "5"; i++) Click(picker + "PageGroup/RIGHT");
+            Click(picker + "PageGroup/RIGHT");
+            Assert.Equal("1", page.text);
+            Tap(KeyCode.Joystick1Button5);
+            Assert.Same(Obj(picker + "CodeList/CountryCodeList 0/ButtonCountryCode"), Selected);
+            foreach (var row in new[] { "1", "2", "3" })
+            {
+                Tilt(1, 1f);
+                Engine.RunFrames(1);
+                Assert.Same(Obj(picker + "CodeList/CountryCodeList " + row + "/ButtonCountryCode"), Selected);
+            }
+        }
+
+        [Fact]
         public void TheStickMovesRightAndLeftAlongARowOfTheList()
         {
             foreach (var folder in new[] { "Movies", "Clips" })
