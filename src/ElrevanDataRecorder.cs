@@ -14,7 +14,7 @@ public class ElrevanDataRecorder : MonoBehaviour
 	Thread WriteThread;
 	volatile bool _shouldStop;
 
-	Queue strQueue = new Queue();
+	Queue strQueue = Queue.Synchronized(new Queue());
 
 	void Start () {
 		
