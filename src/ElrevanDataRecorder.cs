@@ -81,12 +81,17 @@ public class ElrevanDataRecorder : MonoBehaviour
 	void OnApplicationQuit()
 	{
 		RequestStop();
-		WriteThread.Join();
+		if(WriteThread != null)
+			WriteThread.Join();
 
 		if(sw!= null)
 		{
 			sw.Close();
 			sw.Dispose();
 		}
+	}
+	void OnDestroy()
+	{
+		OnApplicationQuit();
 	}
 }
