@@ -196,7 +196,7 @@ namespace Host
             WireSeatSelect(seatSelect, sceneSetting);
 
             // The VR helpers: the start-up flash fix, and the gyro recorder (a debug tool, off in the scene:
-            // its writer thread runs until the app quits).
+            // its writer thread runs until the app quits or the scene is left).
             Make("FlashScreenFix", (Transform)null, typeof(ElrevanFlashScreenFix)).GetComponent<ElrevanFlashScreenFix>().elrevanSetting = elrevanSettings;
             Make("GyroDataRecorder", (Transform)null, typeof(ElrevanDataRecorder)).GetComponent<ElrevanDataRecorder>().enabled = false;
 
