@@ -45,11 +45,10 @@ public class AndroidJavaHandler
     public static AndroidJavaObject getCurrentActivity()
     {
         PrintElrevanDebugTrace();
-        // Off Android this only logs and does not return, so control still reaches the cached
-        // value or the lookup below.
         if (!isAndroidPlatform())
         {
             PrintElrevanDebug("this is not an Android platform, do nothing and return");
+            return null;
         }
         if (mCurrentActivity != null)
         {
