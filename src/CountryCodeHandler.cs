@@ -255,6 +255,7 @@ public class CountryCodeHandler {
             if(c.Code.Equals(code)){
                 PrintElrevanDebugTrace("code:" + c.Code + " name:" + c.Name);
                 this.codeNow = c;
+                this.StoreCountryCode(this.codeNow);
                 return;
             }
         }
@@ -262,6 +263,7 @@ public class CountryCodeHandler {
             if(c.Code.Equals("US")){
                 PrintElrevanDebugTrace("code:" + c.Code + " name:" + c.Name);
                 this.codeNow = c;
+                this.StoreCountryCode(this.codeNow);
                 return;       
             }
         }
