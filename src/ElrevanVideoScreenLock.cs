@@ -198,6 +198,7 @@ public class ElrevanVideoScreenLock : MonoBehaviour {
 		eHeadLockStatus = HeadLockStatus.WAITING;
         canvasUnlockMessage.SetActive(false);
 		ElrevanVrSdkCall.Instance.Head.trackRotation = true;
+		ElrevanVrSdkCall.Instance.Head.trackPosition = true;
 
         SphereScene.SetActive(true);
 	}
