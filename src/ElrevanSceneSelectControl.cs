@@ -53,6 +53,7 @@ public class ElrevanSceneSelectControl : MonoBehaviour {
             // Different scene index selected
             gameObjectWithElrevan2DSceneIconControl.GetComponent<Elrevan2DSceneIconControl>().setSceneIndex(idx);
             sceneChange(idx);
+            updateCurrentScene();
         } else {
             // Same index of current scene selected
             return;
