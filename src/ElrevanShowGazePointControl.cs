@@ -238,7 +238,7 @@ public class ElrevanShowGazePointControl : MonoBehaviour
                 setFlag = false;
             }
             yield return new WaitForSeconds(0.02f);
-            if (lastFrameCount != Time.frameCount)// frame changed
+            if (!setFlag && lastFrameCount != Time.frameCount)// frame changed
             {
                 EventSystem.current.SetSelectedGameObject(obj);
                 break;
