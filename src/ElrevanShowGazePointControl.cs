@@ -404,7 +404,7 @@ public class ElrevanShowGazePointControl : MonoBehaviour
                 {
                     EventSystem.current.SetSelectedGameObject(gbPhotoSlideShowPanel.transform.FindChild("Back").gameObject);
                 }
-                if (gbPhotoControlPanel.activeInHierarchy)
+                else if (gbPhotoControlPanel.activeInHierarchy)
                 {
                     EventSystem.current.SetSelectedGameObject(gbPhotoControlPanel.transform.FindChild("SlideMode").gameObject);
                 }
