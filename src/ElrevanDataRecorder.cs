@@ -14,7 +14,7 @@ public class ElrevanDataRecorder : MonoBehaviour
 	Thread WriteThread;
 	volatile bool _shouldStop;
 
-	Queue strQueue = new Queue();
+	Queue strQueue = Queue.Synchronized(new Queue());
 
 	void Start () {
 		
@@ -81,12 +81,17 @@ public class ElrevanDataRecorder : MonoBehaviour
 	void OnApplicationQuit()
 	{
 		RequestStop();
-		WriteThread.Join();
+		if(WriteThread != null)
+			WriteThread.Join();
 
 		if(sw!= null)
 		{
 			sw.Close();
 			sw.Dispose();
 		}
+	}
+	void OnDestroy()
+	{
+		OnApplicationQuit();
 	}
 }
