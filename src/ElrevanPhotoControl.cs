@@ -237,7 +237,7 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
     {
         foreach(ThumbnailStatus status in aThumbnailListStatus.DataList)
         {
-            if (status.Status != ProcessStatus.DONE)
+            if (status.Status == ProcessStatus.IN_PROGRESS)
             {
                 PrintElrevanDebugTrace("set to default file:" + status.video.GetFilePath());
                 status.video.SetThumbnail(ElrevanDefines.getDefaultThumbnail());
@@ -247,7 +247,8 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
 
     private void CheckThumbnailStatus()
     {
-        if ((aThumbnailListStatus != null) && (aThumbnailListStatus.ListStatus != ProcessStatus.DONE) && (isThumbnailStatusChanged()))
+        if ((aThumbnailListStatus != null) && (aThumbnailListStatus.ListStatus != ProcessStatus.DONE) && (isThumbnailStatusChanged()
+            || ((Time.realtimeSinceStartup - aThumbnailListStatus.startTime) > ElrevanDefines.ElrevanVideoControl.ThumbnailLoadDuration)))
         {
             if ((Time.realtimeSinceStartup - aThumbnailListStatus.startTime) > ElrevanDefines.ElrevanVideoControl.ThumbnailLoadDuration)
             {

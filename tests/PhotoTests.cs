@@ -1,4 +1,6 @@
 // J21: the photo viewer, in VR and in 2D, on photos of a temporary phone storage folder.
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -10,10 +12,10 @@ namespace Tests
 {
     public class PhotoTests : LocalMediaTest
     {
-        readonly string[] photos;
+        readonly List<string> photos;
         public PhotoTests()
         {
-            photos = new[] { Photo("Pictures", "p0.png", 640, 480), Photo("Pictures", "p1.png", 400, 300),
+            photos = new List<string> { Photo("Pictures", "p0.png", 640, 480), Photo("Pictures", "p1.png", 400, 300),
                 Photo("Pictures", "p2.png", 1920, 1080), Photo("Pictures", "p3.png", 300, 600) };
         }
 
@@ -30,15 +32,15 @@ namespace Tests
         string Shown() { return FileOf(Viewer.PhotoCenterObj.GetComponent<RawImage>().texture); }
 
         // The photo source, its folder, then the photo: the viewer shows it decoded.
-        void OpenPhoto(int index)
+        void OpenPhoto(int index, bool shows = true)
         {
             LoadCinema(false);
             ClickSource("SourceLocalPhoto");
-            Assert.True(RunUntil(() => Titles().SequenceEqual(new[] { "Pictures(4)" }), 2));
+            Assert.True(RunUntil(() => Titles().SequenceEqual(new[] { "Pictures(" + photos.Count + ")" }), 2));
             ClickItem(0);
-            Assert.Equal(new[] { "p0.png", "p1.png", "p2.png", "p3.png" }, Titles());
+            Assert.Equal(photos.Take(6).Select(Path.GetFileName), Titles());
             ClickItem(index);
-            Assert.True(RunUntil(() => Shown() == photos[index], 5));
+            if (shows) Assert.True(RunUntil(() => Shown() == photos[index], 5));
         }
 
         [Fact]
@@ -86,6 +88,25 @@ namespace Tests
             ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
             Engine.RunFrames(30);
             Assert.Equal(photos[3], Shown());
+        }
+
+        // A photo the phone cannot read (no thumbnail) last in the folder, on the list's second page, beside the
+        // one opened at the first page's end (the strip's last slot empty).
+        [Fact]
+        public void APhotoBesideAnUnreadableOneShowsOnceTheThumbnailsTimeOut()
+        {
+            photos.Add(Photo("Pictures", "p4.png", 640, 480));
+            photos.Add(Photo("Pictures", "p5.png", 640, 480));
+            var unreadable = Path.Combine(Path.GetDirectoryName(photos[0]), "q.jpg");
+            File.WriteAllBytes(unreadable, new byte[16]);
+            photos.Add(unreadable);
+            OpenPhoto(5, false);
+            Assert.True(RunUntil(() => Slot(0).enabled && Slot(1).enabled && Slot(2).enabled, 5));
+            Engine.Skip(ElrevanDefines.ElrevanVideoControl.ThumbnailLoadDuration);
+            Assert.True(RunUntil(() => Shown() == photos[5], 5));
+            Assert.Same(ElrevanDefines.getDefaultThumbnail(), Slot(3).texture);
+            Assert.True(Slot(3).enabled);
+            Assert.False(Slot(4).enabled);
         }
 
         [Fact]

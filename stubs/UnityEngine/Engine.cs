@@ -84,6 +84,7 @@ namespace UnityEngine
             scenes.Clear();
             pendingScene = null; ActiveScene = ""; Quitting = false;
             clock = Stopwatch.StartNew();
+            skipped = 0;
             Time.Reset();
             Input.Reset();
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
@@ -118,15 +119,19 @@ namespace UnityEngine
         public static void Run() { RunUntil(null, float.MaxValue); }
         public static void RunFor(float seconds) { var end = Time.realtimeSinceStartup + seconds; RunUntil(() => Time.realtimeSinceStartup >= end, seconds + 5); }
         public static void RunFrames(int n) { for (int i = 0; i < n && !Quitting; i++) Frame(); }
+        // The phone's clock runs on by the seconds before the next frame, as if the app had stood that long
+        // (a test's wait for a long time-out).
+        public static void Skip(float seconds) { skipped += seconds; }
+        static double skipped;
 
         // Work from other threads (the Java stand-ins' UnitySendMessage, Loom) runs on the main thread each frame.
         public static void Post(Action action) { mainQueue.Enqueue(action); }
-        internal static double Now { get { return clock.Elapsed.TotalSeconds; } }
+        internal static double Now { get { return clock.Elapsed.TotalSeconds + skipped; } }
 
         public static void Frame()
         {
             var frameStart = clock.Elapsed.TotalSeconds;
-            Time.BeginFrame((float)frameStart);
+            Time.BeginFrame((float)Now);
             if (pendingScene != null) { var s = pendingScene; pendingScene = null; SwitchScene(s); }
             foreach (var op in loading.ToList())
                 if (op.allowSceneActivation && op.progress >= 0.9f) { loading.Remove(op); op.loaded = true; SwitchScene(op.sceneName); }
