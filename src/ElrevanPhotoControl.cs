@@ -422,11 +422,21 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
     //only for call threadpool_create function
     private void LoadPhotoThread()
     {
-        b_loadRunIng = true;
         AndroidJNI.AttachCurrentThread();
 
-        textureSize = GetJavaObject().Call<int[]>("setTextureImg", JarArgList);
-        AndroidJNI.DetachCurrentThread();
+        try
+        {
+            textureSize = GetJavaObject().Call<int[]>("setTextureImg", JarArgList);
+        }
+        catch (Exception)
+        {
+            b_loadRunIng = false; // a photo that cannot be decoded ends its load, so the next one can start
+            throw;
+        }
+        finally
+        {
+            AndroidJNI.DetachCurrentThread();
+        }
 
         Loom.DispatchToMainThread(() =>
         {
@@ -461,7 +471,13 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
         PrintElrevanDebugTrace("b_loadRunIng Finish!!");
         //saving so that we can ensure that we call latest one
         JarArgList = arglist;
+        if (b_loadFlag)
+        {
+            // the texture of an earlier load that was stopped before it took it
+            GetJavaObject().Call("clearTexture", textureID);
+        }
         b_loadFlag = false;
+        b_loadRunIng = true;
         Loom.StartSingleThread(this.LoadPhotoThread, System.Threading.ThreadPriority.Normal, true);
 
         while (b_loadFlag == false)
@@ -475,16 +491,19 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
             }
             yield return null;
         }
+        b_loadFlag = false;
         Texture2D texture2d = Texture2D.CreateExternalTexture(textureSize[0], textureSize[1], TextureFormat.RGB24, false, false, (System.IntPtr)textureID);
 
         if( JarArgList[0] != (object)VideoList.getFilePath(photoIdx, false) )
         {
+            GetJavaObject().Call("clearTexture", textureID);
             yield break;
         }
 
         if (LoadVuPhoto_stopFlag == true)
         {
             PrintElrevanDebugTrace("Exit Vuphoto load");
+            GetJavaObject().Call("clearTexture", textureID);
             yield break;
         }
 
@@ -599,8 +618,6 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
                 cellSizeSlideShow = cellSizeSlideShow_orig;
             }
 
-            b_loadFlag = false;
-            b_loadRunIng = false;
             LoadVuPhoto_finish = false;
             LoadVuPhoto_stopFlag = true;
 
@@ -630,9 +647,9 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
                 PhotoControlBtnSet(true);
                 EventSystem.current.SetSelectedGameObject(null);
 
-                StopCoroutine(LoadVuPhoto());
+                StopCoroutine("LoadVuPhoto");
                 StartCoroutine(LoadPic());
-                StartCoroutine(LoadVuPhoto());
+                StartCoroutine("LoadVuPhoto");
             }
         }
     }
@@ -653,9 +670,9 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
 
         EventSystem.current.SetSelectedGameObject(null);
 
-        StopCoroutine(LoadVuPhoto());
+        StopCoroutine("LoadVuPhoto");
         StartCoroutine(LoadPic());
-        StartCoroutine(LoadVuPhoto());
+        StartCoroutine("LoadVuPhoto");
 
         ClickSlideShow();
     }
@@ -725,9 +742,9 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
         LoadVuPhoto_stopFlag = true;
         LoadVuPhoto_finish = false;
 
-        StopCoroutine(LoadVuPhoto());
+        StopCoroutine("LoadVuPhoto");
         StartCoroutine(LoadPic());
-        StartCoroutine(LoadVuPhoto());
+        StartCoroutine("LoadVuPhoto");
 
         yield return new WaitForSeconds(0.4f);
     }
@@ -798,9 +815,9 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
         LoadVuPhoto_stopFlag = true;
         LoadVuPhoto_finish = false;
 
-        StopCoroutine(LoadVuPhoto());
+        StopCoroutine("LoadVuPhoto");
         StartCoroutine(LoadPic());
-        StartCoroutine(LoadVuPhoto());
+        StartCoroutine("LoadVuPhoto");
 
         yield return new WaitForSeconds(0.4f);
     }
@@ -823,9 +840,9 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
         LoadVuPhoto_stopFlag = true;
         LoadVuPhoto_finish = false;
 
-        StopCoroutine(LoadVuPhoto());
+        StopCoroutine("LoadVuPhoto");
         StartCoroutine(LoadPic());
-        StartCoroutine(LoadVuPhoto());
+        StartCoroutine("LoadVuPhoto");
     }
 
     public void ClickPhotoShowR()

@@ -90,10 +90,10 @@ namespace Tests
             Assert.Equal(photos[3], Shown());
         }
 
-        // A photo the phone cannot read (no thumbnail) last in the folder, on the list's second page, beside the
-        // one opened at the first page's end (the strip's last slot empty).
+        // A photo the phone cannot read (no thumbnail, no decode) last in the folder, on the list's second page,
+        // beside the one opened at the first page's end (the strip's last slot empty).
         [Fact]
-        public void APhotoBesideAnUnreadableOneShowsOnceTheThumbnailsTimeOut()
+        public void APhotoBesideAnUnreadableOneShowsOnceTheThumbnailsTimeOutAndTheUnreadableOneStopsNoLaterLoad()
         {
             photos.Add(Photo("Pictures", "p4.png", 640, 480));
             photos.Add(Photo("Pictures", "p5.png", 640, 480));
@@ -107,6 +107,37 @@ namespace Tests
             Assert.Same(ElrevanDefines.getDefaultThumbnail(), Slot(3).texture);
             Assert.True(Slot(3).enabled);
             Assert.False(Slot(4).enabled);
+
+            var first = Viewer.PhotoCenterObj.GetComponent<RawImage>().texture;
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
+            Assert.True(RunUntil(() => Slot(2).enabled && Slot(2).texture == ElrevanDefines.getDefaultThumbnail(), 5));
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Left");
+            Assert.True(RunUntil(() => Shown() == photos[5] && Viewer.PhotoCenterObj.GetComponent<RawImage>().texture != first, 5));
+        }
+
+        int ShownId() { return (int)Viewer.PhotoCenterObj.GetComponent<RawImage>().texture.GetNativeTexturePtr(); }
+
+        // Right again, or Back and another photo, while the next photo is decoded but not yet shown: that photo's
+        // texture is freed as well as the one before, and only the shown photo keeps its texture.
+        [Fact]
+        public void PagingOnOrLeavingWhileAPhotoDecodesKeepsOnlyTheShownPhotosTexture()
+        {
+            OpenPhoto(1);
+            int first = ShownId();
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
+            Assert.True(RunUntil(() => Bitmap.TextureFile(first + 1) != null, 5));
+            Assert.NotEqual(photos[2], Shown());
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
+            Assert.True(RunUntil(() => Shown() == photos[3], 5));
+            int last = ShownId();
+            Assert.All(Enumerable.Range(first, last - first), id => Assert.Null(Bitmap.TextureFile(id)));
+
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Left");
+            Assert.True(RunUntil(() => Bitmap.TextureFile(last + 1) != null, 5));
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Back");
+            ClickItem(0);
+            Assert.True(RunUntil(() => Shown() == photos[0], 5));
+            Assert.All(Enumerable.Range(first, ShownId() - first), id => Assert.Null(Bitmap.TextureFile(id)));
         }
 
         [Fact]
