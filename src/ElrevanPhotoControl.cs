@@ -1110,6 +1110,10 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
         {
             ElrevanVideoControlBar.sceneMode = ElrevanSceneSetting.SceneMode.CINEMA;
         }
+        else if (ElrevanVideoControlBar.sceneMode == ElrevanSceneSetting.SceneMode.CINEMA)
+        {
+            ElrevanVideoControlBar.sceneMode = ElrevanSceneSetting.SceneMode.NONE;
+        }
         LoadCinemaIcon(ElrevanVideoControlBar.sceneMode);
 
         elrevanSetting.GetComponent<ElrevanSceneSetting>().ChangeSceneMode(ElrevanVideoControlBar.sceneMode, true, true);

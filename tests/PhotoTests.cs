@@ -197,7 +197,7 @@ namespace Tests
         }
 
         [Fact]
-        public void InTwoDAPhotoOpensFromTheGridAndBackReturnsToIt()
+        public void InTwoDAPhotoOpensFromTheGridItsMenuTurnsTheCinemaOffAndOnAndBackReturnsToIt()
         {
             ElrevanStartControl.VRMode = false;
             LoadCinema(false);
@@ -218,6 +218,14 @@ namespace Tests
             Assert.True(RunUntil(() => Canvas.Find("PhotoControl2D").gameObject.activeSelf, 1));
             Input.ReleaseMouse(0);
             Assert.False(ElrevanVrSdkCall.Instance.VREnable);
+            var cinema = Canvas.Find("PhotoControl2D/CinemaMode").GetComponent<Image>();
+            Assert.Equal("icon_m_cinema", cinema.sprite.name);
+            ClickPhoto("PhotoControl2D/CinemaMode"); // the cinema off and on again
+            Assert.Equal(ElrevanSceneSetting.SceneMode.NONE, ElrevanVideoControlBar.sceneMode);
+            Assert.Equal("icon_m_none", cinema.sprite.name);
+            ClickPhoto("PhotoControl2D/CinemaMode");
+            Assert.Equal(ElrevanSceneSetting.SceneMode.CINEMA, ElrevanVideoControlBar.sceneMode);
+            Assert.Equal("icon_m_cinema", cinema.sprite.name);
             ClickPhoto("PhotoControl2D/Back");
             Assert.False(Canvas.gameObject.activeSelf);
             Assert.False(ElrevanVrSdkCall.Instance.VREnable);
