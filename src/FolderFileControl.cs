@@ -49,7 +49,7 @@ public class FolderFileControl{
 		AllIndexList.Clear();
 		for (int i=0; i < videoInfoList.getCount(); i++) 
 		{
-			string path = videoInfoList.getFilePath(i,true);
+			string path = videoInfoList.getFilePath(i,false);
 			// Keeping the slash makes the key a prefix of each file path, e.g.
 			// "/sdcard/Movies/a.mp4" gives "/sdcard/Movies/". A path with no slash gives index 0
 			// and so an empty key.
@@ -97,7 +97,7 @@ public class FolderFileControl{
 		List<int> filelist = AllIndexList [key];
 		foreach( int index in filelist )
 		{
-			string path = LocalFileInfoList.Instance.getFilePath(index,true);
+			string path = LocalFileInfoList.Instance.getFilePath(index,false);
 			LocalFileInfo fileInfo = new LocalFileInfo (path,false);
 			FolderInfoList.add (fileInfo);
 		}
