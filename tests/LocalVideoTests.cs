@@ -97,6 +97,9 @@ namespace Tests
             Click("CanvasForVideoPath/Panel/BackFolder");
             Assert.Equal(new[] { "a(2)", "Movies(8)" }, Titles());
             Assert.True(RunUntil(() => !Grid.Find("BackFolder").gameObject.activeSelf, 1));
+
+            ClickItem(0); // a one-letter folder keeps its own name over its files too
+            Assert.True(RunUntil(() => Grid.Find("FolderTitle").GetComponent<Text>().text == "a(2)", 1));
         }
 
         [Fact]
