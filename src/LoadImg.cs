@@ -23,5 +23,6 @@ public class LoadImg : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		targetSphere.gameObject.GetComponent<Renderer>().material.mainTexture = www.texture;
+		www.Dispose();
 	}	
 }

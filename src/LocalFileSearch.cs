@@ -149,12 +149,15 @@ public partial class LocalFileSearch {
 			AndroidJNI.AttachCurrentThread();
 			Debug.Log("##### GetThumbnailFromAndroidThread : MediaType = " + SourceList.Instance.CurrentData.sourceType);
 			byte[] thumbnail;
-			if (SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.LOCAL_PHOTO) {
-				thumbnail = GetJavaObject().Call<byte[]>("getImagesThumbnail", filePath);
-			} else {
-				thumbnail = GetJavaObject().Call<byte[]>("getVideoThumbnail", filePath);
+			try {
+				if (SourceList.Instance.CurrentData.sourceType == SourceList.SourceType.LOCAL_PHOTO) {
+					thumbnail = GetJavaObject().Call<byte[]>("getImagesThumbnail", filePath);
+				} else {
+					thumbnail = GetJavaObject().Call<byte[]>("getVideoThumbnail", filePath);
+				}
+			} finally {
+				AndroidJNI.DetachCurrentThread();
 			}
-			AndroidJNI.DetachCurrentThread();
 
 
 			// Every entry in the local list whose path equals the requested one gets the
