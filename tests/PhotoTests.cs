@@ -1,4 +1,6 @@
 // J21: the photo viewer, in VR and in 2D, on photos of a temporary phone storage folder.
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -10,10 +12,10 @@ namespace Tests
 {
     public class PhotoTests : LocalMediaTest
     {
-        readonly string[] photos;
+        readonly List<string> photos;
         public PhotoTests()
         {
-            photos = new[] { Photo("Pictures", "p0.png", 640, 480), Photo("Pictures", "p1.png", 400, 300),
+            photos = new List<string> { Photo("Pictures", "p0.png", 640, 480), Photo("Pictures", "p1.png", 400, 300),
                 Photo("Pictures", "p2.png", 1920, 1080), Photo("Pictures", "p3.png", 300, 600) };
         }
 
@@ -30,15 +32,15 @@ namespace Tests
         string Shown() { return FileOf(Viewer.PhotoCenterObj.GetComponent<RawImage>().texture); }
 
         // The photo source, its folder, then the photo: the viewer shows it decoded.
-        void OpenPhoto(int index)
+        void OpenPhoto(int index, bool shows = true)
         {
             LoadCinema(false);
             ClickSource("SourceLocalPhoto");
-            Assert.True(RunUntil(() => Titles().SequenceEqual(new[] { "Pictures(4)" }), 2));
+            Assert.True(RunUntil(() => Titles().SequenceEqual(new[] { "Pictures(" + photos.Count + ")" }), 2));
             ClickItem(0);
-            Assert.Equal(new[] { "p0.png", "p1.png", "p2.png", "p3.png" }, Titles());
+            Assert.Equal(photos.Take(6).Select(Path.GetFileName), Titles());
             ClickItem(index);
-            Assert.True(RunUntil(() => Shown() == photos[index], 5));
+            if (shows) Assert.True(RunUntil(() => Shown() == photos[index], 5));
         }
 
         [Fact]
@@ -86,6 +88,56 @@ namespace Tests
             ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
             Engine.RunFrames(30);
             Assert.Equal(photos[3], Shown());
+        }
+
+        // A photo the phone cannot read (no thumbnail, no decode) last in the folder, on the list's second page,
+        // beside the one opened at the first page's end (the strip's last slot empty).
+        [Fact]
+        public void APhotoBesideAnUnreadableOneShowsOnceTheThumbnailsTimeOutAndTheUnreadableOneStopsNoLaterLoad()
+        {
+            photos.Add(Photo("Pictures", "p4.png", 640, 480));
+            photos.Add(Photo("Pictures", "p5.png", 640, 480));
+            var unreadable = Path.Combine(Path.GetDirectoryName(photos[0]), "q.jpg");
+            File.WriteAllBytes(unreadable, new byte[16]);
+            photos.Add(unreadable);
+            OpenPhoto(5, false);
+            Assert.True(RunUntil(() => Slot(0).enabled && Slot(1).enabled && Slot(2).enabled, 5));
+            Engine.Skip(ElrevanDefines.ElrevanVideoControl.ThumbnailLoadDuration);
+            Assert.True(RunUntil(() => Shown() == photos[5], 5));
+            Assert.Same(ElrevanDefines.getDefaultThumbnail(), Slot(3).texture);
+            Assert.True(Slot(3).enabled);
+            Assert.False(Slot(4).enabled);
+
+            var first = Viewer.PhotoCenterObj.GetComponent<RawImage>().texture;
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
+            Assert.True(RunUntil(() => Slot(2).enabled && Slot(2).texture == ElrevanDefines.getDefaultThumbnail(), 5));
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Left");
+            Assert.True(RunUntil(() => Shown() == photos[5] && Viewer.PhotoCenterObj.GetComponent<RawImage>().texture != first, 5));
+        }
+
+        int ShownId() { return (int)Viewer.PhotoCenterObj.GetComponent<RawImage>().texture.GetNativeTexturePtr(); }
+
+        // Right again, or Back and another photo, while the next photo is decoded but not yet shown: that photo's
+        // texture is freed as well as the one before, and only the shown photo keeps its texture.
+        [Fact]
+        public void PagingOnOrLeavingWhileAPhotoDecodesKeepsOnlyTheShownPhotosTexture()
+        {
+            OpenPhoto(1);
+            int first = ShownId();
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
+            Assert.True(RunUntil(() => Bitmap.TextureFile(first + 1) != null, 5));
+            Assert.NotEqual(photos[2], Shown());
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Right");
+            Assert.True(RunUntil(() => Shown() == photos[3], 5));
+            int last = ShownId();
+            Assert.All(Enumerable.Range(first, last - first), id => Assert.Null(Bitmap.TextureFile(id)));
+
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Left");
+            Assert.True(RunUntil(() => Bitmap.TextureFile(last + 1) != null, 5));
+            ClickPhoto("PhotoThumbnail/PhotoControl/Panel/Back");
+            ClickItem(0);
+            Assert.True(RunUntil(() => Shown() == photos[0], 5));
+            Assert.All(Enumerable.Range(first, ShownId() - first), id => Assert.Null(Bitmap.TextureFile(id)));
         }
 
         [Fact]
@@ -145,7 +197,7 @@ namespace Tests
         }
 
         [Fact]
-        public void InTwoDAPhotoOpensFromTheGridAndBackReturnsToIt()
+        public void InTwoDAPhotoOpensFromTheGridItsMenuTurnsTheCinemaOffAndOnAndBackReturnsToIt()
         {
             ElrevanStartControl.VRMode = false;
             LoadCinema(false);
@@ -166,6 +218,14 @@ namespace Tests
             Assert.True(RunUntil(() => Canvas.Find("PhotoControl2D").gameObject.activeSelf, 1));
             Input.ReleaseMouse(0);
             Assert.False(ElrevanVrSdkCall.Instance.VREnable);
+            var cinema = Canvas.Find("PhotoControl2D/CinemaMode").GetComponent<Image>();
+            Assert.Equal("icon_m_cinema", cinema.sprite.name);
+            ClickPhoto("PhotoControl2D/CinemaMode"); // the cinema off and on again
+            Assert.Equal(ElrevanSceneSetting.SceneMode.NONE, ElrevanVideoControlBar.sceneMode);
+            Assert.Equal("icon_m_none", cinema.sprite.name);
+            ClickPhoto("PhotoControl2D/CinemaMode");
+            Assert.Equal(ElrevanSceneSetting.SceneMode.CINEMA, ElrevanVideoControlBar.sceneMode);
+            Assert.Equal("icon_m_cinema", cinema.sprite.name);
             ClickPhoto("PhotoControl2D/Back");
             Assert.False(Canvas.gameObject.activeSelf);
             Assert.False(ElrevanVrSdkCall.Instance.VREnable);
