@@ -41,7 +41,7 @@ public class PlayResolutionController : MonoBehaviour,YoutubeListener,YouTubeRes
     }
 
     public GameObject getPlayingIcon(){
-        PrintElrevanDebugTrace("playingIcon:"+playingIcon.GetHashCode());
+        PrintElrevanDebugTrace("playingIcon:"+(playingIcon == null ? 0 : playingIcon.GetHashCode()));
         return playingIcon;
     }
     public void onClickResolution(int resolution){
@@ -270,6 +270,7 @@ public class PlayResolutionController : MonoBehaviour,YoutubeListener,YouTubeRes
     }
 
     private void enableValidIcon(ValidResolution validResolution){
+        playingIcon = null;
         foreach(StreamResolutionType valid in validResolution.Valids){
             showIcon(valid,validResolution);
         }
