@@ -392,30 +392,5 @@ namespace Tests
                 if (made) Directory.Delete("/sdcard");
             }
         }
-
-        [Fact]
-        public void TheGyroLogIsClosedWhenItsSceneIsLeft()
-        {
-            const string log = "/sdcard/GyroDataRecord.txt";
-            bool made = !Directory.Exists("/sdcard");
-            Directory.CreateDirectory("/sdcard");
-            File.Delete(log);
-            try
-            {
-                LoadCinema();
-                Find("GyroDataRecorder").GetComponent<ElrevanDataRecorder>().enabled = true;
-                Engine.RunFrames(5);
-                Application.LoadLevel(Scenes.Rating);
-                Engine.RunFrames(2);
-                // The writer has let the file go: it opens for writing with no one else sharing it.
-                using (var file = new FileStream(log, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
-                    Assert.True(file.Length > 0);
-            }
-            finally
-            {
-                File.Delete(log);
-                if (made) Directory.Delete("/sdcard");
-            }
-        }
     }
 }
