@@ -94,15 +94,15 @@ public partial class LocalFileSearch {
 			}
 			if (isVideo) {
 				if (ElrevanDefines.LocalFileSearch.useNativeCsearch) {
-					string[] paths_1 = getVideoThroughNativeCode ();
-					string[] paths_2 = getVideoThroughAndroidFramework ();
+					string[] nativePaths = getVideoThroughNativeCode ();
+					string[] frameworkPaths = getVideoThroughAndroidFramework ();
 					// Both searches run, and the longer result is kept. For example, 3 native
 					// paths against 5 framework paths gives the framework's 5. On a tie, the
 					// framework result wins.
-					if (paths_1.Length > paths_2.Length) {
-						filePaths = paths_1;
+					if (nativePaths.Length > frameworkPaths.Length) {
+						filePaths = nativePaths;
 					} else {
-						filePaths = paths_2;
+						filePaths = frameworkPaths;
 					}
 
 				} else {
