@@ -171,22 +171,22 @@ public partial class LocalFileSearch {
 				}
 			}
 
-			InfoList l = FolderFileControl.Instance.GetCurrentList ();
+			InfoList currentList = FolderFileControl.Instance.GetCurrentList ();
 			Debug.Log ("CurrentList!!!!!!!");
-			for (int i = 0; i < l.getCount (); i++) {
+			for (int i = 0; i < currentList.getCount (); i++) {
 				string theListFilePath = "";
 
 				// In folder mode an entry stands for a folder, so its first file's path is
 				// compared instead of its own path.
 				if (!FolderFileControl.Instance.FolderMode) {
-					theListFilePath = l.videoList [i].GetFilePath ();
+					theListFilePath = currentList.videoList [i].GetFilePath ();
 				} else if(FolderFileControl.Instance.FolderMode){
-					theListFilePath = FolderFileControl.Instance.GetFirstFilePath (l.videoList [i].GetFilePath ());
+					theListFilePath = FolderFileControl.Instance.GetFirstFilePath (currentList.videoList [i].GetFilePath ());
 				}
 
 				if (theListFilePath != null) {
 					if (theListFilePath.Equals (filePath)) {
-						setThumbnailToInfoItem (l.videoList [i], thumbnail);
+						setThumbnailToInfoItem (currentList.videoList [i], thumbnail);
 					}
 				}
 			}
