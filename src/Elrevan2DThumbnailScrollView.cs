@@ -85,14 +85,14 @@ public class Elrevan2DThumbnailScrollView : MonoBehaviour, YoutubeSearchStatusLi
 					pos += h;
 				}
 
-				GameObject intemp = content.transform.GetChild(i).gameObject;
-				GameObject btemp = intemp.transform.FindChild("Button").gameObject;
+				GameObject thumbnail = content.transform.GetChild(i).gameObject;
+				GameObject button = thumbnail.transform.FindChild("Button").gameObject;
 
 				if(pos >= yViewportMin && pos <= yViewportMax){
-					current_idx = int.Parse(intemp.name);
-					if( btemp.transform.FindChild("RawImage").GetComponent<RawImage>().texture == iconLoading){
+					current_idx = int.Parse(thumbnail.name);
+					if( button.transform.FindChild("RawImage").GetComponent<RawImage>().texture == iconLoading){
 						if(ElrevanVideoControl.VideoList.getThumbnail(current_idx) != null) 
-							btemp.transform.FindChild("RawImage").GetComponent<RawImage>().texture = ElrevanVideoControl.VideoList.getThumbnail(current_idx);
+							button.transform.FindChild("RawImage").GetComponent<RawImage>().texture = ElrevanVideoControl.VideoList.getThumbnail(current_idx);
 						else if(Time.realtimeSinceStartup > thumbnailExpire){
 							if(ElrevanVideoControl.VideoList.getCurrentInfo() is LocalFileInfo){
 								ElrevanVideoControl.VideoList.getVideoInfo(current_idx, false).SetThumbnail(ElrevanDefines.getDefaultThumbnail());
@@ -100,8 +100,8 @@ public class Elrevan2DThumbnailScrollView : MonoBehaviour, YoutubeSearchStatusLi
 						}
 					}
 				}else{
-					if( btemp.transform.FindChild("RawImage").GetComponent<RawImage>().texture != iconLoading){
-						btemp.transform.FindChild("RawImage").GetComponent<RawImage>().texture = iconLoading;
+					if( button.transform.FindChild("RawImage").GetComponent<RawImage>().texture != iconLoading){
+						button.transform.FindChild("RawImage").GetComponent<RawImage>().texture = iconLoading;
 					}
 				}
 			}
