@@ -592,16 +592,16 @@ public class ElrevanPhotoControl : MonoBehaviour,IElrevanPhotoControl
             FolderFileControl.Instance.lastFolderCurrentPage = FolderFileControl.Instance.GetCurrentList().GetCurrentPage();
 
             int i = 0;
-            string[] listIndex = new string[FolderFileControl.Instance.AllFolderPath.Count];
+            string[] folderPaths = new string[FolderFileControl.Instance.AllFolderPath.Count];
             foreach (string path in FolderFileControl.Instance.AllFolderPath)
             {
-                listIndex[i] = path;
+                folderPaths[i] = path;
                 i = i + 1;
             }
 
-            photofolderTitle = FolderFileControl.Instance.GetFolderTitle(listIndex[IndexOfThisPage + FolderFileControl.Instance.GetCurrentList().GetCurrentPage() * FolderFileControl.Instance.GetCurrentList().GetItemPerPage()]);
+            photofolderTitle = FolderFileControl.Instance.GetFolderTitle(folderPaths[IndexOfThisPage + FolderFileControl.Instance.GetCurrentList().GetCurrentPage() * FolderFileControl.Instance.GetCurrentList().GetItemPerPage()]);
 
-            VideoList = FolderFileControl.Instance.FileList(listIndex[IndexOfThisPage + FolderFileControl.Instance.GetCurrentList().GetCurrentPage() * FolderFileControl.Instance.GetCurrentList().GetItemPerPage()]);
+            VideoList = FolderFileControl.Instance.FileList(folderPaths[IndexOfThisPage + FolderFileControl.Instance.GetCurrentList().GetCurrentPage() * FolderFileControl.Instance.GetCurrentList().GetItemPerPage()]);
             FolderFileControl.Instance.FolderMode = false;
 
             VideoSystemObj.GetComponent<ElrevanVideoControl>().PhotoDataToVideo(VideoList, photofolderTitle);
