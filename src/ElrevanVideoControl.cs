@@ -1117,13 +1117,13 @@ public class ElrevanVideoControl : MonoBehaviour , VideoPrepareProcessBroadcaste
             {
                 continue;
             }
-            Texture2D obj = mValue.video.GetThumbnail();
+            Texture2D thumbnail = mValue.video.GetThumbnail();
 
             if (videoSelects[i].activeSelf)
             {
-                if (obj != null)
+                if (thumbnail != null)
                 {
-                    videoSelects[i].transform.FindChild("RawImage").GetComponent<RawImage>().texture = obj;
+                    videoSelects[i].transform.FindChild("RawImage").GetComponent<RawImage>().texture = thumbnail;
                     mValue.StatusOfGetThumbnail = ProcessStatus.DONE;
                 }
                 else
