@@ -82,8 +82,7 @@ public class FolderFileControl{
 	//Regenerate folder InfoList by folde key 
 	public InfoList FolderList(){
 		FolderInfoList= new InfoList ();
-		Dictionary<string,List<int>>.KeyCollection tmpKey = AllIndexList.Keys;
-		foreach (string key in tmpKey) {
+		foreach (string key in AllIndexList.Keys) {
 			LocalFileInfo folderInfo = new LocalFileInfo (key, true);
 			FolderInfoList.add (folderInfo);
 		}
