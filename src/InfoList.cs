@@ -88,8 +88,7 @@ public class InfoList {
         Index = IsCurrentPage ? ((GetCurrentPage() * this.aPageInfo.ItemPerPage) + Index) : Index;
         PrintElrevanDebugTrace("videoList.Count:" + videoList.Count + " Index:" + Index);
         if(videoList.Count > Index){
-            IVideoInfo tinfo = videoList[Index];
-            return tinfo;
+            return videoList[Index];
         }
         else
             return null;
