@@ -94,15 +94,15 @@ public partial class LocalFileSearch {
 			}
 			if (isVideo) {
 				if (ElrevanDefines.LocalFileSearch.useNativeCsearch) {
-					string[] paths_1 = getVideoThroughNativeCode ();
-					string[] paths_2 = getVideoThroughAndroidFramework ();
+					string[] nativePaths = getVideoThroughNativeCode ();
+					string[] frameworkPaths = getVideoThroughAndroidFramework ();
 					// Both searches run, and the longer result is kept. For example, 3 native
 					// paths against 5 framework paths gives the framework's 5. On a tie, the
 					// framework result wins.
-					if (paths_1.Length > paths_2.Length) {
-						filePaths = paths_1;
+					if (nativePaths.Length > frameworkPaths.Length) {
+						filePaths = nativePaths;
 					} else {
-						filePaths = paths_2;
+						filePaths = frameworkPaths;
 					}
 
 				} else {
@@ -171,22 +171,22 @@ public partial class LocalFileSearch {
 				}
 			}
 
-			InfoList l = FolderFileControl.Instance.GetCurrentList ();
+			InfoList currentList = FolderFileControl.Instance.GetCurrentList ();
 			Debug.Log ("CurrentList!!!!!!!");
-			for (int i = 0; i < l.getCount (); i++) {
+			for (int i = 0; i < currentList.getCount (); i++) {
 				string theListFilePath = "";
 
 				// In folder mode an entry stands for a folder, so its first file's path is
 				// compared instead of its own path.
 				if (!FolderFileControl.Instance.FolderMode) {
-					theListFilePath = l.videoList [i].GetFilePath ();
+					theListFilePath = currentList.videoList [i].GetFilePath ();
 				} else if(FolderFileControl.Instance.FolderMode){
-					theListFilePath = FolderFileControl.Instance.GetFirstFilePath (l.videoList [i].GetFilePath ());
+					theListFilePath = FolderFileControl.Instance.GetFirstFilePath (currentList.videoList [i].GetFilePath ());
 				}
 
 				if (theListFilePath != null) {
 					if (theListFilePath.Equals (filePath)) {
-						setThumbnailToInfoItem (l.videoList [i], thumbnail);
+						setThumbnailToInfoItem (currentList.videoList [i], thumbnail);
 					}
 				}
 			}
