@@ -41,11 +41,11 @@ public class ElrevanNetworkTestControl : MonoBehaviour, NetworkTestBroadcaster
 			this.testPing = new Ping(ElrevanDefines.NetworkTestControl.PingAddress);
 			while (!this.testPing.isDone)
 			{
-				yield return new WaitForSeconds((float)ElrevanDefines.NetworkTestControl.pingTestCheckPeriod);
+				yield return new WaitForSeconds(ElrevanDefines.NetworkTestControl.pingTestCheckPeriod);
 			}
 			if (this.testPing.time < 0)
 			{
-				yield return new WaitForSeconds((float)ElrevanDefines.NetworkTestControl.pingTestCheckPeriod);
+				yield return new WaitForSeconds(ElrevanDefines.NetworkTestControl.pingTestCheckPeriod);
 				continue;
 			}
 			this.PrintElrevanDebugTrace(string.Concat(new object[]
@@ -68,10 +68,10 @@ public class ElrevanNetworkTestControl : MonoBehaviour, NetworkTestBroadcaster
 		this.PrintElrevanDebugTrace("crWholeProcessTimeOutMonitor start time:" + Time.realtimeSinceStartup);
 		while (!this.isWholeProcessLimitTimeOut())
 		{
-			yield return new WaitForSeconds((float)ElrevanDefines.NetworkTestControl.wholeProcessCheckPeriod);
+			yield return new WaitForSeconds(ElrevanDefines.NetworkTestControl.wholeProcessCheckPeriod);
 		}
 		this.PrintElrevanDebugTrace("crWholeProcessTimeOutMonitor end time:" + Time.realtimeSinceStartup);
-		this.PrintElrevanDebugError("process time out " + (float)ElrevanDefines.NetworkTestControl.wholeProcessLimitTime + "s");
+		this.PrintElrevanDebugError("process time out " + ElrevanDefines.NetworkTestControl.wholeProcessLimitTime + "s");
 		base.StopCoroutine("crStartTestProcess");
 		this.setupTestResult();
 		this.NotifyListener();
@@ -108,7 +108,7 @@ public class ElrevanNetworkTestControl : MonoBehaviour, NetworkTestBroadcaster
 
 	private bool isWholeProcessLimitTimeOut()
 	{
-		return Time.realtimeSinceStartup - this.startTime > (float)ElrevanDefines.NetworkTestControl.wholeProcessLimitTime;
+		return Time.realtimeSinceStartup - this.startTime > ElrevanDefines.NetworkTestControl.wholeProcessLimitTime;
 	}
 
 	public void RegisterListener(NetworkTestListener listener)
