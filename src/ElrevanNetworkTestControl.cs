@@ -127,9 +127,9 @@ public class ElrevanNetworkTestControl : MonoBehaviour, NetworkTestBroadcaster
 			this.PrintElrevanDebugError("No listener");
 			return;
 		}
-		foreach (NetworkTestListener current in this.StatusListeners)
+		foreach (NetworkTestListener listener in this.StatusListeners)
 		{
-			current.UpdatePingTestDone(this);
+			listener.UpdatePingTestDone(this);
 		}
 	}
 
