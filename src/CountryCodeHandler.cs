@@ -158,13 +158,13 @@ public class CountryCodeHandler {
         {SystemLanguage.ChineseTraditional, "TW"},
         {SystemLanguage.Unknown, "US"},
     };
-    private static CountryCodeHandler instant;
+    private static CountryCodeHandler instance;
     public static CountryCodeHandler Instance{
         get{
-            if(instant == null){
-                instant = new CountryCodeHandler();
+            if(instance == null){
+                instance = new CountryCodeHandler();
             }
-            return instant;
+            return instance;
         }
     }
     private CountryCodeInfo codeNow;
