@@ -207,16 +207,16 @@ public class CountryCodeCanvas : MonoBehaviour,ICountryCodeControl
     private void updateItems(List<CountryCodeInfo> CodeTableCurrentPage)
     {
 
-        int rowCount = 0;
-        int remainInOneRow = 0;
+        int row = 0;
+        int indexInRow = 0;
 
         clearItems();
 
         for (int i = 0; i < CodeTableCurrentPage.Count; i++)
         {
-            rowCount = i / NumberOfItemInOneRow;
-            remainInOneRow = i % NumberOfItemInOneRow;
-            GameObject item = ItemList[rowCount].transform.GetChild(remainInOneRow).gameObject;
+            row = i / NumberOfItemInOneRow;
+            indexInRow = i % NumberOfItemInOneRow;
+            GameObject item = ItemList[row].transform.GetChild(indexInRow).gameObject;
             CountryCodeInfo dataItem = CodeTableCurrentPage[i];
             item.SetActive(true);
             item.transform.FindChild("Text").GetComponent<Text>().text = dataItem.Name;
@@ -230,7 +230,7 @@ public class CountryCodeCanvas : MonoBehaviour,ICountryCodeControl
 
         }
 
-        updateNavForPageArrow(rowCount, remainInOneRow);
+        updateNavForPageArrow(row, indexInRow);
     }
 
     private void UpdatePageIndicator()
