@@ -716,8 +716,8 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     private void setThumbnailToInfoItem (string url , Texture2D thumb) {
         for (int i = 0; i < VideoList.getCount() ; i++)
         {
-            string audioPath = VideoList.GetThumbnailUrl(i);
-            if (audioPath != null && audioPath.Equals(url)) {
+            string thumbnailUrl = VideoList.GetThumbnailUrl(i);
+            if (thumbnailUrl != null && thumbnailUrl.Equals(url)) {
                 VideoList.videoList[i].SetThumbnail(thumb);
                 break;
             }
