@@ -377,7 +377,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
             }
 
             for (int i = 0; i < vInfos.Count; i++) {
-                vInfo Info = (vInfos[i] as vInfo);
+                vInfo Info = vInfos[i];
                 if (Info == null) {
                     PrintElrevanDebugError("video info is null");
                 }
