@@ -382,8 +382,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
                     PrintElrevanDebugError("video info is null");
                 }
                 else {
-                    YouTubeStreamInfo vtmp = new YouTubeStreamInfo(Info.id, Info.title, Info.thumbnailUrl);
-                    VideoList.add(vtmp);
+                    VideoList.add(new YouTubeStreamInfo(Info.id, Info.title, Info.thumbnailUrl));
                 }
             }
 
