@@ -630,8 +630,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
         //split each info of videos
         s = Regex.Split(s[1], mParseToken.Items, RegexOptions.None);
 
-        IEnumerable<string> videoList = s;
-        List<string> itemsString = new List<string>(videoList);
+        List<string> itemsString = new List<string>(s);
         // Drops that first piece. For example, three items split into four pieces, and three are
         // left.
         itemsString.RemoveAt(0);
