@@ -377,13 +377,12 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
             }
 
             for (int i = 0; i < vInfos.Count; i++) {
-                vInfo Info = (vInfos[i] as vInfo);
+                vInfo Info = vInfos[i];
                 if (Info == null) {
                     PrintElrevanDebugError("video info is null");
                 }
                 else {
-                    YouTubeStreamInfo vtmp = new YouTubeStreamInfo(Info.id, Info.title, Info.thumbnailUrl);
-                    VideoList.add(vtmp);
+                    VideoList.add(new YouTubeStreamInfo(Info.id, Info.title, Info.thumbnailUrl));
                 }
             }
 
@@ -631,8 +630,7 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
         //split each info of videos
         s = Regex.Split(s[1], mParseToken.Items, RegexOptions.None);
 
-        IEnumerable<string> videoList = s;
-        List<string> itemsString = new List<string>(videoList);
+        List<string> itemsString = new List<string>(s);
         // Drops that first piece. For example, three items split into four pieces, and three are
         // left.
         itemsString.RemoveAt(0);
@@ -716,8 +714,8 @@ public class ElrevanYoutubeSearch : MonoBehaviour, NetworkTestListener, YoutubeS
     private void setThumbnailToInfoItem (string url , Texture2D thumb) {
         for (int i = 0; i < VideoList.getCount() ; i++)
         {
-            string audioPath = VideoList.GetThumbnailUrl(i);
-            if (audioPath != null && audioPath.Equals(url)) {
+            string thumbnailUrl = VideoList.GetThumbnailUrl(i);
+            if (thumbnailUrl != null && thumbnailUrl.Equals(url)) {
                 VideoList.videoList[i].SetThumbnail(thumb);
                 break;
             }
