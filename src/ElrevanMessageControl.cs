@@ -52,7 +52,7 @@ public class ElrevanMessageControl : MonoBehaviour
 			MsgBar messageBarProperty = this.msgListBar[i];
 			if (messageBarProperty.panel.activeInHierarchy && messageBarProperty.autoHide)
 			{
-				if (Time.realtimeSinceStartup - messageBarProperty.timeMsgShow > (float)messageBarProperty.autoHideSecond)
+				if (Time.realtimeSinceStartup - messageBarProperty.timeMsgShow > messageBarProperty.autoHideSecond)
 				{
 					ShowMessageBar(false, (MsgType)i);
 				}
