@@ -28,7 +28,7 @@ public class ElrevanMessageControl : MonoBehaviour
 	private void initMsgBar()
 	{
 		this.msgListBar = new List<MsgBar>();
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)MsgType.MSG_TYPEMAX; i++)
 		{
 			MsgBar messageBarProperty = new MsgBar();
 			messageBarProperty.panel = this.canvasForMessage.transform.GetChild(i).gameObject;
@@ -47,7 +47,7 @@ public class ElrevanMessageControl : MonoBehaviour
 
 	private void Update()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)MsgType.MSG_TYPEMAX; i++)
 		{
 			MsgBar messageBarProperty = this.msgListBar[i];
 			if (messageBarProperty.panel.activeInHierarchy && messageBarProperty.autoHide)
