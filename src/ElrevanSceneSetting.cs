@@ -1653,7 +1653,7 @@ public class ElrevanSceneSetting : MonoBehaviour {
 
     public void ChangeSceneLight(int value)
     {
-        LightCtrl = (LightControl)(value == 1 ? LightControl.OFF : LightControl.AUTO);
+        LightCtrl = value == 1 ? LightControl.OFF : LightControl.AUTO;
 
         if (!lightCtrlFlag)
         {
