@@ -166,69 +166,69 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 
 	private void updateNavUp()
 	{
-		Button x = null;
+		Button videoButton = null;
 		this.videoPlayButtons[0].setUpNavigation(this.selectButtonInCategory_L2R());
 		this.videoPlayButtons[1].setUpNavigation(this.selectButtonInCategory_L2R());
 		this.videoPlayButtons[2].setUpNavigation(this.selectButtonInCategory_R2L());
 		this.videoPlayButtons[3].setUpNavigation(this.videoPlayButtons[0].button);
 		this.videoPlayButtons[4].setUpNavigation(this.videoPlayButtons[1].button);
 		this.videoPlayButtons[5].setUpNavigation(this.videoPlayButtons[2].button);
-		x = this.selectButtonInVideoList(3, 4);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(3, 4);
+		if (videoButton != null)
 		{
-			this.prevButton.setUpNavigation(x);
+			this.prevButton.setUpNavigation(videoButton);
 		}
 		else
 		{
-			x = this.selectButtonInVideoList(0, 2);
-			if (x != null)
+			videoButton = this.selectButtonInVideoList(0, 2);
+			if (videoButton != null)
 			{
-				this.prevButton.setUpNavigation(x);
+				this.prevButton.setUpNavigation(videoButton);
 			}
 			else
 			{
 				this.prevButton.setUpNavigation(this.selectButtonInCategory_L2R());
 			}
 		}
-		x = this.selectButtonInVideoList(4, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(4, 0);
+		if (videoButton != null)
 		{
-			this.nextButton.setUpNavigation(x);
+			this.nextButton.setUpNavigation(videoButton);
 		}
 		else
 		{
 			this.nextButton.setUpNavigation(this.selectButtonInCategory_R2L());
 		}
-		x = this.selectButtonInVideoList(3, 5);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(3, 5);
+		if (videoButton != null)
 		{
-			this.CountryCodeButton.setUpNavigation(x);
+			this.CountryCodeButton.setUpNavigation(videoButton);
 		}
 		else
 		{
-			x = this.selectButtonInVideoList(0, 2);
-			if (x != null)
+			videoButton = this.selectButtonInVideoList(0, 2);
+			if (videoButton != null)
 			{
-				this.CountryCodeButton.setUpNavigation(x);
+				this.CountryCodeButton.setUpNavigation(videoButton);
 			}
 			else
 			{
 				this.CountryCodeButton.setUpNavigation(this.selectButtonInCategory_L2R());
 			}
 		}
-		x = this.selectButtonInVideoList(5, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(5, 0);
+		if (videoButton != null)
 		{
-			this.KeyboardButton.setUpNavigation(x);
+			this.KeyboardButton.setUpNavigation(videoButton);
 		}
 		else
 		{
 			this.KeyboardButton.setUpNavigation(this.selectButtonInCategory_R2L());
 		}
-		x = this.selectButtonInVideoList(5, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(5, 0);
+		if (videoButton != null)
 		{
-			this.backToFolderButton.setUpNavigation(x);
+			this.backToFolderButton.setUpNavigation(videoButton);
 		}
 		else
 		{
@@ -238,38 +238,38 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 
 	private void updateNavDown()
 	{
-		Button x = null;
-		x = this.selectButtonInVideoList(0, 0);
-		if (x != null)
+		Button videoButton = null;
+		videoButton = this.selectButtonInVideoList(0, 0);
+		if (videoButton != null)
 		{
-			this.categoryPreviousButton.setDownNavigation(x);
+			this.categoryPreviousButton.setDownNavigation(videoButton);
 		}
 		else
 		{
 			this.categoryPreviousButton.setDownNavigation(this.selectButtonInToolList_L2R());
 		}
-		x = this.selectButtonInVideoList(2, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(2, 0);
+		if (videoButton != null)
 		{
-			this.categoryNextButton.setDownNavigation(x);
+			this.categoryNextButton.setDownNavigation(videoButton);
 		}
 		else
 		{
 			this.categoryNextButton.setDownNavigation(this.selectButtonInToolList_R2L());
 		}
-		x = this.selectButtonInVideoList(3, 3);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(3, 3);
+		if (videoButton != null)
 		{
-			this.videoPlayButtons[0].setDownNavigation(x);
+			this.videoPlayButtons[0].setDownNavigation(videoButton);
 		}
 		else
 		{
 			this.videoPlayButtons[0].setDownNavigation(this.selectButtonInToolList_L2R());
 		}
-		x = this.selectButtonInVideoList(4, 3);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(4, 3);
+		if (videoButton != null)
 		{
-			this.videoPlayButtons[1].setDownNavigation(x);
+			this.videoPlayButtons[1].setDownNavigation(videoButton);
 		}
 		else if (this.nextButton.obj.activeInHierarchy)
 		{
@@ -283,10 +283,10 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 		{
 			this.videoPlayButtons[1].setDownNavigation(this.selectButtonInToolList_L2R());
 		}
-		x = this.selectButtonInVideoList(5, 3);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(5, 3);
+		if (videoButton != null)
 		{
-			this.videoPlayButtons[2].setDownNavigation(x);
+			this.videoPlayButtons[2].setDownNavigation(videoButton);
 		}
 		else
 		{
