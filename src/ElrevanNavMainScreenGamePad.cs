@@ -406,15 +406,15 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 	private void Start()
 	{
 		this.PrintElrevanDebugTrace(string.Empty);
-		ElrevanVideoControl component = base.gameObject.GetComponent<ElrevanVideoControl>();
-		GameObject[] videoSelects = component.videoSelects;
+		ElrevanVideoControl videoControl = base.gameObject.GetComponent<ElrevanVideoControl>();
+		GameObject[] videoSelects = videoControl.videoSelects;
 		this.videoPlayButtons = new List<ElrevanNavMainScreenGamePad.ButtonProperty>();
 		this.PrintElrevanDebugTrace(string.Concat(new object[]
 		{
 			"videoSelects.Length:",
 			videoSelects.Length,
 			" avc.videoSelects.Length:",
-			component.videoSelects.Length
+			videoControl.videoSelects.Length
 		}));
 		for (int i = 0; i < videoSelects.Length; i++)
 		{
@@ -430,18 +430,18 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 		}
 		try
 		{
-			this.prevButton = new ElrevanNavMainScreenGamePad.ButtonProperty(component.prevPage, component.prevPage.GetComponent<Button>());
-			this.nextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(component.nextPage, component.nextPage.GetComponent<Button>());
-			this.backToFolderButton = new ElrevanNavMainScreenGamePad.ButtonProperty(component.BackFolder, component.BackFolder.GetComponent<Button>());
+			this.prevButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.prevPage, videoControl.prevPage.GetComponent<Button>());
+			this.nextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.nextPage, videoControl.nextPage.GetComponent<Button>());
+			this.backToFolderButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.BackFolder, videoControl.BackFolder.GetComponent<Button>());
 			GameObject gameObject;
-			gameObject = component.YouTubeCategory.transform.FindChild("Previous").gameObject;
-			this.categoryPreviousButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeCategory.transform.FindChild("Previous").GetComponent<Button>());
-			gameObject = component.YouTubeCategory.transform.FindChild("Next").gameObject;
-			this.categoryNextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeCategory.transform.FindChild("Next").GetComponent<Button>());
-			gameObject = component.YouTubeTool.transform.FindChild("CountryCode").gameObject;
-			this.CountryCodeButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeTool.transform.FindChild("CountryCode").GetComponent<Button>());
-			gameObject = component.YouTubeTool.transform.FindChild("Keyboard").gameObject;
-			this.KeyboardButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeTool.transform.FindChild("Keyboard").GetComponent<Button>());
+			gameObject = videoControl.YouTubeCategory.transform.FindChild("Previous").gameObject;
+			this.categoryPreviousButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeCategory.transform.FindChild("Previous").GetComponent<Button>());
+			gameObject = videoControl.YouTubeCategory.transform.FindChild("Next").gameObject;
+			this.categoryNextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeCategory.transform.FindChild("Next").GetComponent<Button>());
+			gameObject = videoControl.YouTubeTool.transform.FindChild("CountryCode").gameObject;
+			this.CountryCodeButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeTool.transform.FindChild("CountryCode").GetComponent<Button>());
+			gameObject = videoControl.YouTubeTool.transform.FindChild("Keyboard").gameObject;
+			this.KeyboardButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeTool.transform.FindChild("Keyboard").GetComponent<Button>());
 		}
 		catch (Exception ex2)
 		{
