@@ -420,8 +420,8 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 		{
 			try
 			{
-				GameObject gameObject = videoSelects[i].transform.FindChild("PlayButton").gameObject;
-				this.videoPlayButtons.Add(new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, gameObject.transform.GetComponentInChildren<Button>()));
+				GameObject playButton = videoSelects[i].transform.FindChild("PlayButton").gameObject;
+				this.videoPlayButtons.Add(new ElrevanNavMainScreenGamePad.ButtonProperty(playButton, playButton.transform.GetComponentInChildren<Button>()));
 			}
 			catch (Exception ex)
 			{
@@ -433,15 +433,15 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 			this.prevButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.prevPage, videoControl.prevPage.GetComponent<Button>());
 			this.nextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.nextPage, videoControl.nextPage.GetComponent<Button>());
 			this.backToFolderButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.BackFolder, videoControl.BackFolder.GetComponent<Button>());
-			GameObject gameObject;
-			gameObject = videoControl.YouTubeCategory.transform.FindChild("Previous").gameObject;
-			this.categoryPreviousButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeCategory.transform.FindChild("Previous").GetComponent<Button>());
-			gameObject = videoControl.YouTubeCategory.transform.FindChild("Next").gameObject;
-			this.categoryNextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeCategory.transform.FindChild("Next").GetComponent<Button>());
-			gameObject = videoControl.YouTubeTool.transform.FindChild("CountryCode").gameObject;
-			this.CountryCodeButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeTool.transform.FindChild("CountryCode").GetComponent<Button>());
-			gameObject = videoControl.YouTubeTool.transform.FindChild("Keyboard").gameObject;
-			this.KeyboardButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, videoControl.YouTubeTool.transform.FindChild("Keyboard").GetComponent<Button>());
+			GameObject buttonObject;
+			buttonObject = videoControl.YouTubeCategory.transform.FindChild("Previous").gameObject;
+			this.categoryPreviousButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeCategory.transform.FindChild("Previous").GetComponent<Button>());
+			buttonObject = videoControl.YouTubeCategory.transform.FindChild("Next").gameObject;
+			this.categoryNextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeCategory.transform.FindChild("Next").GetComponent<Button>());
+			buttonObject = videoControl.YouTubeTool.transform.FindChild("CountryCode").gameObject;
+			this.CountryCodeButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeTool.transform.FindChild("CountryCode").GetComponent<Button>());
+			buttonObject = videoControl.YouTubeTool.transform.FindChild("Keyboard").gameObject;
+			this.KeyboardButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeTool.transform.FindChild("Keyboard").GetComponent<Button>());
 		}
 		catch (Exception ex2)
 		{
