@@ -443,9 +443,9 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 			buttonObject = videoControl.YouTubeTool.transform.FindChild("Keyboard").gameObject;
 			this.KeyboardButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeTool.transform.FindChild("Keyboard").GetComponent<Button>());
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			this.PrintElrevanDebugError(ex2.StackTrace);
+			this.PrintElrevanDebugError(ex.StackTrace);
 		}
 		for (int j = 0; j < this.videoPlayButtons.Count; j++)
 		{
