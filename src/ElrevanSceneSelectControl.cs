@@ -73,23 +73,23 @@ public class ElrevanSceneSelectControl : MonoBehaviour {
     private void sceneChange(int idx) {
         switch (idx) {
             case 0: // Normal Screen
-                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene(1, 0);
+                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene((int)ElrevanSceneSetting.CinemaScene.REGULAR, (int)ElrevanSceneSetting.IMAXSeat.NONE);
                 break;
 
             case 1: // IMAX Front
-                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene(2, 1);
+                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene((int)ElrevanSceneSetting.CinemaScene.IMAX, (int)ElrevanSceneSetting.IMAXSeat.FRONT);
                 break;
 
             case 2: // IMAX Middle
-                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene(2, 2);
+                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene((int)ElrevanSceneSetting.CinemaScene.IMAX, (int)ElrevanSceneSetting.IMAXSeat.CENTER);
                 break;
 
             case 3: // IMAX Rear
-                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene(2, 3);
+                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene((int)ElrevanSceneSetting.CinemaScene.IMAX, (int)ElrevanSceneSetting.IMAXSeat.REAR);
                 break;
 
             case 4: // Living Room
-                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene(3, 0);
+                elrevanSetting.GetComponent<ElrevanSceneSetting>().SetCinemaScene((int)ElrevanSceneSetting.CinemaScene.HOME, (int)ElrevanSceneSetting.IMAXSeat.NONE);
                 break;
 
             default: // Do nothing
