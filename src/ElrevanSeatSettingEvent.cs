@@ -49,13 +49,13 @@ public class ElrevanSeatSettingEvent : MonoBehaviour
 		default:
 			seatBgObj.GetComponent<RawImage> ().texture = iconSeatDefault;
 			break;
-		case 1:
+		case (int)ElrevanSceneSetting.IMAXSeat.FRONT:
 			seatBgObj.GetComponent<RawImage> ().texture = iconSeatFront;
 			break;
-		case 2:
+		case (int)ElrevanSceneSetting.IMAXSeat.CENTER:
 			seatBgObj.GetComponent<RawImage> ().texture = iconSeatCenter;
 			break;
-		case 3:
+		case (int)ElrevanSceneSetting.IMAXSeat.REAR:
 			seatBgObj.GetComponent<RawImage> ().texture = iconSeatRear;
 			break;
 		}
