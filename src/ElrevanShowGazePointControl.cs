@@ -597,15 +597,15 @@ public class ElrevanShowGazePointControl : MonoBehaviour
                 case SourceList.SourceType.LOCAL_VIDEO:
                 default:
                     elrevanVideoButton = gbCanvasSourceSelect.transform.FindChild("Panel").FindChild("SourceLocalVideo").GetComponent<ElrevanVideoButton>();
-                    elrevanVideoButton.ClickSourceSelect(1);
+                    elrevanVideoButton.ClickSourceSelect((int)SourceList.SourceType.YOUTUBE);
                     break;
                 case SourceList.SourceType.YOUTUBE:
                     elrevanVideoButton = gbCanvasSourceSelect.transform.FindChild("Panel").FindChild("SourceYouTube").GetComponent<ElrevanVideoButton>();
-                    elrevanVideoButton.ClickSourceSelect(3);
+                    elrevanVideoButton.ClickSourceSelect((int)SourceList.SourceType.LOCAL_PHOTO);
                     break;
                 case SourceList.SourceType.LOCAL_PHOTO:
                     elrevanVideoButton = gbCanvasSourceSelect.transform.FindChild("Panel").FindChild("SourceLocalPhoto").GetComponent<ElrevanVideoButton>();
-                    elrevanVideoButton.ClickSourceSelect(0);
+                    elrevanVideoButton.ClickSourceSelect((int)SourceList.SourceType.LOCAL_VIDEO);
                     break;
             }
         }
