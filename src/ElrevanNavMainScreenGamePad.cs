@@ -166,69 +166,69 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 
 	private void updateNavUp()
 	{
-		Button x = null;
+		Button videoButton = null;
 		this.videoPlayButtons[0].setUpNavigation(this.selectButtonInCategory_L2R());
 		this.videoPlayButtons[1].setUpNavigation(this.selectButtonInCategory_L2R());
 		this.videoPlayButtons[2].setUpNavigation(this.selectButtonInCategory_R2L());
 		this.videoPlayButtons[3].setUpNavigation(this.videoPlayButtons[0].button);
 		this.videoPlayButtons[4].setUpNavigation(this.videoPlayButtons[1].button);
 		this.videoPlayButtons[5].setUpNavigation(this.videoPlayButtons[2].button);
-		x = this.selectButtonInVideoList(3, 4);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(3, 4);
+		if (videoButton != null)
 		{
-			this.prevButton.setUpNavigation(x);
+			this.prevButton.setUpNavigation(videoButton);
 		}
 		else
 		{
-			x = this.selectButtonInVideoList(0, 2);
-			if (x != null)
+			videoButton = this.selectButtonInVideoList(0, 2);
+			if (videoButton != null)
 			{
-				this.prevButton.setUpNavigation(x);
+				this.prevButton.setUpNavigation(videoButton);
 			}
 			else
 			{
 				this.prevButton.setUpNavigation(this.selectButtonInCategory_L2R());
 			}
 		}
-		x = this.selectButtonInVideoList(4, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(4, 0);
+		if (videoButton != null)
 		{
-			this.nextButton.setUpNavigation(x);
+			this.nextButton.setUpNavigation(videoButton);
 		}
 		else
 		{
 			this.nextButton.setUpNavigation(this.selectButtonInCategory_R2L());
 		}
-		x = this.selectButtonInVideoList(3, 5);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(3, 5);
+		if (videoButton != null)
 		{
-			this.CountryCodeButton.setUpNavigation(x);
+			this.CountryCodeButton.setUpNavigation(videoButton);
 		}
 		else
 		{
-			x = this.selectButtonInVideoList(0, 2);
-			if (x != null)
+			videoButton = this.selectButtonInVideoList(0, 2);
+			if (videoButton != null)
 			{
-				this.CountryCodeButton.setUpNavigation(x);
+				this.CountryCodeButton.setUpNavigation(videoButton);
 			}
 			else
 			{
 				this.CountryCodeButton.setUpNavigation(this.selectButtonInCategory_L2R());
 			}
 		}
-		x = this.selectButtonInVideoList(5, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(5, 0);
+		if (videoButton != null)
 		{
-			this.KeyboardButton.setUpNavigation(x);
+			this.KeyboardButton.setUpNavigation(videoButton);
 		}
 		else
 		{
 			this.KeyboardButton.setUpNavigation(this.selectButtonInCategory_R2L());
 		}
-		x = this.selectButtonInVideoList(5, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(5, 0);
+		if (videoButton != null)
 		{
-			this.backToFolderButton.setUpNavigation(x);
+			this.backToFolderButton.setUpNavigation(videoButton);
 		}
 		else
 		{
@@ -238,38 +238,38 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 
 	private void updateNavDown()
 	{
-		Button x = null;
-		x = this.selectButtonInVideoList(0, 0);
-		if (x != null)
+		Button videoButton = null;
+		videoButton = this.selectButtonInVideoList(0, 0);
+		if (videoButton != null)
 		{
-			this.categoryPreviousButton.setDownNavigation(x);
+			this.categoryPreviousButton.setDownNavigation(videoButton);
 		}
 		else
 		{
 			this.categoryPreviousButton.setDownNavigation(this.selectButtonInToolList_L2R());
 		}
-		x = this.selectButtonInVideoList(2, 0);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(2, 0);
+		if (videoButton != null)
 		{
-			this.categoryNextButton.setDownNavigation(x);
+			this.categoryNextButton.setDownNavigation(videoButton);
 		}
 		else
 		{
 			this.categoryNextButton.setDownNavigation(this.selectButtonInToolList_R2L());
 		}
-		x = this.selectButtonInVideoList(3, 3);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(3, 3);
+		if (videoButton != null)
 		{
-			this.videoPlayButtons[0].setDownNavigation(x);
+			this.videoPlayButtons[0].setDownNavigation(videoButton);
 		}
 		else
 		{
 			this.videoPlayButtons[0].setDownNavigation(this.selectButtonInToolList_L2R());
 		}
-		x = this.selectButtonInVideoList(4, 3);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(4, 3);
+		if (videoButton != null)
 		{
-			this.videoPlayButtons[1].setDownNavigation(x);
+			this.videoPlayButtons[1].setDownNavigation(videoButton);
 		}
 		else if (this.nextButton.obj.activeInHierarchy)
 		{
@@ -283,10 +283,10 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 		{
 			this.videoPlayButtons[1].setDownNavigation(this.selectButtonInToolList_L2R());
 		}
-		x = this.selectButtonInVideoList(5, 3);
-		if (x != null)
+		videoButton = this.selectButtonInVideoList(5, 3);
+		if (videoButton != null)
 		{
-			this.videoPlayButtons[2].setDownNavigation(x);
+			this.videoPlayButtons[2].setDownNavigation(videoButton);
 		}
 		else
 		{
@@ -406,22 +406,22 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 	private void Start()
 	{
 		this.PrintElrevanDebugTrace(string.Empty);
-		ElrevanVideoControl component = base.gameObject.GetComponent<ElrevanVideoControl>();
-		GameObject[] videoSelects = component.videoSelects;
+		ElrevanVideoControl videoControl = base.gameObject.GetComponent<ElrevanVideoControl>();
+		GameObject[] videoSelects = videoControl.videoSelects;
 		this.videoPlayButtons = new List<ElrevanNavMainScreenGamePad.ButtonProperty>();
 		this.PrintElrevanDebugTrace(string.Concat(new object[]
 		{
 			"videoSelects.Length:",
 			videoSelects.Length,
 			" avc.videoSelects.Length:",
-			component.videoSelects.Length
+			videoControl.videoSelects.Length
 		}));
 		for (int i = 0; i < videoSelects.Length; i++)
 		{
 			try
 			{
-				GameObject gameObject = videoSelects[i].transform.FindChild("PlayButton").gameObject;
-				this.videoPlayButtons.Add(new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, gameObject.transform.GetComponentInChildren<Button>()));
+				GameObject playButton = videoSelects[i].transform.FindChild("PlayButton").gameObject;
+				this.videoPlayButtons.Add(new ElrevanNavMainScreenGamePad.ButtonProperty(playButton, playButton.transform.GetComponentInChildren<Button>()));
 			}
 			catch (Exception ex)
 			{
@@ -430,22 +430,22 @@ public class ElrevanNavMainScreenGamePad : MonoBehaviour
 		}
 		try
 		{
-			this.prevButton = new ElrevanNavMainScreenGamePad.ButtonProperty(component.prevPage, component.prevPage.GetComponent<Button>());
-			this.nextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(component.nextPage, component.nextPage.GetComponent<Button>());
-			this.backToFolderButton = new ElrevanNavMainScreenGamePad.ButtonProperty(component.BackFolder, component.BackFolder.GetComponent<Button>());
-			GameObject gameObject;
-			gameObject = component.YouTubeCategory.transform.FindChild("Previous").gameObject;
-			this.categoryPreviousButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeCategory.transform.FindChild("Previous").GetComponent<Button>());
-			gameObject = component.YouTubeCategory.transform.FindChild("Next").gameObject;
-			this.categoryNextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeCategory.transform.FindChild("Next").GetComponent<Button>());
-			gameObject = component.YouTubeTool.transform.FindChild("CountryCode").gameObject;
-			this.CountryCodeButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeTool.transform.FindChild("CountryCode").GetComponent<Button>());
-			gameObject = component.YouTubeTool.transform.FindChild("Keyboard").gameObject;
-			this.KeyboardButton = new ElrevanNavMainScreenGamePad.ButtonProperty(gameObject, component.YouTubeTool.transform.FindChild("Keyboard").GetComponent<Button>());
+			this.prevButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.prevPage, videoControl.prevPage.GetComponent<Button>());
+			this.nextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.nextPage, videoControl.nextPage.GetComponent<Button>());
+			this.backToFolderButton = new ElrevanNavMainScreenGamePad.ButtonProperty(videoControl.BackFolder, videoControl.BackFolder.GetComponent<Button>());
+			GameObject buttonObject;
+			buttonObject = videoControl.YouTubeCategory.transform.FindChild("Previous").gameObject;
+			this.categoryPreviousButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeCategory.transform.FindChild("Previous").GetComponent<Button>());
+			buttonObject = videoControl.YouTubeCategory.transform.FindChild("Next").gameObject;
+			this.categoryNextButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeCategory.transform.FindChild("Next").GetComponent<Button>());
+			buttonObject = videoControl.YouTubeTool.transform.FindChild("CountryCode").gameObject;
+			this.CountryCodeButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeTool.transform.FindChild("CountryCode").GetComponent<Button>());
+			buttonObject = videoControl.YouTubeTool.transform.FindChild("Keyboard").gameObject;
+			this.KeyboardButton = new ElrevanNavMainScreenGamePad.ButtonProperty(buttonObject, videoControl.YouTubeTool.transform.FindChild("Keyboard").GetComponent<Button>());
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			this.PrintElrevanDebugError(ex2.StackTrace);
+			this.PrintElrevanDebugError(ex.StackTrace);
 		}
 		for (int j = 0; j < this.videoPlayButtons.Count; j++)
 		{
