@@ -73,7 +73,7 @@ public class ElrevanVideoScreenLock : MonoBehaviour {
     public float bb = 0;
     public float cc = 0;
 
-    float fun1(float a)
+    float foldAngle(float a)
     {
         if (a > 180)
         {
@@ -88,8 +88,8 @@ public class ElrevanVideoScreenLock : MonoBehaviour {
     float calmove(Vector3 a,Vector3 b)
     {
 
-        float x = fun1(Mathf.Abs(a.x-b.x));
-        float y = fun1(Mathf.Abs(a.y-b.y));
+        float x = foldAngle(Mathf.Abs(a.x-b.x));
+        float y = foldAngle(Mathf.Abs(a.y-b.y));
 
         float f = Mathf.Sqrt(x * x + y * y);
         aa = x;
