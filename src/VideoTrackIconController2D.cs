@@ -115,16 +115,16 @@ public class VideoTrackIconController2D : MonoBehaviour, YoutubeListener, YouTub
 
     private void showCurrentResolutionIcon(ValidResolution validResolution)
     {
-        foreach (StreamResolutionType showIndex in validResolution.Valids)
+        foreach (StreamResolutionType resolution in validResolution.Valids)
         {
             try
             {
                 Array values = Enum.GetValues(typeof(StreamResolutionType));
-                int index = Array.IndexOf(values, showIndex);
-                PrintElrevanDebugTrace("validResolution.Current:" + validResolution.Current + " index:" + showIndex + " index:" + index );
-                if (showIndex == validResolution.Current)
+                int index = Array.IndexOf(values, resolution);
+                PrintElrevanDebugTrace("validResolution.Current:" + validResolution.Current + " index:" + resolution + " index:" + index );
+                if (resolution == validResolution.Current)
                 {
-                    PrintElrevanDebugTrace("set current icon to " + showIndex);
+                    PrintElrevanDebugTrace("set current icon to " + resolution);
                     this.gameObject.GetComponent<Image>().sprite = icons[index].defaultIcon;
                     SpriteState spriteState = this.gameObject.GetComponent<Button>().spriteState;
                     spriteState.highlightedSprite = icons[index].highlightIcon;
