@@ -388,8 +388,8 @@ public class PlayResolutionController : MonoBehaviour,YoutubeListener,YouTubeRes
         if (infoUpdateListeners == null) {
             return;
         }
-        bool rvl = infoUpdateListeners.Remove (listener);
-        if (!rvl) {
+        bool removed = infoUpdateListeners.Remove (listener);
+        if (!removed) {
             PrintElrevanDebugError ("Remove Listener Fail");
         }
         PrintElrevanDebugTrace ("listener count:" + infoUpdateListeners.Count);
