@@ -180,9 +180,9 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
 
     public List<GameObject> getEnabledIcons()
     {
-        foreach (GameObject i in enabledIcons)
+        foreach (GameObject icon in enabledIcons)
         {
-            PrintElrevanDebugTrace("icon:" + i.GetHashCode());
+            PrintElrevanDebugTrace("icon:" + icon.GetHashCode());
         }
         return enabledIcons;
     }
