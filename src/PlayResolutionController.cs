@@ -59,14 +59,14 @@ public class PlayResolutionController : MonoBehaviour,YoutubeListener,YouTubeRes
     }
 
     private GameObject canvasCtrlBar;
-    public static void registerVideoPlayController(IVideoPlayController i){
-        UnityEngine.Debug.Log("registerVideoPlayController "+i.GetHashCode());
-        videoPlayController = i;
+    public static void registerVideoPlayController(IVideoPlayController controller){
+        UnityEngine.Debug.Log("registerVideoPlayController "+controller.GetHashCode());
+        videoPlayController = controller;
     }
 
-    public static void removeVideoPlayController(IVideoPlayController i){
-        UnityEngine.Debug.Log("removeVideoPlayController "+i.GetHashCode());
-        if (videoPlayController == i) {
+    public static void removeVideoPlayController(IVideoPlayController controller){
+        UnityEngine.Debug.Log("removeVideoPlayController "+controller.GetHashCode());
+        if (videoPlayController == controller) {
             videoPlayController = null;
         }
     }
