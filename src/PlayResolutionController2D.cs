@@ -221,16 +221,16 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
         }
     }
 
-    public static void registerVideoPlayController(IVideoPlayController i)
+    public static void registerVideoPlayController(IVideoPlayController controller)
     {
-        Debug.Log("registerVideoPlayController "+i.GetHashCode());
-        videoPlayController = i;
+        Debug.Log("registerVideoPlayController "+controller.GetHashCode());
+        videoPlayController = controller;
     }
 
-    public static void removeVideoPlayController(IVideoPlayController i)
+    public static void removeVideoPlayController(IVideoPlayController controller)
     {
-        Debug.Log("removeVideoPlayController " + i.GetHashCode());
-        if(videoPlayController == i)
+        Debug.Log("removeVideoPlayController " + controller.GetHashCode());
+        if(videoPlayController == controller)
         {
             videoPlayController = null;
         }
