@@ -396,7 +396,7 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
             PrintElrevanDebugError("message format is wrong");
             return;
         }
-        YouTubeCallBackMessage status = (YouTubeCallBackMessage)(int)message;
+        YouTubeCallBackMessage status = (YouTubeCallBackMessage)message;
         switch (status)
         {
             case YouTubeCallBackMessage.onResolutionUpdate:
