@@ -161,7 +161,7 @@ public class VideoTrackIconController2D : MonoBehaviour, YoutubeListener, YouTub
             PrintElrevanDebugError("message format is wrong");
             return;
         }
-        YouTubeCallBackMessage status = (YouTubeCallBackMessage)(int)message;
+        YouTubeCallBackMessage status = (YouTubeCallBackMessage)message;
         switch (status)
         {
             case YouTubeCallBackMessage.onResolutionUpdate:
