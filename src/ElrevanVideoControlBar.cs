@@ -963,7 +963,7 @@ public class ElrevanVideoControlBar : MonoBehaviour,IElrevanVideoControlBar, IVi
         int[] tmp = { sec, 0 };
         string[] ss = { "", "", "" };
 
-        tmp[1] = (int)(tmp[0] / 60);
+        tmp[1] = tmp[0] / 60;
         tmp[0] = tmp[0] % 60;
 
         for (int i = 0; i < 2; i++)
