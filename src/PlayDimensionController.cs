@@ -165,7 +165,7 @@ public class PlayDimensionController : MonoBehaviour, TimerListener {
 
     private void setSelectedIconToHighlight(){
         int selectedIndex = PlayerPrefs.GetInt (ElrevanDefines.PrefabVideoPlayDimensionMode);
-        selectedIndex = selectedIndex < 3 ? selectedIndex : 0;
+        selectedIndex = selectedIndex < (int)Elrevan2D3DCoontrol.MODE3D.MAX ? selectedIndex : 0;
         setAllIconToDefaultStyle ();
         DimensionOptionProperty selectedIcon = DimensionOption [selectedIndex];
         selectedIcon.displayHighlightIcon ();
