@@ -22,7 +22,7 @@ public class ElrevanVideoSetupPage : MonoBehaviour
     }
 
     private GameObject canvasCtrlBar;
-    private GameObject[] Pages = new GameObject[2];
+    private GameObject[] Pages = new GameObject[(int)PAGE_E.MAX];
     private GameObject[] CtrlButtons = new GameObject[(int)BUTTON_E.MAX];
     private GameObject[] qualityItem = new GameObject[6];
     private GameObject[] ccItem = new GameObject[5];
@@ -47,13 +47,13 @@ public class ElrevanVideoSetupPage : MonoBehaviour
         {
             canvasCtrlBar = gameObject.transform.parent.gameObject;
         }
-        if (Pages[0] == null)
+        if (Pages[(int)PAGE_E.SETTINGS] == null)
         {
-            Pages[0] = gameObject.transform.FindChild("SettingGroupPanel").gameObject;
+            Pages[(int)PAGE_E.SETTINGS] = gameObject.transform.FindChild("SettingGroupPanel").gameObject;
         }
         if (QualityPanel == null)
         {
-            QualityPanel = Pages[0].transform.FindChild("QualityPanel").gameObject;
+            QualityPanel = Pages[(int)PAGE_E.SETTINGS].transform.FindChild("QualityPanel").gameObject;
         }
         if (QualitySelectPanel == null)
         {
@@ -61,7 +61,7 @@ public class ElrevanVideoSetupPage : MonoBehaviour
         }
         if (CCPanel == null)
         {
-            CCPanel = Pages[0].transform.FindChild("CCPanel").gameObject;
+            CCPanel = Pages[(int)PAGE_E.SETTINGS].transform.FindChild("CCPanel").gameObject;
         }
         if (CCSelectPanel == null)
         {
@@ -69,15 +69,15 @@ public class ElrevanVideoSetupPage : MonoBehaviour
         }
         if (LightPanel == null)
         {
-            LightPanel = Pages[0].transform.FindChild("LightPanel").gameObject;
+            LightPanel = Pages[(int)PAGE_E.SETTINGS].transform.FindChild("LightPanel").gameObject;
         }
         if (LightSelectPanel == null)
         {
             LightSelectPanel = LightPanel.transform.FindChild("SelectPanel").gameObject;
         }
-        if (Pages[1] == null)
+        if (Pages[(int)PAGE_E.GAMEPAD] == null)
         {
-            Pages[1] = gameObject.transform.FindChild("GamePadSettingPanel").gameObject;
+            Pages[(int)PAGE_E.GAMEPAD] = gameObject.transform.FindChild("GamePadSettingPanel").gameObject;
         }
 
         if (PageControlPanel == null)
@@ -456,15 +456,15 @@ public class ElrevanVideoSetupPage : MonoBehaviour
 
     public void setGamePadSettingHighlight(string row, string name, bool isHighlight)
     {
-        if (Pages[1].transform.FindChild("Col1").FindChild(row).FindChild(name).GetChild(1).GetChild(0).GetComponent<Image>() != null)
+        if (Pages[(int)PAGE_E.GAMEPAD].transform.FindChild("Col1").FindChild(row).FindChild(name).GetChild(1).GetChild(0).GetComponent<Image>() != null)
         {
             if (isHighlight)
             {
-                Pages[1].transform.FindChild("Col1").FindChild(row).FindChild(name).GetChild(1).GetChild(0).GetComponent<Image>().color = highlightGamepadSettingColor;
+                Pages[(int)PAGE_E.GAMEPAD].transform.FindChild("Col1").FindChild(row).FindChild(name).GetChild(1).GetChild(0).GetComponent<Image>().color = highlightGamepadSettingColor;
             }
             else
             {
-                Pages[1].transform.FindChild("Col1").FindChild(row).FindChild(name).GetChild(1).GetChild(0).GetComponent<Image>().color = normalGamepadSettingColor;
+                Pages[(int)PAGE_E.GAMEPAD].transform.FindChild("Col1").FindChild(row).FindChild(name).GetChild(1).GetChild(0).GetComponent<Image>().color = normalGamepadSettingColor;
             }
         }
     }
