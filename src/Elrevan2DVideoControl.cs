@@ -191,11 +191,11 @@ public class Elrevan2DVideoControl : MonoBehaviour, VideoPrepareProcessListener,
         voiceResultFlag = true;
         inputField.GetComponent<InputField>().text = string.Empty;
 
-        String tmp = inputField.GetComponent<InputField>().text;
-        while (tmp.Length == 0 && searchPanel.activeSelf)
+        String inputText = inputField.GetComponent<InputField>().text;
+        while (inputText.Length == 0 && searchPanel.activeSelf)
         {
             yield return new WaitForSeconds(interval);
-            tmp = inputField.GetComponent<InputField>().text;
+            inputText = inputField.GetComponent<InputField>().text;
         }
 
         List<String> result = searchPanel.GetComponent<SpeechToTextHandler>().getRecognizedResult();
