@@ -180,9 +180,9 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
 
     public List<GameObject> getEnabledIcons()
     {
-        foreach (GameObject i in enabledIcons)
+        foreach (GameObject icon in enabledIcons)
         {
-            PrintElrevanDebugTrace("icon:" + i.GetHashCode());
+            PrintElrevanDebugTrace("icon:" + icon.GetHashCode());
         }
         return enabledIcons;
     }
@@ -221,16 +221,16 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
         }
     }
 
-    public static void registerVideoPlayController(IVideoPlayController i)
+    public static void registerVideoPlayController(IVideoPlayController controller)
     {
-        Debug.Log("registerVideoPlayController "+i.GetHashCode());
-        videoPlayController = i;
+        Debug.Log("registerVideoPlayController "+controller.GetHashCode());
+        videoPlayController = controller;
     }
 
-    public static void removeVideoPlayController(IVideoPlayController i)
+    public static void removeVideoPlayController(IVideoPlayController controller)
     {
-        Debug.Log("removeVideoPlayController " + i.GetHashCode());
-        if(videoPlayController == i)
+        Debug.Log("removeVideoPlayController " + controller.GetHashCode());
+        if(videoPlayController == controller)
         {
             videoPlayController = null;
         }
@@ -396,7 +396,7 @@ public class PlayResolutionController2D : MonoBehaviour, YoutubeListener, YouTub
             PrintElrevanDebugError("message format is wrong");
             return;
         }
-        YouTubeCallBackMessage status = (YouTubeCallBackMessage)(int)message;
+        YouTubeCallBackMessage status = (YouTubeCallBackMessage)message;
         switch (status)
         {
             case YouTubeCallBackMessage.onResolutionUpdate:
